@@ -1,0 +1,10 @@
+namespace GeneticAlgorithm
+{
+    internal static class Program
+    {
+        private static void Main()
+        {
+            GATest.Test();
+        }
+    }
+}
