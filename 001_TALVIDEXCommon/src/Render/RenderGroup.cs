@@ -9,7 +9,7 @@ namespace TALVIDEX.Common.Render
     /// Holds the vertex, index and texture data for one render batch; the lists are filled before
     /// the device buffers are created.
     /// </summary>
-    public class RenderGroup
+    public class RenderGroup : IRenderGroup
     {
         //DrawTextured
         public List<CustomVertex.PositionTextured> texVertices = new List<CustomVertex.PositionTextured>();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using TALVIDEX.Common.GIS;
 using TALVIDEX.Common.GIS.Objects;
 using Poly2Tri;
+using Polygon = Poly2Tri.Polygon;
 
 namespace TALVIDEX.Common.Render
 {
