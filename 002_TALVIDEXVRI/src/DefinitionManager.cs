@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using TALVIDEX.Common.GIS.Objects;
-using TALVIDEX.Common.GIS.Functions;
 using System.Linq;
 using System.IO;
 using TALVIDEX.Common;

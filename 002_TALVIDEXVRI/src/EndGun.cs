@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using TALVIDEX.Common.GIS.Objects;
-using TALVIDEX.Common.GIS.Functions;
 
 namespace TALVIDEX.VRI
 {

@@ -2,6 +2,7 @@ using System;
 using System.Xml.Serialization;
 using System.Net.Sockets;
 using System.Windows.Forms;
+using TALVIDEX.VRI.RtuRouter;
 
 namespace TALVIDEX.VRI
 {

@@ -201,9 +201,9 @@ namespace TALVIDEX.VRI
             {
                 if (value > 0)
                     applicationDepth100 = value;
-                // Non-positive depths are ignored. This line checks maxTowerSpeed, not the depth.
-                if (maxTowerSpeed <= 0)
-                    maxTowerSpeed = 5.0f;
+                // Non-positive depths are ignored.
+                if (applicationDepth100 <= 0)
+                    applicationDepth100 = 5.0f;
             }
         }
 

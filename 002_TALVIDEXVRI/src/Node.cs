@@ -20,7 +20,7 @@ namespace TALVIDEX.VRI
         private TALVIDEX.Common.GIS.Objects.Point averageGpsPosition;
         private MAC mac = new MAC();
         private double distanceFromA = 0.0;
-        private int packetsFailed = 0;
+        private int packetsAcked = 0;
         private int packetsTotal = 0;
         private List<TALVIDEX.Common.GIS.Objects.Point> gpsPosArray = new List<TALVIDEX.Common.GIS.Objects.Point>();
 
@@ -125,16 +125,13 @@ namespace TALVIDEX.VRI
             }
         }
 
-        /// <summary>
-        /// Despite its name, this property gets and sets packetsFailed.
-        /// </summary>
         [GlobalCategory("GCA__General")]
         [GlobalDescription("NodeVRI_GDA_PacketsFailed")]
         [GlobalProperty("NodeVRI_GPA_PacketsFailed")]
         public int PacketsAcked
         {
-            get { return packetsFailed; }
-            set { packetsFailed = value; }
+            get { return packetsAcked; }
+            set { packetsAcked = value; }
         }
 
         [GlobalCategory("GCA__General")]

@@ -26,7 +26,7 @@ namespace TALVIDEX.VRI
                 double value = ApplicationPolygons.GetDValue(ratePoint.Easting, ratePoint.Northing);
                 if (AvoidPolygons != null)
                 {
-                    if (ApplicationPolygons.GetDValue(ratePoint.Easting, ratePoint.Northing) <= 0d)
+                    if (AvoidPolygons.GetDValue(ratePoint.Easting, ratePoint.Northing) != 0d)
                     {
                         value = -10d;
                     }

@@ -1053,7 +1053,7 @@ namespace TALVIDEX.VRI
             p.Latitude *= 57.29577951308232d;
             p.Longitude = BitConverter.ToDouble(buffer, 0);
             p.Longitude *= 57.29577951308232d;
-            p.dValue = (int)data[8];
+            p.dValue = (int)data[16];
             p.time = DateTime.Now;
 
             if (this.irrigator != null)

@@ -5,9 +5,8 @@ using System.Xml.Schema;
 using System.Drawing;
 
 using TALVIDEX.Common.GIS.Objects;
+using Point = TALVIDEX.Common.GIS.Objects.Point;
 using TALVIDEX.Common;
-using TALVIDEX.Common.Misc.CoverageAndUniformity;
-using TALVIDEX.TaskActions.Linkers.VRIBoundary;
 using TALVIDEX.Units;
 
 using Newtonsoft.Json.Linq;

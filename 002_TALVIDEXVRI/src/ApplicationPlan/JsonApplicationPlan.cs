@@ -10,6 +10,7 @@ using TALVIDEX.Common;
 using TALVIDEX.Common.GIS;
 using TALVIDEX.Common.GIS.GeoJSON;
 using TALVIDEX.Common.GIS.Objects;
+using Point = TALVIDEX.Common.GIS.Objects.Point;
 using TALVIDEX.Units;
 
 

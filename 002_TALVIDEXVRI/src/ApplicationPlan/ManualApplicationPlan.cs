@@ -6,6 +6,7 @@ using System.Drawing;
 using TALVIDEX.Common;
 using TALVIDEX.Common.GIS;
 using TALVIDEX.Common.GIS.Objects;
+using Point = TALVIDEX.Common.GIS.Objects.Point;
 using TALVIDEX.Units;
 
 

@@ -69,8 +69,8 @@ namespace TALVIDEX.VRI.RtuRouter
       mySerialSettings.PortName = "COM" + serial_port_number;
       mySerialSettings.BaudRate = serial_port_baudrate;
       mySerialSettings.DataBits = 8;
-      mySerialSettings.Parity = OpenNETCF.IO.Ports.Parity.None;
-      mySerialSettings.StopBits = OpenNETCF.IO.Ports.StopBits.One;
+      mySerialSettings.Parity = System.IO.Ports.Parity.None;
+      mySerialSettings.StopBits = System.IO.Ports.StopBits.One;
       sp_manager.NewSerialDataRecieved += new EventHandler<SerialDataEventArgs>(sp_manager_NewSerialDataRecieved);
 
       var nics = new ManagementObjectSearcher("Select MACAddress,PNPDeviceID FROM Win32_NetworkAdapter WHERE MACAddress IS NOT NULL AND PNPDeviceID IS NOT NULL");
@@ -600,7 +600,7 @@ namespace TALVIDEX.VRI.RtuRouter
       if (this.controller != null)
         return this.controller.GetTravelDirection();
       else
-        return TravelDirection.Stopped;
+        return TravelDirection.Stop;
     }
 
 

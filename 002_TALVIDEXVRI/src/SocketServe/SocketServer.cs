@@ -7,7 +7,7 @@ using System.Threading;
 using TALVIDEX.Common;
 using TALVIDEX.VRI;
 
-namespace SocketServe
+namespace TALVIDEX.VRI.SocketServe
 {
     /// <summary>
     /// Simple TCP server answering GET and SET text requests.
