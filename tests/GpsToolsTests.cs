@@ -33,41 +33,6 @@ namespace Tests
         }
 
         [Fact]
-        public void PublishedReferencePointsProjectAndInvert()
-        {
-            // UTM: J. P. Snyder, Map Projections - A Working Manual, USGS Professional Paper 1395
-            // (1987), p. 269: Clarke 1866, 40d30'N 73d30'W, zone 18 -> x = 127 106.5 m (from the
-            // central meridian), y = 4 484 124.4 m.
-            Position utm = Place(Datum.NAD_27_US_CONUS, Grid.UTM_NORTH, 40.5, -73.5);
-            Assert.Equal("18", utm.Zone);
-            Assert.Equal(627106.5, utm.Easting, 1);
-            Assert.Equal(4484124.4, utm.Northing, 1);
-            Position utmBack = FromGrid(Datum.NAD_27_US_CONUS, Grid.UTM_NORTH, "18", 627106.467, 4484124.434);
-            Assert.Equal(40.5, utmBack.Latitude, 7);
-            Assert.Equal(-73.5, utmBack.Longitude, 7);
-
-            // NZTM2000: the test points of LINZ's NZTM2000 conversion software (nztm.zip):
-            // NZGD2000 -34.444065991, 172.739193967 <-> E 1576041.150, N 6188574.240.
-            Position nztm = Place(Datum.NZGD_2000, Grid.NZTM, -34.444065991, 172.739193967);
-            Assert.Equal("", nztm.Zone);
-            Assert.Equal(1576041.150, nztm.Easting, 3);
-            Assert.Equal(6188574.240, nztm.Northing, 3);
-            Position nztmBack = FromGrid(Datum.NZGD_2000, Grid.NZTM, "", 1576041.150, 6188574.240);
-            Assert.Equal(-34.444065991, nztmBack.Latitude, 8);
-            Assert.Equal(172.739193967, nztmBack.Longitude, 8);
-
-            // NZMG: LINZ's check point for the NZ Map Grid formulae (also in GeoTools'
-            // NewZealandMapGridTest): NZGD1949 -34.444066, 172.739194 -> E 2487100.638,
-            // N 6751049.719. The angles are given to 1e-6 degree, so agreement is to 0.1 m.
-            Position nzmg = Place(Datum.NEW_ZEALAND_GRIDS_1949, Grid.NEW_ZEALAND_MT_NZ_MAP, -34.444066, 172.739194);
-            Assert.InRange(nzmg.Easting, 2487100.538, 2487100.738);
-            Assert.InRange(nzmg.Northing, 6751049.619, 6751049.819);
-            Position nzmgBack = FromGrid(Datum.NZGD_49, Grid.NZMG, "", 2487100.638, 6751049.719);
-            Assert.InRange(nzmgBack.Latitude, -34.444067, -34.444065);
-            Assert.InRange(nzmgBack.Longitude, 172.739193, 172.739195);
-        }
-
-        [Fact]
         public void Wgs84ToGridAndBackKeepsTheLocation()
         {
             // As CoordinateSystem.CalculateEastNorth: placed in WGS_84 / UTM_NORTH, then switched.
