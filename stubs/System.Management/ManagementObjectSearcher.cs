@@ -7,8 +7,8 @@ namespace System.Management
 {
     /// <summary>
     /// Runs a WQL query of the form "SELECT a,b FROM Class [WHERE x IS [NOT] NULL [AND ...]]".
-    /// The classes answered: Win32_NetworkAdapter (from /sys/class/net). Any other class has no
-    /// instances here.
+    /// The classes answered: Win32_NetworkAdapter (from /sys/class/net), Win32_Processor (from
+    /// /proc/cpuinfo), Win32_DiskDrive (from /sys/block). Any other class has no instances here.
     /// </summary>
     public class ManagementObjectSearcher
     {
@@ -74,21 +74,43 @@ namespace System.Management
                             properties[property.Key] = property.Value;
                         }
                     }
-                    found.Add(new ManagementObject(properties));
+                    found.Add(new ManagementObject(query.Groups["class"].Value, instance, properties));
                 }
             }
 
             return new ManagementObjectCollection(found);
         }
 
-        private static List<Dictionary<string, object>> Instances(string className)
+        internal static List<Dictionary<string, object>> Instances(string className)
         {
             if (string.Equals(className, "Win32_NetworkAdapter", StringComparison.OrdinalIgnoreCase))
             {
                 return NetworkAdapters.Instances();
             }
+            if (string.Equals(className, "Win32_Processor", StringComparison.OrdinalIgnoreCase))
+            {
+                return Processors.Instances();
+            }
+            if (string.Equals(className, "Win32_DiskDrive", StringComparison.OrdinalIgnoreCase))
+            {
+                return Disks.Instances();
+            }
 
             return new List<Dictionary<string, object>>();
+        }
+
+        /// <summary>
+        /// Whole objects, every property there (as ManagementClass.GetInstances and GetRelated give
+        /// them).
+        /// </summary>
+        internal static ManagementObjectCollection Objects(string className, List<Dictionary<string, object>> instances)
+        {
+            List<ManagementBaseObject> objects = new List<ManagementBaseObject>();
+            foreach (Dictionary<string, object> instance in instances)
+            {
+                objects.Add(new ManagementObject(className, instance, instance));
+            }
+            return new ManagementObjectCollection(objects);
         }
     }
 }

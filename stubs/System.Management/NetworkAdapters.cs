@@ -128,7 +128,7 @@ namespace System.Management
             }
         }
 
-        private static string ReadLink(string path)
+        internal static string ReadLink(string path)
         {
             byte[] buffer = new byte[4096];
             int length = readlink(path, buffer, buffer.Length);

@@ -44,7 +44,7 @@ namespace FTP_ProgressBar
                 try
                 {
                     var worker = sender as BackgroundWorker;
-                    string host = string.Format(@"{0}/{1}{2}", settings.Host, settings.TargetFolder == "" ? "" : settings.TargetFolder + "/",  Path.GetFileName(settings.SourceFile));
+                    string host = string.Format(@"{0}:{1}/{2}{3}", settings.Host, settings.Port, settings.TargetFolder == "" ? "" : settings.TargetFolder + "/",  Path.GetFileName(settings.SourceFile));
                     if (!host.ToLower().StartsWith("ftp://")) host = "ftp://" + host;
                     System.Net.FtpWebRequest request = (System.Net.FtpWebRequest)System.Net.WebRequest.Create(host);
                     request.UseBinary = true;

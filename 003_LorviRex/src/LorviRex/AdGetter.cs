@@ -15,7 +15,7 @@ namespace LorviRex
         private AdImage largeAd = new AdImage();
         private AdImage vriLargeAd = new AdImage();
 
-        private static string baseurl = "http://setup.adserver.example";
+        private static string baseurl = Properties.Settings.Default.AdServerURL;
 
         public class AdInfo
         {
@@ -77,7 +77,7 @@ namespace LorviRex
                 {
                     string url = "http://www.precision.example/why-precision-vri";
                     DirectoryInfo di = new System.IO.FileInfo(Assembly.GetEntryAssembly().Location).Directory;
-                    im = Image.FromFile(di.FullName + "\\resources\\vri-1-large.jpg");
+                    im = Image.FromFile(Path.Combine(di.FullName, "resources", "vri-1-large.jpg"));
                     vriLargeAd.originalImage = im;
                     vriLargeAd.receivedTime = DateTime.Now;
                     vriLargeAd.image = ResizeImage(im, Width, im.Size.Height * Width / im.Size.Width);
@@ -120,7 +120,7 @@ namespace LorviRex
                 {
                     string url = "http://www.irrigation.example/irrigation-solutions";
                     DirectoryInfo di = new System.IO.FileInfo(Assembly.GetEntryAssembly().Location).Directory;
-                    im = Image.FromFile(di.FullName + "\\resources\\solsario-1-large.jpg");
+                    im = Image.FromFile(Path.Combine(di.FullName, "resources", "solsario-1-large.jpg"));
                     largeAd.originalImage = im;
                     largeAd.receivedTime = DateTime.Now;
                     largeAd.image = ResizeImage(im, Width, im.Size.Height * Width / im.Size.Width);
@@ -161,7 +161,7 @@ namespace LorviRex
             {
                 string url = "http://www.irrigation.example/irrigation-solutions";
                 DirectoryInfo di = new System.IO.FileInfo(Assembly.GetEntryAssembly().Location).Directory;
-                im = Image.FromFile(di.FullName + "\\resources\\solsario-1-small.jpg");
+                im = Image.FromFile(Path.Combine(di.FullName, "resources", "solsario-1-small.jpg"));
                 smallAd.originalImage = im;
                 smallAd.receivedTime = DateTime.Now;
                 smallAd.image = ResizeImage(im, Width, im.Size.Height * Width / im.Size.Width);

@@ -1,7 +1,6 @@
 using System;
 using BitMiracle.LibTiff.Classic;
 using TALVIDEX.Common.GIS.Objects;
-using TALVIDEX.Common.Common;
 using System.Windows.Forms;
 
 namespace LorviRex
@@ -162,7 +161,7 @@ namespace LorviRex
                             // Moves the tie point back to pixel (0,0). Example: tie pixel (10,20)
                             // at (1000,5000) with scale 2 gives top-left (980,5040).
                             double da = (0 - px) * scaleX;
-                            double db = -1.0 * (py - 0) * scaleY;
+                            double db = (py - 0) * scaleY;
 
                             x = x + da;
                             y = y + db;

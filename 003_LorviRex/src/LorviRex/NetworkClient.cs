@@ -22,8 +22,8 @@ namespace LorviRex
         public AsyncCallback pfnCallBack;
         private TimerCallback tcb2;
 
-        public string Address = "127.0.0.1";
-        public int Port = 8222;
+        public string Address = Properties.Settings.Default.LicenseServerAddress;
+        public int Port = Properties.Settings.Default.LicenseServerPort;
         public bool licensed = false;
         public string sessionID = "-1";
         public enum Status

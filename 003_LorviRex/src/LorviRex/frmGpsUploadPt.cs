@@ -43,6 +43,7 @@ namespace LorviRex
         {
             this.InitializeComponent();
             di = deviceInfo;
+            upPt = new TALVIDEX.Common.GIS.Objects.Point();
         }
 
         protected override void Dispose(bool disposing)

@@ -8,10 +8,6 @@ using TALVIDEX.Common.Localiser;
 using System.Windows.Forms;
 using TALVIDEX.Units;
 using TALVIDEX.VRI;
-using TALVIDEX.VRI.IO;
-using TALVIDEX.VRI.IO.Controller;
-using LorviRex.Import;
-using LorviRex.Import.helper;
 using LorviRex.Layers;
 using LorviRex.Tree;
 using LorviRex.View;
@@ -197,14 +193,14 @@ namespace LorviRex
 
 			    foreach (Span sp in ir.spans)
 			    {
-			        if (sp.Type == SpanType.ZINNERARM)
+			        if (sp.Type == SpanType.ZInner)
 			        {
 			            foundZInner = true;
 			        }
-                    if (sp.Type == SpanType.ZOUTERARM)
+                    if (sp.Type == SpanType.ZOuter)
 			        {
 			            foundZOuter = true;
-			            // This fires once for each ZOUTERARM span met before any ZINNERARM. An
+			            // This fires once for each ZOuter span met before any ZInner. An
 			            // outer span with no inner at all is therefore reported both here and
 			            // after the loop.
 			            if (foundZOuter && !foundZInner)
@@ -261,7 +257,7 @@ namespace LorviRex
 						unexpected.Add("Not enough nodes have the GPS feature set (1 needed for Pivot)");
 					}
 
-					if ((ir.Type == IrrigatorType.Lateral || ir.Type == IrrigatorType.Geolateral)
+					if ((ir.Type == IrrigatorType.Lateral || ir.Type == IrrigatorType.GeoLateral)
 					    && gpsFeatures < 2)
 					{
 						unexpected.Add("Not enough nodes have the GPS feature set (2 needed for Lateral or Geolateral)");
@@ -271,7 +267,7 @@ namespace LorviRex
 					{
 						unexpected.Add("Too many nodes have the GPS feature set (only 1 needed for Pivot)");
 					}
-					if ((ir.Type == IrrigatorType.Lateral || ir.Type == IrrigatorType.Geolateral) && gpsFeatures > 2)
+					if ((ir.Type == IrrigatorType.Lateral || ir.Type == IrrigatorType.GeoLateral) && gpsFeatures > 2)
 					{
 						unexpected.Add("Too many nodes have the GPS feature set (only 2 needed for Lateral or Geolateral)");
 					}
@@ -829,23 +825,23 @@ namespace LorviRex
 			{			
 				// Only a change to or from Percentage prompts; switching between other types
 				// leaves rates alone.
-				if ((ApplicationType)e.OldValue == ApplicationType.Percentage ||
-					(ApplicationType)e.ChangedItem.Value == ApplicationType.Percentage)
+				if ((ApplicationType)e.OldValue == ApplicationType.VRI_Percent_Based ||
+					(ApplicationType)e.ChangedItem.Value == ApplicationType.VRI_Percent_Based)
 				{
 					if (MessageBox.Show("Changing between these types will invalidate all defined rates (% or depth). Do you want to change the type and clear all defined values?", "Clear rates?",
 						MessageBoxButtons.YesNo) == DialogResult.Yes)
 					{
 						// Clear layers
-						if (irLayer != null && irLayer.applicationLayer != null)
+						if (irLayer != null && irLayer.ApplicationLayer != null)
 						{
-							for (int i = 0; i < irLayer.applicationLayer.PolygonCount; i++)
+							for (int i = 0; i < irLayer.ApplicationLayer.PolygonCount; i++)
 							{
 								// Every polygon value in the application layer is zeroed, then
 								// both layers' buffers are refreshed.
-								irLayer.applicationLayer.GetPolygon(i).dValue = 0.0;
+								irLayer.ApplicationLayer.GetPolygon(i).dValue = 0.0;
 							}
 							irLayer.UpdateBuffers();
-							irLayer.applicationLayer.UpdateBuffers();
+							irLayer.ApplicationLayer.UpdateBuffers();
 						}
 					}
 					else

@@ -678,12 +678,12 @@ namespace LorviRex
             if (this.currentLayer != null && this.currentLayer is LorviRex.Layers.IrrigatorLayer)
             {
                 LorviRex.Layers.IrrigatorLayer irrigatorLayer = (LorviRex.Layers.IrrigatorLayer)this.currentLayer;
-                if (irrigatorLayer.applicationLayer != null)
+                if (irrigatorLayer.ApplicationLayer != null)
                 {
                     List<TALVIDEX.Common.GIS.Objects.Polygon> polyList = new List<TALVIDEX.Common.GIS.Objects.Polygon>();
-                    for (int i = 0; i < irrigatorLayer.applicationLayer.PolygonCount; i++)
+                    for (int i = 0; i < irrigatorLayer.ApplicationLayer.PolygonCount; i++)
                     {
-                        polyList.Add(irrigatorLayer.applicationLayer.GetPolygon(i));
+                        polyList.Add(irrigatorLayer.ApplicationLayer.GetPolygon(i));
                     }
                     frmVRIRatesTable rtb = new frmVRIRatesTable(polyList, this.di, irrigatorLayer.ApplicationType == TALVIDEX.VRI.ApplicationType.Fertilizer);
                     if (rtb.ShowDialog() == DialogResult.OK)
@@ -692,10 +692,10 @@ namespace LorviRex
                         {
                             foreach (int polyIndex in ev.polygonIndices)
                             {
-                                irrigatorLayer.applicationLayer.GetPolygon(polyIndex).dValue = ev.newValue;
+                                irrigatorLayer.ApplicationLayer.GetPolygon(polyIndex).dValue = ev.newValue;
                             }
                         }
-                        irrigatorLayer.applicationLayer.UpdateBuffers();
+                        irrigatorLayer.ApplicationLayer.UpdateBuffers();
                     }
                 }
             }

@@ -15,7 +15,7 @@ using LorviRex.Layers.LodBlocks;
 using LorviRex.Layers.LayerObjects;
 
 
-using WayMex.GpsLibrary;
+using Waymex.Gps;
 
 using TALVIDEX.VRI; 
 

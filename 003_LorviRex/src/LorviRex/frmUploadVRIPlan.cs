@@ -33,6 +33,7 @@ namespace LorviRex
 			{
 				MessageBox.Show("Supplied Irrigator is null");
 				base.Close();
+				return;
 			}
 			if (this.irrigator.Hostname == "")
 			{
@@ -57,7 +58,7 @@ namespace LorviRex
 			// plan in a subfolder named after the plan and then calls the callback with the result
 			// path, or "" on failure.
 			string tempPath = Path.GetTempPath() + Path.GetRandomFileName() + "\\";
-			if (this.irLayer.applicationLayer == null)
+			if (this.irLayer.ApplicationLayer == null)
 			{
 				MessageBox.Show("No Application Layer is defined for the VRI layer");
 				return;
@@ -191,7 +192,7 @@ namespace LorviRex
 		private void btnCalculateSave_Click(object sender, EventArgs e)
 		{
 			string tempPath = Path.GetTempPath() + Path.GetRandomFileName() + "\\";
-			if (this.irLayer.applicationLayer == null)
+			if (this.irLayer.ApplicationLayer == null)
 			{
 				MessageBox.Show("No Application Layer is defined for the VRI layer");
 				return;
@@ -373,7 +374,7 @@ namespace LorviRex
 			{
 				return;
 			}
-			if (this.irLayer.applicationLayer == null)
+			if (this.irLayer.ApplicationLayer == null)
 			{
 				MessageBox.Show("No Application Layer is defined for the VRI layer");
 				return;

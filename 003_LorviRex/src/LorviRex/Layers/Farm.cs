@@ -11,7 +11,6 @@ using TALVIDEX.Common;
 using TALVIDEX.Common.Render;
 using TALVIDEX.Common.GIS;
 using TALVIDEX.Common.GIS.Objects;
-using LorviRex.Layers.Objects;
 
 namespace LorviRex.Layers
 {
@@ -19,9 +18,9 @@ namespace LorviRex.Layers
     /// Groups child layers under a farm node and has no geometry of its own, so the drawing,
     /// editing, picking and SQL overrides report failure or return empty values.
     /// </summary>
-    public class Farm : FolderLayer
+    public class FarmLayer : FolderLayer
     {
-        public Farm(DeviceInfo dinfo) : base(dinfo)
+        public FarmLayer(DeviceInfo dinfo) : base(dinfo)
         {
             Name = "Farm";
         }
@@ -55,7 +54,7 @@ namespace LorviRex.Layers
         {
             get
             {
-                return "Farm";
+                return "FarmLayer";
             }
         }
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
 
-using LorviRex.Layers.Objects;
-
 namespace LorviRex.Layers
 {
     #region FolderLayer

@@ -24,7 +24,7 @@ namespace LorviRex.Layers
 		[Browsable(false)]
 		public abstract Layer.Type LayerType { get; }
 		[Browsable(false)]
-		public virtual bool Visible { get; set; }
+		public virtual bool Visible { get { return _visible; } set { _visible = value; } }
 		[Browsable(false)]
 		public virtual bool SupportsKey { get; set; }
 		[Browsable(true)]

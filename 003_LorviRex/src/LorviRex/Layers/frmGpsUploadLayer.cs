@@ -6,12 +6,8 @@ using System.Management;
 
 using TALVIDEX.Common;
 using TALVIDEX.VRI;
-using TALVIDEX.Common.FileFormat;
 using TALVIDEX.Common.GIS.Objects;
-using TALVIDEX.Common.File;
 using TALVIDEX.Common.Localiser;
-using LorviRex.Utilities;
-using TALVIDEX.Common.Data;
 
 using Waymex.Gps;
 

@@ -382,10 +382,11 @@ namespace LorviRex.SQL
 		/// the statement is tried exactly once more; only a second failure is shown to the user.
 		/// The retry can run a statement twice if the first attempt had partly applied.
 		/// </summary>
-		public static bool execSQL(SQLiteConnection conn, String SQL)
+		public static bool execSQL(SQLiteConnection conn, String SQL, params SQLiteParameter[] parameters)
 		{
             SQLiteCommand newCommand = new SQLiteCommand();
             newCommand.Parameters.Clear();
+            newCommand.Parameters.AddRange(parameters);
 			try
 			{
                 newCommand.Connection = conn;
@@ -423,10 +424,11 @@ namespace LorviRex.SQL
 		/// Returns the first column of the first row as a long, or -1 after an SQLite or
 		/// invalid-operation error. A stored value of -1 cannot be told apart from a failure.
 		/// </summary>
-		public static long execScalar(SQLiteConnection conn, String SQL)
+		public static long execScalar(SQLiteConnection conn, String SQL, params SQLiteParameter[] parameters)
 		{
             SQLiteCommand newCommand = new SQLiteCommand();
             newCommand.Parameters.Clear();
+            newCommand.Parameters.AddRange(parameters);
 			try
 			{
                 newCommand.Connection = conn;
@@ -453,11 +455,12 @@ namespace LorviRex.SQL
 		/// Fills a new DataTable from a query. Returns null only on an SQLite error; a query with
 		/// no matching rows gives a non-null table.
 		/// </summary>
-		public static DataTable getSQL(SQLiteConnection conn, String SQL)
+		public static DataTable getSQL(SQLiteConnection conn, String SQL, params SQLiteParameter[] parameters)
 		{
             SQLiteCommand newCommand = new SQLiteCommand();
             SQLiteDataAdapter da = new SQLiteDataAdapter();
             newCommand.Parameters.Clear();
+            newCommand.Parameters.AddRange(parameters);
 			System.Data.DataTable dt = new System.Data.DataTable();
 			try
 			{

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
-using LorviRex.Utilities;
 using TALVIDEX.Common.FTPClient;
-using TALVIDEX.Common.FTP;
 using FTP_ProgressBar;
 using System.Collections;
 
