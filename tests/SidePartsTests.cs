@@ -6,6 +6,9 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
+// Window, serial and TCP tests share one Mono WinForms driver, ports and pseudo-terminals: run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class SidePartsTests

@@ -95,6 +95,7 @@ namespace LorviRex.Layers
                         break;
                     case "KeyLayer":
                         KeyLayer key = new KeyLayer(di);
+                        key.keyFolder = this;
                         key.LoadFromXML(child);
                         Children.Add(key);
                         break;
@@ -102,6 +103,11 @@ namespace LorviRex.Layers
                         TextLayer txtl = new TextLayer(di);
                         txtl.LoadFromXML(child); 
                         Children.Add(txtl);
+                        break;
+                    case "MeshLayer":
+                        MeshLayer mesh = new MeshLayer(di);
+                        mesh.LoadFromXML(child);
+                        Children.Add(mesh);
                         break;
                     // Nested folders load recursively through this same method.
                     case "Folder" :
