@@ -105,7 +105,7 @@ namespace Tests
                     timer.Tick += (s, e) =>
                     {
                         // The worker asks through a message box; answer No, then close the window.
-                        var others = Application.OpenForms.Cast<Form>().Where(f => f != form).ToList();
+                        var others = Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList();
                         foreach (Form open in others)
                         {
                             caption = open.Text;

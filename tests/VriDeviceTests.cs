@@ -47,6 +47,14 @@ namespace Tests
                     board.SetEndGun1(true);
                     Assert.Equal(new byte[] { 0xAA, 0xAA, 2, 0x50, 14, 1 }, pty.Read(6));
 
+                    // Each garbage collection stops the threads with a signal, the port's reader too
+                    // (its wait ends early): it goes on listening.
+                    for (int i = 0; i < 5; i++)
+                    {
+                        GC.Collect();
+                        Thread.Sleep(20);
+                    }
+
                     // The board's frames come back through the port: an ack for the queue, the version
                     // taken in.
                     pty.Write(new byte[] { 0xAA, 0xAA, 8, 0x35 }.Concat(NodeMac).Concat(new byte[] { 0xAA, 0xAA, 4, 0x37, 1, 2, 0, 7 }).ToArray());
@@ -270,7 +278,12 @@ namespace Tests
                 while (got.Count < count)
                 {
                     PollFd p = new PollFd { fd = master, events = 1 };
-                    Assert.True(poll(ref p, 1, 2000) > 0, "nothing written to the port");
+                    int ready;
+                    // EINTR (4): a garbage collection's signal ended the wait early.
+                    while ((ready = poll(ref p, 1, 2000)) < 0 && Marshal.GetLastWin32Error() == 4)
+                    {
+                    }
+                    Assert.True(ready > 0, "nothing written to the port");
                     long n = (long)read(master, buffer, (IntPtr)(count - got.Count));
                     Assert.True(n > 0);
                     got.AddRange(buffer.Take((int)n));

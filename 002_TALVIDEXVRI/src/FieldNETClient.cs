@@ -106,6 +106,8 @@ namespace TALVIDEX.VRI
             }
 
             this.reportPath = sm.StoragePath + "Reports" + Path.DirectorySeparatorChar;
+            // A new server gets the static data and the definition on the next status update.
+            this.lastStatic = DateTime.MinValue;
 
             lock (this.keptLock)
             {
@@ -233,8 +235,8 @@ namespace TALVIDEX.VRI
                 {
                     // Out-of-band updates show the present state only and are not kept.
                     su.disableArchive = true;
+                    // Not counted as the hourly static update: that one also syncs the definition.
                     this.PostStatus(new List<StatusUpdate> { su });
-                    this.lastStatic = now;
                 }
             }
 

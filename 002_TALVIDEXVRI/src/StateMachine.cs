@@ -1068,7 +1068,7 @@ namespace TALVIDEX.VRI
             Console.WriteLine(gpsData);
             Logger.Add(gpsData, LoggingTraceListener.LogLevel.Info);
 
-            if (node != null)
+            if (node != null && ir.currentPlan != null)
             {
                 double dist = Functions.distance(ir.currentPlan.CentralPoint, p);
                 // A fix is stored only for a known node, within 20000 units of the plan centre,
@@ -1137,7 +1137,7 @@ namespace TALVIDEX.VRI
 
             // The same acceptance rules apply as for the 25-byte reply, except that rejected fixes
             // are not logged.
-            if (node != null && Functions.distance(ir.currentPlan.CentralPoint, p) < 20000 && p.Easting != 0 && p.Northing != 0)
+            if (node != null && ir.currentPlan != null && Functions.distance(ir.currentPlan.CentralPoint, p) < 20000 && p.Easting != 0 && p.Northing != 0)
             {
                 node.AddToGpsPositionArray(p);
 
@@ -1803,6 +1803,18 @@ namespace TALVIDEX.VRI
             child.InnerText = this.rtu_router.ComPort.ToString();
             ourElement.AppendChild(child);
 
+            child = doc.CreateElement("rtuSocketAddress");
+            child.InnerText = this.RtuSocketAddress;
+            ourElement.AppendChild(child);
+
+            child = doc.CreateElement("rtuSocketPort");
+            child.InnerText = this.RtuSocketPort.ToString();
+            ourElement.AppendChild(child);
+
+            child = doc.CreateElement("fieldNETApiAddress");
+            child.InnerText = this.FieldNETApiAddress;
+            ourElement.AppendChild(child);
+
             this.iosettings.AppendData(doc, ourElement);
 
             //add our element to the document
@@ -2047,6 +2059,27 @@ namespace TALVIDEX.VRI
                         bd = int.Parse(item.InnerText);
                     }
 
+                    // These replace the FieldNET servers the definition named (loaded in the constructor).
+                    item = doc.SelectSingleNode("stateData/rtuSocketAddress");
+                    if (item != null)
+                    {
+                        this.RtuSocketAddress = item.InnerText;
+                    }
+
+                    item = doc.SelectSingleNode("stateData/rtuSocketPort");
+                    if (item != null)
+                    {
+                        this.RtuSocketPort = int.Parse(item.InnerText);
+                    }
+
+                    item = doc.SelectSingleNode("stateData/fieldNETApiAddress");
+                    if (item != null && item.InnerText != this.FieldNETApiAddress)
+                    {
+                        this.FieldNETApiAddress = item.InnerText;
+                        this.fieldnetClient.Initialise(this);
+                    }
+
+                    this.rtu_router.SetAddress(this.RtuSocketAddress, this.RtuSocketPort);
                     this.rtu_router.ChangeSerialPort("COM" + bd);
                     this.rtu_router.Start();
 

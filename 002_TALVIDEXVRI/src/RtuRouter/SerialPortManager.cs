@@ -193,6 +193,7 @@ namespace TALVIDEX.VRI.RtuRouter
       private const int O_RDWR = 2;
       private const int O_NOCTTY = 0x100;
       private const short POLLIN = 1;
+      private const int EINTR = 4;
 
       [StructLayout(LayoutKind.Sequential)]
       private struct PollFd
@@ -277,7 +278,10 @@ namespace TALVIDEX.VRI.RtuRouter
         PollFd p = new PollFd();
         p.fd = f;
         p.events = POLLIN;
+        // A signal (Mono stops the threads with one for each garbage collection) ends the wait early.
         int ready = poll(ref p, 1, ReadWait);
+        if (ready < 0 && Marshal.GetLastWin32Error() == EINTR)
+          throw new TimeoutException();
         if (ready < 0)
           throw Error("poll");
         if (ready == 0)
@@ -287,6 +291,8 @@ namespace TALVIDEX.VRI.RtuRouter
 
         byte[] temp = new byte[count];
         long n = (long)read(f, temp, (IntPtr)count);
+        if (n < 0 && Marshal.GetLastWin32Error() == EINTR)
+          throw new TimeoutException();
         if (n < 0)
           throw Error("read");
 

@@ -93,8 +93,13 @@ namespace TALVIDEX.VRI.SocketServe
                     {
                         try
                         {
-                            Console.WriteLine("Aborting " + clientThread.Name);
-                            clientThread.Abort();
+                            // A thread still finishing its reply is let finish: aborted, its
+                            // handler would send its FAIL reply to the new client.
+                            if (!clientThread.Join(1000))
+                            {
+                                Console.WriteLine("Aborting " + clientThread.Name);
+                                clientThread.Abort();
+                            }
                         }
                         catch (Exception)
                         {
