@@ -685,7 +685,7 @@ namespace LorviRex
                     {
                         polyList.Add(irrigatorLayer.ApplicationLayer.GetPolygon(i));
                     }
-                    frmVRIRatesTable rtb = new frmVRIRatesTable(polyList, this.di, irrigatorLayer.ApplicationType == TALVIDEX.VRI.ApplicationType.Fertilizer);
+                    frmVRIRatesTable rtb = new frmVRIRatesTable(polyList, this.di, irrigatorLayer.ApplicationType == TALVIDEX.VRI.ApplicationType.VRI_Percent_Based);
                     if (rtb.ShowDialog() == DialogResult.OK)
                     {
                         foreach (frmVRIRatesTable.EditedValue ev in rtb.editedValues)

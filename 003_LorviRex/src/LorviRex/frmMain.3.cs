@@ -8,18 +8,14 @@ using Aga.Controls.Tree.NodeControls;
 using TALVIDEX.Common;
 using TALVIDEX.Common.GIS.Objects;
 using TALVIDEX.Common.GIS;
-using TALVIDEX.Common.GIS.io.Shapefile;
-using TALVIDEX.Common.GIS.Gridding;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
-using Microsoft.DirectX.Direct3DX;
-using Tiff;
 using BitMiracle.LibTiff.Classic;
 using LorviRex.Layers;
 using LorviRex.Layers.LayerObjects;
 using LorviRex.Tree;
+using Localiser = TALVIDEX.Common.Localiser;
 using System.Drawing.Drawing2D;
-using LorviRex.Reports;
 
 namespace LorviRex
 {

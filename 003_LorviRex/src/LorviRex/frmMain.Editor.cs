@@ -2,10 +2,6 @@ using System;
 using System.Windows.Forms;
 using Microsoft.DirectX;
 using LorviRex.Layers;
-using LorviRex.VRI;
-using LorviRex.Tools;
-using LorviRex.DataStructures;
-using LorviRex.IO;
 using TALVIDEX.Common.GIS.Objects;
 
 namespace LorviRex

@@ -17,13 +17,10 @@ using TALVIDEX.Common.GIS.Objects;
 using GpsToolsNET;
 using TALVIDEX.Units;
 using TALVIDEX.Common.GIS.GeoJSON;
-using TALVIDEX.Common.LAS;
 using LorviRex.Layers;
-using TALVIDEX.Common.Datasets.FMAnalysis;
 
 using System.Xml;
 using System.Xml.XPath;
-using ZigZagEarth;
 using System.Linq;
 using TALVIDEX.VRI;
 using TALVIDEX.VRI.ApplicationPlan;
@@ -590,7 +587,7 @@ namespace LorviRex
                                         // Alpha 0–255 maps to opacity 0–1. For example, suffix
                                         // "80" gives 128 / 255 ≈ 0.50.
                                         pl.FillOpacity = RowAlpha / 255.0;
-                                        lineLayer.SetPolyline(lineLayer.LineCount - 1, pl);
+                                        lineLayer.SetPolyline(lineLayer.PolylineCount - 1, pl);
                                     }
                                 }
                             }
@@ -1909,7 +1906,7 @@ namespace LorviRex
                     Polygon Temp = polyLayer.GetPolygon(polyLayer.PolygonCount - 1);
                     // Fertiliser plans store a percentage and other plans store a depth, and
                     // dValue takes whichever applies.
-                    if (applicationPlan.ApplicationType == ApplicationType.Fertiliser)
+                    if (applicationPlan.ApplicationType == ApplicationType.VRI_Percent_Based)
                     {
                         Temp.dValue = feature.properties.application_percent;
                     }
@@ -1954,7 +1951,7 @@ namespace LorviRex
                     }
                     polyLayer.Add(ppoints.ToArray());
                     Polygon Temp = polyLayer.GetPolygon(polyLayer.PolygonCount - 1);
-                    if (applicationPlan.ApplicationType == ApplicationType.Fertiliser)
+                    if (applicationPlan.ApplicationType == ApplicationType.VRI_Percent_Based)
                     {
                         Temp.dValue = feature.properties.application_percent;
                     }
@@ -2194,6 +2191,11 @@ namespace LorviRex
             }
 
             d3dControl_Paint(this, null);
+        }
+
+        private void mnuFileImportPts_Click(object sender, EventArgs e)
+        {
+            // Filled by issue "Import".
         }
     }
 }

@@ -11,7 +11,6 @@ using Aga.Controls.Tree;
 using Aga.Controls.Tree.NodeControls;
 
 using LorviRex.Layers;
-using LorviRex.Layers.LodBlocks;
 using LorviRex.Layers.LayerObjects;
 
 
@@ -21,8 +20,6 @@ using TALVIDEX.VRI;
 
 using GpsToolsNET;
 using TALVIDEX.Common;
-using TALVIDEX.Common.IO;
-using TALVIDEX.Common.Control;
 using TALVIDEX.Common.GIS;
 using TALVIDEX.Common.GIS.Objects;
 
@@ -32,9 +29,7 @@ using System.Data.SqlClient;
 using System.ComponentModel;
 
 using System.Deployment;
-using System.Deployment.Application;
 
-using TALVIDEX.GPS;
 
 namespace LorviRex
 {
@@ -90,7 +85,7 @@ namespace LorviRex
 		/// </summary>
 		public LorviRex.Layers.Layer currentLayer = null;
 		public Aga.Controls.Tree.TreeNodeAdv currentNode = null;
-		public LorviRex.Layers.Layer.SnapData currentSnap = null;
+		public LorviRex.Layers.Layer.SnapData currentSnap;
 		public bool printLandscape = true;
 
 		/// <summary>
@@ -100,7 +95,11 @@ namespace LorviRex
 		public enum Mode 
 		{
 			DESIGN=0,
-			VIEW=1
+			VIEW=1,
+			Edit=2,
+			VRI=3,
+			Sectional=4,
+			Print=5
 		}
 		public Mode mode = Mode.DESIGN;
 
@@ -117,7 +116,17 @@ namespace LorviRex
 			INSERT,
 			DELETE,
 			MEASURE,
-			SHIFT
+			SHIFT,
+			View,
+			Add,
+			Insert,
+			Move,
+			Delete,
+			Select,
+			Measure,
+			SendLayer,
+			Upload,
+			SetPaddockRate
 		}
 		/// <summary>
 		/// The form opens with the select tool active.

@@ -142,15 +142,6 @@ namespace LorviRex.Layers
             get { return lines.Count; }
         }
 
-        /// <summary>
-        /// PolylineCount under the name two callers use.
-        /// </summary>
-        [Browsable(false)]
-        public int LineCount
-        {
-            get { return PolylineCount; }
-        }
-
         [GlobalCategory("GCA_Stats"), GlobalProperty("PolylineLayer_GPA_PointCount"), GlobalDescription("PolylineLayer_GDA_TotalNumberOfPointsUsed")]
         public int PointCount
         {

@@ -153,7 +153,7 @@ namespace LorviRex.Layers
 					{
 						// Each polyline is sent as its own tracklog, all under the layer name.
 						// Polygons below use each polygon's name instead.
-						for (int i = 0; i < pllLy.LineCount; i++)
+						for (int i = 0; i < pllLy.PolylineCount; i++)
 						{
 							TrackpointCollection tracks = new TrackpointCollection();
 

@@ -1,0 +1,85 @@
+// Replacement of the MapTools library's ShapeLib class (see README, stubs/): the shapelib C
+// functions that read a shapefile, called through P/Invoke (Debian's libshp under Mono, see
+// MapTools.dll.config); written from this project's callers.
+using System;
+using System.Runtime.InteropServices;
+
+namespace MapTools
+{
+    public class ShapeLib
+    {
+        private const string Library = "shapelib.dll";
+
+        /// <summary>
+        /// Shape types, with the shapefile's type codes.
+        /// </summary>
+        public enum ShapeType
+        {
+            Null = 0,
+            Point = 1,
+            Arc = 3,
+            Polygon = 5,
+            MultiPoint = 8,
+            PointZ = 11,
+            ArcZ = 13,
+            PolygonZ = 15,
+            MultiPointZ = 18,
+            PointM = 21,
+            ArcM = 23,
+            PolygonM = 25,
+            MultiPointM = 28,
+            MultiPatch = 31
+        }
+
+        /// <summary>
+        /// One shape as shapelib's SHPReadObject returns it (read with Marshal.PtrToStructure):
+        /// nParts parts starting at the vertex indices in paPartStart, and nVertices vertices in
+        /// the arrays padfX, padfY, padfZ and padfM.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public class SHPObject
+        {
+            public ShapeType shpType;
+            public int nShapeId;
+            public int nParts;
+            public IntPtr paPartStart;
+            public IntPtr paPartType;
+            public int nVertices;
+            public IntPtr padfX;
+            public IntPtr padfY;
+            public IntPtr padfZ;
+            public IntPtr padfM;
+            public double dfXMin;
+            public double dfYMin;
+            public double dfZMin;
+            public double dfMMin;
+            public double dfXMax;
+            public double dfYMax;
+            public double dfZMax;
+            public double dfMMax;
+            public int bMeasureIsUsed;
+            public int bFastModeReadObject;
+        }
+
+        /// <summary>
+        /// Opens the .shp (with its .shx) for access "rb" or "rb+"; IntPtr.Zero when it cannot.
+        /// </summary>
+        [DllImport(Library, CharSet = CharSet.Ansi)]
+        public static extern IntPtr SHPOpen(string szShapeFile, string szAccess);
+
+        /// <summary>
+        /// The number of shapes, their type and the file's bounds (x, y, z, m).
+        /// </summary>
+        [DllImport(Library)]
+        public static extern void SHPGetInfo(IntPtr hSHP, ref int pnEntities, ref ShapeType pshpType, double[] adfMinBound, double[] adfMaxBound);
+
+        /// <summary>
+        /// The shape at iShape as a pointer to an SHPObject.
+        /// </summary>
+        [DllImport(Library)]
+        public static extern IntPtr SHPReadObject(IntPtr hSHP, int iShape);
+
+        [DllImport(Library)]
+        public static extern void SHPClose(IntPtr hSHP);
+    }
+}

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SQLite;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Aga.Controls.Tree;
+using Aga.Controls.Tree.NodeControls;
+using LorviRex;
+using LorviRex.Layers;
+using LorviRex.SQL;
+using LorviRex.Tree;
+using Xunit;
+
+namespace Tests
+{
+    public class MainFormTests
+    {
+        private static T Field<T>(frmMain form, string name)
+        {
+            return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        private static void Click(frmMain form, string menuItem)
+        {
+            Field<ToolStripMenuItem>(form, menuItem).PerformClick();
+        }
+
+        // Runs the main window on an STA thread with its message loop and calls job once it
+        // shows; a dialog that comes up meanwhile is handled by answer (true once it is done
+        // with it). The window is closed after the job.
+        private static void RunMainForm(Action<frmMain> job, Func<Form, bool> answer = null)
+        {
+            Exception error = null;
+            var ui = new Thread(() =>
+            {
+                try
+                {
+                    var form = new frmMain();
+                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                    timer.Tick += (s, e) =>
+                    {
+                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
+                        {
+                            if (answer == null || !answer(open))
+                            {
+                                open.DialogResult = DialogResult.Cancel;
+                                open.Close();
+                            }
+                        }
+                    };
+                    form.Shown += (s, e) =>
+                    {
+                        timer.Start();
+                        try
+                        {
+                            job(form);
+                        }
+                        catch (Exception ex) { error = ex; }
+                        Field<DeviceInfo>(form, "di").modified = false;
+                        form.Close();
+                    };
+                    Application.Run(form);
+                    timer.Stop();
+                }
+                catch (Exception ex) { error = error ?? ex; }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ui.Join(60000), "the window did not close");
+            Assert.Null(error);
+        }
+
+        // A file dialog (the seam is its FileName, set before the menu item is clicked) is
+        // answered with its own OK button, as a user confirming the name.
+        private static bool AcceptFileDialog(Form dialog)
+        {
+            if (dialog.AcceptButton == null)
+                return false;
+            dialog.AcceptButton.PerformClick();
+            return true;
+        }
+
+        // The tree as text: one line per layer, indented by depth, with type, name and visibility.
+        private static List<string> Describe(frmMain form)
+        {
+            var lines = new List<string>();
+            Action<Node, int> walk = null;
+            walk = (parent, depth) =>
+            {
+                foreach (LayerTreeNode nd in parent.Nodes)
+                {
+                    lines.Add(new string(' ', depth) + nd.Layer.LayerType + " " + nd.Layer.Name + " " + nd.Layer.Visible);
+                    walk(nd, depth + 1);
+                }
+            };
+            walk(Field<TreeModel>(form, "layerModel").Root, 0);
+            return lines;
+        }
+
+        private static string TempProject()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "mainform-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, "farm.wml");
+        }
+
+        [Fact]
+        public void ProjectWithFarmAndPolygonLayerSavedAndOpenedHasTheSameTree()
+        {
+            string file = TempProject();
+            List<string> saved = null, opened = null;
+            string title = null;
+            RunMainForm(form =>
+            {
+                Click(form, "mnuFileNewProject");
+                Click(form, "menuNewPolygonLayer");
+                Click(form, "menuNewFarm");
+                Click(form, "menuNewPointLayer");
+                saved = Describe(form);
+
+                Field<SaveFileDialog>(form, "saveDlg").FileName = file;
+                Click(form, "mnuFileSaveAs");
+                Click(form, "mnuFileNewProject");
+                Assert.Single(Describe(form));
+
+                Field<OpenFileDialog>(form, "openDlg").FileName = file;
+                Click(form, "mnuFileOpenFarm");
+                opened = Describe(form);
+                title = form.Text;
+            }, AcceptFileDialog);
+
+            Assert.Equal(new[] { "FarmLayer Farm True", " PolygonLayer Polygon True", "FarmLayer Farm True", " PointLayer Point True" }, saved);
+            Assert.Equal(saved, opened);
+            Assert.Equal("FieldMAP - farm.wml", title);
+            Assert.Single(ZipXML.GetArchiveEntries(frmMain.BackupFileName(file)));
+            Directory.Delete(Path.GetDirectoryName(file), true);
+        }
+
+        [Fact]
+        public void TreeCheckBoxHidesTheLayerAndTheWorkingDatabaseKeepsIt()
+        {
+            Layer polygons = null;
+            string stored = null;
+            RunMainForm(form =>
+            {
+                Click(form, "mnuFileNewProject");
+                Click(form, "menuNewPolygonLayer");
+                var tree = Field<TreeViewAdv>(form, "layers");
+                polygons = ((LayerTreeNode)tree.SelectedNode.Tag).Layer;
+                Assert.True(polygons.Visible);
+
+                // The row's check box, found through the tree as the mouse would find it.
+                Point at = Point.Empty;
+                for (int y = 0; y < tree.Height && at == Point.Empty; y++)
+                    for (int x = 0; x < tree.Width && at == Point.Empty; x++)
+                        if (tree.GetNodeAt(new Point(x, y)) == tree.SelectedNode && tree.GetControlAt(tree.SelectedNode, x) is NodeCheckBox)
+                            at = new Point(x + 2, y + 2);
+                var click = new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { click });
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { click });
+
+                DataTable row = mapSQL.getSQL(Field<DeviceInfo>(form, "di").workingConnection, "SELECT visible FROM layers WHERE ID=@id;", new SQLiteParameter("@id", (long)polygons.ID));
+                stored = (string)row.Rows[0]["visible"];
+            });
+
+            Assert.False(polygons.Visible);
+            Assert.Equal("False", stored);
+        }
+
+        [Fact]
+        public void OpenFromBackupGivesTheChosenEarlierVersion()
+        {
+            string file = TempProject();
+            List<string> first = null, restored = null;
+            RunMainForm(form =>
+            {
+                Click(form, "mnuFileNewProject");
+                Click(form, "menuNewPolygonLayer");
+                first = Describe(form);
+                Field<SaveFileDialog>(form, "saveDlg").FileName = file;
+                Click(form, "mnuFileSaveAs");
+                Thread.Sleep(1100);
+                Click(form, "menuNewPointLayer");
+                Click(form, "mnuFileSaveFarm");
+
+                Field<OpenFileDialog>(form, "openDlg").FileName = frmMain.BackupFileName(file);
+                Click(form, "mnuFileOpenBackupFile");
+                restored = Describe(form);
+            }, dialog =>
+            {
+                // The list of kept versions, newest first: the older one is chosen.
+                ListBox versions = dialog.Controls.OfType<ListBox>().FirstOrDefault();
+                if (versions != null)
+                    versions.SelectedIndex = 1;
+                return AcceptFileDialog(dialog);
+            });
+
+            Assert.Equal(2, first.Count);
+            Assert.Equal(first, restored);
+            Directory.Delete(Path.GetDirectoryName(file), true);
+        }
+    }
+}
