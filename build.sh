@@ -2,7 +2,7 @@
 # Installs what is missing from Debian, builds every project and runs the tests (under Xvfb when there is no display).
 set -euo pipefail
 cd "$(dirname "$0")"
-packages="mono-devel libmono-system-windows-forms4.0-cil libgdiplus xvfb xauth libmono-sqlite4.0-cil python3-pyftpdlib libshp2"
+packages="mono-devel libmono-system-windows-forms4.0-cil libgdiplus xvfb xauth libmono-sqlite4.0-cil python3-pyftpdlib libshp2 cups-daemon"
 missing=""
 for p in $packages; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
 if [ -n "$missing" ]; then

@@ -14,6 +14,8 @@ namespace TALVIDEX.VRI
     /// </summary>
     public class FieldNETVRIUpload
     {
+        public static string BaseUrl = "https://app.planservice.example";
+
         /// <summary>
         /// Post a JSON encoded string to the Sectional Polygons endpoint. Opens sent plan in browser.
         /// </summary>
@@ -70,7 +72,7 @@ namespace TALVIDEX.VRI
             try
             {
                 var client = new RestClient();
-                client.BaseUrl = new Uri("https://app.planservice.example");
+                client.BaseUrl = new Uri(BaseUrl);
                 client.Timeout = 3 * 60 * 1000; // 3 mins
                 client.UserAgent = "FieldMAP/" + Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
@@ -95,7 +97,7 @@ namespace TALVIDEX.VRI
                                 {
                                     response.Data.url = "/" + response.Data.url;
                                 }
-                                response.Data.url = "https://app.planservice.example" + response.Data.url;
+                                response.Data.url = BaseUrl + response.Data.url;
                             }
                             System.Diagnostics.Process.Start(response.Data.url);
                         }

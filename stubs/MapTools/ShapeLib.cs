@@ -1,6 +1,6 @@
 // Replacement of the MapTools library's ShapeLib class (see README, stubs/): the shapelib C
-// functions that read a shapefile, called through P/Invoke (Debian's libshp under Mono, see
-// MapTools.dll.config); written from this project's callers.
+// functions that read and write a shapefile (and write its .dbf), called through P/Invoke
+// (Debian's libshp under Mono, see MapTools.dll.config); written from this project's callers.
 using System;
 using System.Runtime.InteropServices;
 
@@ -81,5 +81,65 @@ namespace MapTools
 
         [DllImport(Library)]
         public static extern void SHPClose(IntPtr hSHP);
+
+        /// <summary>
+        /// Field types of a .dbf column, as shapelib numbers them (FTDouble is a numeric 'N' column).
+        /// </summary>
+        public enum DBFFieldType
+        {
+            FTString = 0,
+            FTInteger = 1,
+            FTDouble = 2,
+            FTLogical = 3
+        }
+
+        /// <summary>
+        /// Creates an empty .shp and .shx of the given shape type; IntPtr.Zero when it cannot.
+        /// </summary>
+        [DllImport(Library, CharSet = CharSet.Ansi)]
+        public static extern IntPtr SHPCreate(string szShapeFile, ShapeType shpType);
+
+        /// <summary>
+        /// A one-part shape of nVertices vertices (padfZ may be null), for SHPWriteObject; freed
+        /// with SHPDestroyObject.
+        /// </summary>
+        [DllImport(Library)]
+        public static extern IntPtr SHPCreateSimpleObject(ShapeType shpType, int nVertices, double[] padfX, double[] padfY, double[] padfZ);
+
+        /// <summary>
+        /// Writes the shape at iShape (-1 appends); returns the shape's number.
+        /// </summary>
+        [DllImport(Library)]
+        public static extern int SHPWriteObject(IntPtr hSHP, int iShape, IntPtr psObject);
+
+        /// <summary>
+        /// Turns the rings of a polygon the shapefile's way (outer rings clockwise).
+        /// </summary>
+        [DllImport(Library)]
+        public static extern int SHPRewindObject(IntPtr hSHP, IntPtr psObject);
+
+        [DllImport(Library)]
+        public static extern void SHPDestroyObject(IntPtr psObject);
+
+        /// <summary>
+        /// Creates an empty .dbf; IntPtr.Zero when it cannot.
+        /// </summary>
+        [DllImport(Library, CharSet = CharSet.Ansi)]
+        public static extern IntPtr DBFCreate(string szDBFFile);
+
+        /// <summary>
+        /// Adds a column before the first record is written; returns its index, -1 on failure.
+        /// </summary>
+        [DllImport(Library, CharSet = CharSet.Ansi)]
+        public static extern int DBFAddField(IntPtr hDBF, string szFieldName, DBFFieldType eType, int nWidth, int nDecimals);
+
+        [DllImport(Library, CharSet = CharSet.Ansi)]
+        public static extern int DBFWriteStringAttribute(IntPtr hDBF, int iShape, int iField, string szFieldValue);
+
+        [DllImport(Library)]
+        public static extern int DBFWriteDoubleAttribute(IntPtr hDBF, int iShape, int iField, double dFieldValue);
+
+        [DllImport(Library)]
+        public static extern void DBFClose(IntPtr hDBF);
     }
 }

@@ -319,6 +319,10 @@ namespace LorviRex
 
       private void mnuLayerSimulateZGuidanceToolStripMenuItem_Click(object sender, EventArgs e)
       {
+          if (!SetupCornerGuidance())
+              return;
+          simulateZcorner(cornerPivot, cornerSpanLength, cornerOverhangLength, frmCornerGuideSetup.directionLagging, insideBufferAngle, outsideBufferAngle);
+          d3dControl_Paint(this, null);
       }
 
 

@@ -30,6 +30,7 @@ namespace LorviRex
       {
         case Mode.Edit:
         case Mode.VRI:
+        case Mode.Sectional:
           {
             switch (tempTool)
             {
@@ -68,6 +69,7 @@ namespace LorviRex
                     else
                       propertyGrid1.SelectedObject = currentLayer;
                   }
+                  LayerEdited(currentLayer);
                 }
                 // The drag state is reset even when no move happened, so the next press starts
                 // fresh.

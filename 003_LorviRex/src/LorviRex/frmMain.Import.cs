@@ -1647,9 +1647,8 @@ namespace LorviRex
                 pointLayer.UpdateBuffers();
                 pointLayer.Name = fileName2.Name + " Points";
                 SaveToWorking(pointLayer, topNode.Layer.ID, topNode.Nodes.Count);
-                // The layer goes straight into Nodes rather than through AddChild, and resultNode
-                // is not set.
-                topNode.Nodes.Add(new Tree.LayerTreeNode(pointLayer));
+                // resultNode is not set.
+                topNode.AddChild(new Tree.LayerTreeNode(pointLayer));
                 pointLayer = null;
             }
             else if (FileName.EndsWith(".tsc"))
@@ -2193,9 +2192,22 @@ namespace LorviRex
             d3dControl_Paint(this, null);
         }
 
+        /// <summary>
+        /// Imports the chosen files, each by ImportFile, into the selected folder (or the folder of
+        /// the selected layer, else the top farm).
+        /// </summary>
         private void mnuFileImportPts_Click(object sender, EventArgs e)
         {
-            // Filled by issue "Import".
+            Tree.LayerTreeNode parent = GetFolderNode();
+            if (parent == null)
+                return;
+            openDlg.Multiselect = true;
+            openDlg.Filter = Localisation.frmMain_Import + " (*.shp, *.csv, *.log, *.tfw, *.jgw, *.jpw, *.tif, *.gpx, *.dgp, *.tsc, *.kml, *.geojson, *.vri, *.vrl)"
+                + "|*.shp;*.csv;*.log;*.tfw;*.jgw;*.jpw;*.tif;*.gpx;*.dgp;*.tsc;*.kml;*.geojson;*.vri;*.vrl";
+            if (openDlg.ShowDialog() != DialogResult.OK)
+                return;
+            foreach (string fileName in openDlg.FileNames)
+                ImportFile(parent, fileName);
         }
     }
 }

@@ -55,10 +55,14 @@ namespace LorviRex
             }
 
             frmOptions.setUserUnitsFromSettings(di.units);
+            TALVIDEX.VRI.FieldNETVRIUpload.BaseUrl = Properties.Settings.Default.PlanServiceURL;
 
             workingFile = Path.Combine(Path.GetTempPath(), "LorviRex-" + Guid.NewGuid().ToString("N") + ".db");
             OpenWorkingDatabase();
 
+            // Under Mono an AutoSize form keeps its docked panels at their first size, so a
+            // maximised window would not show the VRI strip: the window lays out by docking.
+            AutoSize = false;
             LayoutToolStrips();
             ChangeMode(Mode.Edit);
             ChangeTool(Tool.View);
@@ -301,6 +305,7 @@ namespace LorviRex
         /// </summary>
         private void SaveLayerRowToWorking(LayerTreeNode nd)
         {
+            nd = RealNode(nd);
             if (di.workingConnection != null && nd.Layer != null)
                 nd.Layer.SaveSQL(ParentID(nd), true, nd.Index);
             di.modified = true;
@@ -596,8 +601,8 @@ namespace LorviRex
         /// </summary>
         private LayerTreeNode GetFolderNode()
         {
-            LayerTreeNode nd = currentNode == null ? null : currentNode.Tag as LayerTreeNode;
-            while (nd != null && !(nd.Layer is FolderLayer))
+            LayerTreeNode nd = RealNode(currentNode == null ? null : currentNode.Tag as LayerTreeNode);
+            while (nd != null && (!(nd.Layer is FolderLayer) || nd.Layer is IrrigatorLayer))
                 nd = nd.Parent as LayerTreeNode;
             return nd ?? getTopNode();
         }
@@ -732,7 +737,7 @@ namespace LorviRex
         private void layers_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             TreeNodeAdv tn = layers.GetNodeAt(e.Location);
-            LayerTreeNode nd = tn == null ? null : tn.Tag as LayerTreeNode;
+            LayerTreeNode nd = RealNode(tn == null ? null : tn.Tag as LayerTreeNode);
             if (nd == null)
                 return;
             // The irrigator dialog is the one layer editor there is.
@@ -783,7 +788,7 @@ namespace LorviRex
 
         private void layerDelete_Click(object sender, EventArgs e)
         {
-            LayerTreeNode nd = currentNode == null ? null : currentNode.Tag as LayerTreeNode;
+            LayerTreeNode nd = RealNode(currentNode == null ? null : currentNode.Tag as LayerTreeNode);
             if (nd == null)
                 return;
             if (MessageBox.Show(Localisation.frmMain_DeleteLayer + " " + nd.Text + "?", Localisation.frmMain_RemoveLayer, MessageBoxButtons.YesNo) != DialogResult.Yes)
@@ -827,6 +832,9 @@ namespace LorviRex
 
         private void layers_ItemDrag(object sender, ItemDragEventArgs e)
         {
+            // The VRI tree only shows the irrigation layers: they are moved in the project's.
+            if (mode == Mode.VRI)
+                return;
             layers.DoDragDrop(e.Item, DragDropEffects.Move);
         }
 
@@ -971,6 +979,7 @@ namespace LorviRex
             tsSectionalMode.Checked = m == Mode.Sectional;
             tsPrintMode.Checked = m == Mode.Print;
             toolstripVRI.Visible = vriMode || sectionalMode;
+            ShowModeTree();
             LayoutToolStrips();
 
             if (m == Mode.Print && printDocument.PrinterSettings.IsValid)
@@ -1108,6 +1117,8 @@ namespace LorviRex
             tsVRIMode.Enabled = layerModel.Nodes.Count > 0 && vriCount > 0;
             if (leaveIfNone && vriCount == 0 && mode == Mode.VRI)
                 ChangeMode(Mode.Edit);
+            else if (mode == Mode.VRI)
+                ShowModeTree();
         }
 
         private static int CountIrrigatorLayers(Node parent)

@@ -126,7 +126,8 @@ namespace LorviRex
 			Measure,
 			SendLayer,
 			Upload,
-			SetPaddockRate
+			SetPaddockRate,
+			SetLateralBase
 		}
 		/// <summary>
 		/// The form opens with the select tool active.

@@ -45,7 +45,7 @@ namespace LorviRex.Layers
             get { return pivots.Count; }
         }
 
-        private Pivot GetPivot(int index)
+        public Pivot GetPivot(int index)
         {
             return index < 0 || index >= pivots.Count ? null : pivots[index];
         }

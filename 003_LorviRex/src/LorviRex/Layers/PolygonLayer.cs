@@ -281,6 +281,14 @@ namespace LorviRex.Layers
         }
 
         /// <summary>
+        /// Fill colour of polygon index (used when displayType is Individual).
+        /// </summary>
+        public Color GetColour(int index)
+        {
+            return colours[index];
+        }
+
+        /// <summary>
         /// Plan area of polygon index, in square metres.
         /// </summary>
         public double GetArea(int index)

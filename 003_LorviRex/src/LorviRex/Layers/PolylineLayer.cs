@@ -181,6 +181,11 @@ namespace LorviRex.Layers
             return lines[index];
         }
 
+        public string GetName(int index)
+        {
+            return names[index];
+        }
+
         /// <summary>
         /// Puts pl in place of line index (its name stays), e.g. after changing its colour.
         /// </summary>
