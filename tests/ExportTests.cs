@@ -14,6 +14,7 @@ using LorviRex.Tree;
 using TALVIDEX.Common.GIS;
 using Xunit;
 using GisPoint = TALVIDEX.Common.GIS.Objects.Point;
+using static Tests.MainFormHarness;
 
 namespace Tests
 {
@@ -23,64 +24,21 @@ namespace Tests
     /// </summary>
     public class ExportTests
     {
-        private static T Field<T>(frmMain form, string name)
-        {
-            return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
-        private static void Click(frmMain form, string menuItem)
-        {
-            Field<ToolStripMenuItem>(form, menuItem).PerformClick();
-        }
-
-        // As MainFormTests: the window on an STA thread; every modal dialog meanwhile (the file
-        // dialogs, the shapefile import options) is answered with its OK button. The job gets a
-        // folder for its files, removed afterwards.
+        // As MainFormTests: every modal dialog meanwhile (the file dialogs, the shapefile import
+        // options) is answered with its OK button. The job gets a folder for its files, removed
+        // afterwards.
         private static void RunMainForm(Action<frmMain, string> job)
         {
             string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            Exception error = null;
-            var ui = new Thread(() =>
+            try
             {
-                try
-                {
-                    var form = new frmMain();
-                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
-                        {
-                            if (open.AcceptButton != null)
-                                open.AcceptButton.PerformClick();
-                            else
-                            {
-                                open.DialogResult = DialogResult.Cancel;
-                                open.Close();
-                            }
-                        }
-                    };
-                    form.Shown += (s, e) =>
-                    {
-                        timer.Start();
-                        try
-                        {
-                            job(form, folder);
-                        }
-                        catch (Exception ex) { error = ex; }
-                        Field<DeviceInfo>(form, "di").modified = false;
-                        form.Close();
-                    };
-                    Application.Run(form);
-                    timer.Stop();
-                }
-                catch (Exception ex) { error = error ?? ex; }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(120000), "the window did not close");
-            Directory.Delete(folder, true);
-            Assert.Null(error);
+                MainFormHarness.RunMainForm(form => job(form, folder), AcceptFileDialog, 120000);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         private static LayerTreeNode Farm(frmMain form)

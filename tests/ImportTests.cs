@@ -18,6 +18,7 @@ using TALVIDEX.Common;
 using TALVIDEX.Common.GIS;
 using Xunit;
 using GisPoint = TALVIDEX.Common.GIS.Objects.Point;
+using static Tests.MainFormHarness;
 
 namespace Tests
 {
@@ -25,55 +26,14 @@ namespace Tests
     {
         private const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
 
-        private static T Field<T>(frmMain form, string name)
-        {
-            return (T)typeof(frmMain).GetField(name, Hidden).GetValue(form);
-        }
-
-        // Runs the main window with a new project on an STA thread and calls job once it shows;
-        // a modal dialog that comes up meanwhile is handled by answer (true once it is done with
-        // it), else cancelled.
+        // Runs the main window with a new project (see MainFormHarness.RunUi).
         private static void Run(Action<frmMain> job, Func<Form, bool> answer = null)
         {
-            Exception error = null;
-            var ui = new Thread(() =>
+            RunMainForm(form =>
             {
-                try
-                {
-                    var form = new frmMain();
-                    var timer = new System.Windows.Forms.Timer { Interval = 100 };
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
-                        {
-                            if (answer == null || !answer(open))
-                            {
-                                open.DialogResult = DialogResult.Cancel;
-                                open.Close();
-                            }
-                        }
-                    };
-                    form.Shown += (s, e) =>
-                    {
-                        timer.Start();
-                        try
-                        {
-                            Field<ToolStripMenuItem>(form, "mnuFileNewProject").PerformClick();
-                            job(form);
-                        }
-                        catch (Exception ex) { error = ex; }
-                        Field<DeviceInfo>(form, "di").modified = false;
-                        form.Close();
-                    };
-                    Application.Run(form);
-                    timer.Stop();
-                }
-                catch (Exception ex) { error = error ?? ex; }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(60000), "the window did not close");
-            Assert.Null(error);
+                Click(form, "mnuFileNewProject");
+                job(form);
+            }, answer);
         }
 
         // The dialogs ImportFile opens are confirmed with their own OK button.

@@ -13,65 +13,12 @@ using LorviRex.SQL;
 using LorviRex.Tree;
 using Xunit;
 using Point = TALVIDEX.Common.GIS.Objects.Point;
+using static Tests.MainFormHarness;
 
 namespace Tests
 {
     public class LayerOpsTests
     {
-        private static T Field<T>(frmMain form, string name)
-        {
-            return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
-        private static void Click(frmMain form, string menuItem)
-        {
-            Field<ToolStripMenuItem>(form, menuItem).PerformClick();
-        }
-
-        // Runs the main window with its message loop and calls job once it shows; a modal dialog
-        // that comes up meanwhile goes to answer (true once done with it), else it is cancelled.
-        private static void RunMainForm(Action<frmMain> job, Func<Form, bool> answer = null)
-        {
-            Exception error = null;
-            var ui = new Thread(() =>
-            {
-                try
-                {
-                    var form = new frmMain();
-                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
-                        {
-                            if (answer == null || !answer(open))
-                            {
-                                open.DialogResult = DialogResult.Cancel;
-                                open.Close();
-                            }
-                        }
-                    };
-                    form.Shown += (s, e) =>
-                    {
-                        timer.Start();
-                        try
-                        {
-                            job(form);
-                        }
-                        catch (Exception ex) { error = ex; }
-                        Field<DeviceInfo>(form, "di").modified = false;
-                        form.Close();
-                    };
-                    Application.Run(form);
-                    timer.Stop();
-                }
-                catch (Exception ex) { error = error ?? ex; }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(60000), "the window did not close");
-            Assert.Null(error);
-        }
-
         private static Layer Selected(frmMain form)
         {
             return ((LayerTreeNode)Field<TreeViewAdv>(form, "layers").SelectedNode.Tag).Layer;

@@ -15,76 +15,12 @@ using LorviRex.Layers;
 using LorviRex.SQL;
 using LorviRex.Tree;
 using Xunit;
+using static Tests.MainFormHarness;
 
 namespace Tests
 {
     public class MainFormTests
     {
-        private static T Field<T>(frmMain form, string name)
-        {
-            return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
-        private static void Click(frmMain form, string menuItem)
-        {
-            Field<ToolStripMenuItem>(form, menuItem).PerformClick();
-        }
-
-        // Runs the main window on an STA thread with its message loop and calls job once it
-        // shows; a dialog that comes up meanwhile is handled by answer (true once it is done
-        // with it). The window is closed after the job.
-        private static void RunMainForm(Action<frmMain> job, Func<Form, bool> answer = null)
-        {
-            Exception error = null;
-            var ui = new Thread(() =>
-            {
-                try
-                {
-                    var form = new frmMain();
-                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
-                        {
-                            if (answer == null || !answer(open))
-                            {
-                                open.DialogResult = DialogResult.Cancel;
-                                open.Close();
-                            }
-                        }
-                    };
-                    form.Shown += (s, e) =>
-                    {
-                        timer.Start();
-                        try
-                        {
-                            job(form);
-                        }
-                        catch (Exception ex) { error = ex; }
-                        Field<DeviceInfo>(form, "di").modified = false;
-                        form.Close();
-                    };
-                    Application.Run(form);
-                    timer.Stop();
-                }
-                catch (Exception ex) { error = error ?? ex; }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(60000), "the window did not close");
-            Assert.Null(error);
-        }
-
-        // A file dialog (the seam is its FileName, set before the menu item is clicked) is
-        // answered with its own OK button, as a user confirming the name.
-        private static bool AcceptFileDialog(Form dialog)
-        {
-            if (dialog.AcceptButton == null)
-                return false;
-            dialog.AcceptButton.PerformClick();
-            return true;
-        }
-
         // The tree as text: one line per layer, indented by depth, with type, name and visibility.
         private static List<string> Describe(frmMain form)
         {

@@ -14,6 +14,7 @@ using Aga.Controls.Tree;
 using TALVIDEX.Common.GIS;
 using Xunit;
 using MapPoint = TALVIDEX.Common.GIS.Objects.Point;
+using static Tests.MainFormHarness;
 
 namespace Tests
 {
@@ -24,70 +25,31 @@ namespace Tests
     {
         private const double CX = 500000, CY = 200000;
 
-        private static T Field<T>(frmMain form, string name)
-        {
-            return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(form);
-        }
-
-        private static void Click(frmMain form, string item)
-        {
-            object o = Field<object>(form, item);
-            if (o is ToolStripItem)
-                ((ToolStripItem)o).PerformClick();
-            else
-                ((Button)o).PerformClick();
-        }
-
-        // Runs the window on an STA thread; modal dialogs get the answers in turn (a text for a
-        // one-value dialog, an action for any other), else are cancelled.
+        // Runs the window with a new project and the view SetView makes; modal dialogs get the
+        // answers in turn (a text for a one-value dialog, an action for any other), else are
+        // cancelled.
         private static void RunMainForm(Action<frmMain> job, params object[] answers)
         {
             var pending = new Queue<object>(answers);
-            Exception error = null;
-            var ui = new Thread(() =>
+            MainFormHarness.RunMainForm(form =>
             {
-                try
+                Click(form, "mnuFileNewProject");
+                SetView(form);
+                job(form);
+            }, open =>
+            {
+                object answer = pending.Count > 0 ? pending.Dequeue() : null;
+                if (answer is string && open is frm1ValueCancel)
                 {
-                    var form = new frmMain();
-                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
-                        {
-                            object answer = pending.Count > 0 ? pending.Dequeue() : null;
-                            if (answer is string && open is frm1ValueCancel)
-                            {
-                                open.Controls.OfType<TextBox>().First().Text = (string)answer;
-                                open.DialogResult = DialogResult.OK;
-                            }
-                            else if (answer is Action<Form>)
-                                ((Action<Form>)answer)(open);
-                            else
-                                open.DialogResult = DialogResult.Cancel;
-                        }
-                    };
-                    form.Shown += (s, e) =>
-                    {
-                        timer.Start();
-                        try
-                        {
-                            Click(form, "mnuFileNewProject");
-                            SetView(form);
-                            job(form);
-                        }
-                        catch (Exception ex) { error = ex; }
-                        Field<DeviceInfo>(form, "di").modified = false;
-                        form.Close();
-                    };
-                    Application.Run(form);
-                    timer.Stop();
+                    open.Controls.OfType<TextBox>().First().Text = (string)answer;
+                    open.DialogResult = DialogResult.OK;
                 }
-                catch (Exception ex) { error = error ?? ex; }
+                else if (answer is Action<Form>)
+                    ((Action<Form>)answer)(open);
+                else
+                    open.DialogResult = DialogResult.Cancel;
+                return true;
             });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(60000), "the window did not close");
-            Assert.Null(error);
         }
 
         // One metre a pixel, looking straight down on (CX, CY) at the panel's centre.

@@ -17,65 +17,12 @@ using TALVIDEX.Units;
 using Waymex.Gps;
 using Xunit;
 using Point = TALVIDEX.Common.GIS.Objects.Point;
+using static Tests.MainFormHarness;
 
 namespace Tests
 {
     public class ToolsTests
     {
-        private static T Field<T>(frmMain form, string name)
-        {
-            return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
-        private static void Click(frmMain form, string menuItem)
-        {
-            Field<ToolStripMenuItem>(form, menuItem).PerformClick();
-        }
-
-        // Runs the main window on an STA thread and calls job once it shows; a modal dialog that
-        // comes up meanwhile is handed to answer (true once it is done with it), else cancelled.
-        private static void RunMainForm(Action<frmMain> job, Func<Form, bool> answer)
-        {
-            Exception error = null;
-            var ui = new Thread(() =>
-            {
-                try
-                {
-                    var form = new frmMain();
-                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
-                        {
-                            if (!answer(open))
-                            {
-                                open.DialogResult = DialogResult.Cancel;
-                                open.Close();
-                            }
-                        }
-                    };
-                    form.Shown += (s, e) =>
-                    {
-                        timer.Start();
-                        try
-                        {
-                            job(form);
-                        }
-                        catch (Exception ex) { error = ex; }
-                        Field<DeviceInfo>(form, "di").modified = false;
-                        form.Close();
-                    };
-                    Application.Run(form);
-                    timer.Stop();
-                }
-                catch (Exception ex) { error = error ?? ex; }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(60000), "the window did not close");
-            Assert.Null(error);
-        }
-
         private static T Find<T>(Form dialog, string name) where T : Control
         {
             return (T)dialog.Controls.Find(name, true).Single();

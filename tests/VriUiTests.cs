@@ -21,70 +21,15 @@ using TALVIDEX.VRI.ApplicationPlan;
 using Xunit;
 using GisPoint = TALVIDEX.Common.GIS.Objects.Point;
 using Node = TALVIDEX.VRI.Node;
+using static Tests.MainFormHarness;
 
 namespace Tests
 {
     public class VriUiTests
     {
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         private static Delegate Method(object owner, string name, Type delegateType)
         {
             return Delegate.CreateDelegate(delegateType, owner, name);
-        }
-
-        // Runs main on an STA thread with its message loop and calls job once it shows; a modal
-        // dialog that comes up meanwhile is handled by answer (true once done with it), else
-        // cancelled. The window is closed after the job.
-        private static void RunUi(Func<Form> main, Action<Form> job, Func<Form, bool> answer = null)
-        {
-            Exception error = null;
-            var ui = new Thread(() =>
-            {
-                try
-                {
-                    Form form = main == null ? new Form() : main();
-                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
-                        {
-                            if (answer == null || !answer(open))
-                            {
-                                open.DialogResult = DialogResult.Cancel;
-                                open.Close();
-                            }
-                        }
-                    };
-                    form.Shown += (s, e) =>
-                    {
-                        timer.Start();
-                        try
-                        {
-                            job(form);
-                        }
-                        catch (Exception ex) { error = ex; }
-                        if (form is frmMain)
-                            Field<DeviceInfo>(form, "di").modified = false;
-                        form.Close();
-                    };
-                    Application.Run(form);
-                    timer.Stop();
-                }
-                catch (Exception ex) { error = error ?? ex; }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(90000), "the window did not close");
-            Assert.Null(error);
-        }
-
-        private static void Click(frmMain form, string item)
-        {
-            Field<ToolStripItem>(form, item).PerformClick();
         }
 
         // A 100 m pivot with A at centre (two spans, a sprinkler at 25 and 75 m) and the east half

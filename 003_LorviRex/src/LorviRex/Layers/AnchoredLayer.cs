@@ -81,15 +81,12 @@ namespace LorviRex.Layers
         /// </summary>
         public override void AddUndo()
         {
-            undoList.Add(CopyPoints(points));
-            if (undoList.Count > NUM_UNDO)
-                undoList.RemoveAt(0);
+            LayerGeometry.PushUndo(undoList, LayerGeometry.CopyPoints(points));
         }
 
         public override void RemoveUndo()
         {
-            if (undoList.Count > 0)
-                undoList.RemoveAt(undoList.Count - 1);
+            LayerGeometry.DropUndo(undoList);
         }
 
         /// <summary>
@@ -97,20 +94,10 @@ namespace LorviRex.Layers
         /// </summary>
         public override void Undo()
         {
-            if (undoList.Count == 0)
+            if (!LayerGeometry.PopUndo(undoList, ref points))
                 return;
-            points = undoList[undoList.Count - 1];
-            undoList.RemoveAt(undoList.Count - 1);
             PointsChanged();
             Changed();
-        }
-
-        private static List<Point> CopyPoints(List<Point> source)
-        {
-            List<Point> copy = new List<Point>(source.Count);
-            foreach (Point pt in source)
-                copy.Add(pt.ShallowCopy());
-            return copy;
         }
 
         #endregion
@@ -140,11 +127,8 @@ namespace LorviRex.Layers
 
         public override bool MovePoint(int index, double newEast, double newNorth, double newAlt)
         {
-            if (index < 0 || index >= points.Count)
+            if (!LayerGeometry.SetPoint(points, index, newEast, newNorth, newAlt))
                 return false;
-            points[index].Easting = newEast;
-            points[index].Northing = newNorth;
-            points[index].Altitude = newAlt;
             PointsChanged();
             Changed();
             return true;
@@ -152,9 +136,8 @@ namespace LorviRex.Layers
 
         public override bool ReplacePoint(int index, Point newPt)
         {
-            if (index < 0 || index >= points.Count)
+            if (!LayerGeometry.SetPoint(points, index, newPt))
                 return false;
-            points[index] = newPt;
             PointsChanged();
             Changed();
             return true;
@@ -165,19 +148,7 @@ namespace LorviRex.Layers
         /// </summary>
         public override int FindPoint(double easting, double northing, double radius)
         {
-            int found = -1;
-            double best = radius * radius;
-            for (int i = 0; i < points.Count; i++)
-            {
-                double dx = points[i].Easting - easting;
-                double dy = points[i].Northing - northing;
-                if (dx * dx + dy * dy <= best)
-                {
-                    best = dx * dx + dy * dy;
-                    found = i;
-                }
-            }
-            return found;
+            return LayerGeometry.FindPoint(points, easting, northing, radius);
         }
 
         /// <summary>
@@ -202,12 +173,7 @@ namespace LorviRex.Layers
         /// </summary>
         public override bool MoveLayer(double Xoff, double Yoff, double AltOff)
         {
-            foreach (Point pt in points)
-            {
-                pt.Easting += Xoff;
-                pt.Northing += Yoff;
-                pt.Altitude += AltOff;
-            }
+            LayerGeometry.MovePoints(points, Xoff, Yoff, AltOff);
             Changed();
             return true;
         }
@@ -218,17 +184,7 @@ namespace LorviRex.Layers
         /// </summary>
         public override RectangleF GetBounds()
         {
-            if (points.Count == 0)
-                return RectangleF.Empty;
-            double minE = points[0].Easting, maxE = minE, minN = points[0].Northing, maxN = minN;
-            foreach (Point pt in points)
-            {
-                minE = Math.Min(minE, pt.Easting);
-                maxE = Math.Max(maxE, pt.Easting);
-                minN = Math.Min(minN, pt.Northing);
-                maxN = Math.Max(maxN, pt.Northing);
-            }
-            return new RectangleF((float)minE, (float)minN, (float)(maxE - minE), (float)(maxN - minN));
+            return LayerGeometry.Bounds(points);
         }
 
         /// <summary>
@@ -251,8 +207,7 @@ namespace LorviRex.Layers
         /// </summary>
         public override bool UpdateBuffers()
         {
-            foreach (IRenderGroup g in renderGroups)
-                g.Dispose();
+            LayerGeometry.DisposeGroups(renderGroups);
             renderGroups = new List<IRenderGroup>();
             foreach (RenderGroup g in BuildGroups())
             {
@@ -292,19 +247,12 @@ namespace LorviRex.Layers
                 return false;
             if (RenderGroupsChanged)
                 UpdateBuffers();
-            if (di.device == null)
-                return false;
-            di.device.Transform.World = di.worldTrans;
-            di.device.RenderState.Lighting = false;
-            di.device.RenderState.AlphaBlendEnable = true;
-            di.device.RenderState.SourceBlend = Blend.SourceAlpha;
-            di.device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
-            return true;
+            return LayerGeometry.Render(di, renderGroups);
         }
 
         protected CustomVertex.PositionColored Vertex(double e, double n, double alt, Color c)
         {
-            return new CustomVertex.PositionColored((float)(e - di.centreX), (float)(n - di.centreY), (float)alt, c.ToArgb());
+            return LayerGeometry.Vertex(di, e, n, alt, c);
         }
 
         /// <summary>
@@ -468,6 +416,45 @@ namespace LorviRex.Layers
                 target = ColorTranslator.FromHtml(element.InnerText);
         }
 
+        // A key's and a scale bar's size (kept under sizeName, and as slSize) and frame: border
+        // colour, radius and thickness, and text colour.
+
+        protected static void AppendFrame(XmlDocument doc, XmlElement element, string sizeName, double size, Color border, double radius, double thickness, Color text)
+        {
+            XMLAppend(doc, element, sizeName, size);
+            XMLAppend(doc, element, "BorderColour", border);
+            XMLAppend(doc, element, "BorderRadius", radius);
+            XMLAppend(doc, element, "BorderThickness", thickness);
+            XMLAppend(doc, element, "TextColour", text);
+        }
+
+        protected static void LoadFrame(XmlNode node, string sizeName, ref double size, ref Color border, ref double radius, ref double thickness, ref Color text)
+        {
+            XMLLoad(node, sizeName, ref size);
+            XMLLoad(node, "BorderColour", ref border);
+            XMLLoad(node, "BorderRadius", ref radius);
+            XMLLoad(node, "BorderThickness", ref thickness);
+            XMLLoad(node, "TextColour", ref text);
+        }
+
+        protected static void AddFrameColumns(Dictionary<string, object> columns, double size, Color border, double radius, double thickness, Color text)
+        {
+            columns["slSize"] = size;
+            columns["lineColor"] = ColorTranslator.ToHtml(border);
+            columns["pointSize"] = radius;
+            columns["lineSize"] = thickness;
+            columns["textColor"] = ColorTranslator.ToHtml(text);
+        }
+
+        protected static void LoadFrameColumns(DataRow rw, out double size, out Color border, out double radius, out double thickness, out Color text)
+        {
+            size = Convert.ToDouble(rw["slSize"], CultureInfo.InvariantCulture);
+            border = ColorTranslator.FromHtml(rw["lineColor"].ToString());
+            radius = Convert.ToDouble(rw["pointSize"], CultureInfo.InvariantCulture);
+            thickness = Convert.ToDouble(rw["lineSize"], CultureInfo.InvariantCulture);
+            text = ColorTranslator.FromHtml(rw["textColor"].ToString());
+        }
+
         #endregion
 
         #region SQL
@@ -532,10 +519,7 @@ namespace LorviRex.Layers
         /// </summary>
         public override bool LoadSQL(DataRow rw)
         {
-            ID = Convert.ToDecimal(rw["ID"]);
-            parentID = Convert.ToDecimal(rw["farm"]);
-            Name = rw["name"].ToString();
-            Visible = bool.Parse(rw["visible"].ToString());
+            LayerGeometry.LoadLayerRow(this, rw);
             ord = Convert.ToInt32(rw["ord"]);
             LoadSqlColumns(rw);
 

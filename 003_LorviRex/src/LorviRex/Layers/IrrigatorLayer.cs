@@ -686,22 +686,27 @@ namespace LorviRex.Layers
         }
 
         /// <summary>
-        /// The machine at its current A and angle: a pivot's tower wheel tracks (a circle at each
-        /// span's distance), the machine along its spans (corner arms bent as the engine bends
-        /// them) and A.
+        /// The line list of the machines at their current A and angle: a pivot's tower wheel
+        /// tracks (a circle at each span's distance), the machine along its spans (corner arms bent
+        /// as the engine bends them) and A.
         /// </summary>
-        internal static void AddIrrigator(DeviceInfo di, RenderGroup rg, Irrigator ir, Color trackColour, Color machineColour)
+        internal static RenderGroup IrrigatorsGroup(DeviceInfo di, List<Irrigator> irrigators)
         {
-            Point a = ir.runtime.currentAPosition;
-            if (!IsLateral(ir))
-                foreach (Span sp in ir.spans)
-                    LayerGeometry.AddCircle(di, rg, a.Easting, a.Northing, a.Altitude, sp.DistanceFromA, trackColour);
-            double length = ir.spans.Count > 0 ? ir.spans[ir.spans.Count - 1].DistanceFromA : 0;
-            List<Junction> junctions = ir.GetJunctions(a, Functions.getPointAngleDistance(a, length, ir.runtime.currentAngle));
-            for (int i = 1; i < junctions.Count; i++)
-                LayerGeometry.AddSegment(di, rg, junctions[i - 1].position.Easting, junctions[i - 1].position.Northing, a.Altitude,
-                    junctions[i].position.Easting, junctions[i].position.Northing, a.Altitude, machineColour);
-            LayerGeometry.AddSquare(di, rg, a.Easting, a.Northing, a.Altitude, Math.Max(1, length / 50), machineColour);
+            RenderGroup rg = new RenderGroup();
+            foreach (Irrigator ir in irrigators)
+            {
+                Point a = ir.runtime.currentAPosition;
+                if (!IsLateral(ir))
+                    foreach (Span sp in ir.spans)
+                        LayerGeometry.AddCircle(di, rg, a.Easting, a.Northing, a.Altitude, sp.DistanceFromA, Color.SaddleBrown);
+                double length = ir.spans.Count > 0 ? ir.spans[ir.spans.Count - 1].DistanceFromA : 0;
+                List<Junction> junctions = ir.GetJunctions(a, Functions.getPointAngleDistance(a, length, ir.runtime.currentAngle));
+                for (int i = 1; i < junctions.Count; i++)
+                    LayerGeometry.AddSegment(di, rg, junctions[i - 1].position.Easting, junctions[i - 1].position.Northing, a.Altitude,
+                        junctions[i].position.Easting, junctions[i].position.Northing, a.Altitude, Color.Blue);
+                LayerGeometry.AddSquare(di, rg, a.Easting, a.Northing, a.Altitude, Math.Max(1, length / 50), Color.Blue);
+            }
+            return LayerGeometry.Finish(di, rg, 2);
         }
 
         /// <summary>
@@ -721,15 +726,31 @@ namespace LorviRex.Layers
         }
 
         /// <summary>
-        /// Whether (x, y) is in a pivot's circle, or within tolerance of a lateral.
+        /// Whether (x, y) is in a pivot's circle, or within a few pixels of a lateral.
         /// </summary>
-        internal static bool IrrigatorHit(Irrigator ir, double x, double y, double tolerance)
+        internal static bool IrrigatorsHit(DeviceInfo di, List<Irrigator> irrigators, double x, double y)
         {
-            Point a = ir.runtime.currentAPosition;
-            double reach = Reach(ir);
-            if (IsLateral(ir))
-                return LayerGeometry.DistanceToSegment(a, Functions.getPointAngleDistance(a, reach, ir.runtime.currentAngle), x, y) <= tolerance;
-            return Math.Sqrt((x - a.Easting) * (x - a.Easting) + (y - a.Northing) * (y - a.Northing)) <= reach;
+            foreach (Irrigator ir in irrigators)
+            {
+                double tolerance = LayerGeometry.SELECT_PIXELS * LayerGeometry.PixelSize(di);
+                Point a = ir.runtime.currentAPosition;
+                double reach = Reach(ir);
+                if (IsLateral(ir) ? LayerGeometry.DistanceToSegment(a, Functions.getPointAngleDistance(a, reach, ir.runtime.currentAngle), x, y) <= tolerance
+                    : Math.Sqrt((x - a.Easting) * (x - a.Easting) + (y - a.Northing) * (y - a.Northing)) <= reach)
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The machines' A positions.
+        /// </summary>
+        internal static List<Point> Centres(List<Irrigator> irrigators)
+        {
+            List<Point> centres = new List<Point>();
+            foreach (Irrigator ir in irrigators)
+                centres.Add(ir.runtime.currentAPosition);
+            return centres;
         }
 
         public override List<IRenderGroup> GetRenderGroups()
@@ -746,10 +767,7 @@ namespace LorviRex.Layers
         {
             LayerGeometry.DisposeGroups(renderGroups);
             renderGroups = new List<IRenderGroup>();
-            RenderGroup rg = new RenderGroup();
-            foreach (Irrigator ir in irrigators)
-                AddIrrigator(di, rg, ir, Color.SaddleBrown, Color.Blue);
-            renderGroups.Add(LayerGeometry.Finish(di, rg, 2));
+            renderGroups.Add(IrrigatorsGroup(di, irrigators));
             RenderGroupsChanged = false;
             return true;
         }
@@ -788,10 +806,7 @@ namespace LorviRex.Layers
 
         public override bool Select(double X, double Y, double Z)
         {
-            foreach (Irrigator ir in irrigators)
-                if (IrrigatorHit(ir, X, Y, LayerGeometry.SELECT_PIXELS * LayerGeometry.PixelSize(di)))
-                    return true;
-            return false;
+            return IrrigatorsHit(di, irrigators, X, Y);
         }
 
         /// <summary>
@@ -843,10 +858,7 @@ namespace LorviRex.Layers
 
         public override int FindPoint(double easting, double northing, double radius)
         {
-            List<Point> centres = new List<Point>();
-            foreach (Irrigator ir in irrigators)
-                centres.Add(ir.runtime.currentAPosition);
-            return LayerGeometry.FindPoint(centres, easting, northing, radius);
+            return LayerGeometry.FindPoint(Centres(irrigators), easting, northing, radius);
         }
 
         /// <summary>
@@ -885,34 +897,50 @@ namespace LorviRex.Layers
 
         public override void AddUndo()
         {
-            List<string> copy = new List<string>();
-            foreach (Irrigator ir in irrigators)
-                copy.Add(ir.GetOldXmlString());
-            undoList.Add(copy);
-            if (undoList.Count > NUM_UNDO)
-                undoList.RemoveAt(0);
+            LayerGeometry.PushUndo(undoList, IrrigatorsXml(irrigators));
         }
 
         public override void RemoveUndo()
         {
-            if (undoList.Count > 0)
-                undoList.RemoveAt(undoList.Count - 1);
+            LayerGeometry.DropUndo(undoList);
         }
 
         public override void Undo()
         {
-            if (undoList.Count == 0)
+            if (!UndoIrrigators(undoList, irrigators))
                 return;
+            modified = true;
+            RenderGroupsChanged = true;
+        }
+
+        /// <summary>
+        /// The irrigators as their XML, an undo copy (for the VRI layer too).
+        /// </summary>
+        internal static List<string> IrrigatorsXml(List<Irrigator> irrigators)
+        {
+            List<string> copy = new List<string>();
+            foreach (Irrigator ir in irrigators)
+                copy.Add(ir.GetOldXmlString());
+            return copy;
+        }
+
+        /// <summary>
+        /// Puts the irrigators of the latest undo copy in place of the list's; false when there
+        /// is none.
+        /// </summary>
+        internal static bool UndoIrrigators(List<List<string>> undoList, List<Irrigator> irrigators)
+        {
+            List<string> copy = null;
+            if (!LayerGeometry.PopUndo(undoList, ref copy))
+                return false;
             irrigators.Clear();
-            foreach (string xml in undoList[undoList.Count - 1])
+            foreach (string xml in copy)
             {
                 Irrigator ir = new Irrigator();
                 ir.LoadXmlString(xml);
                 irrigators.Add(ir);
             }
-            undoList.RemoveAt(undoList.Count - 1);
-            modified = true;
-            RenderGroupsChanged = true;
+            return true;
         }
 
         #endregion
@@ -935,11 +963,9 @@ namespace LorviRex.Layers
         public override void LoadFromXML(XmlNode node)
         {
             base.LoadFromXML(node);
-            string s = null;
-            XMLLoadString(node, "applicationLayerID", ref s);
+            string s = LayerGeometry.XmlText(node, "applicationLayerID");
             applicationLayerID = s == null ? -1 : decimal.Parse(s, CultureInfo.InvariantCulture);
-            s = null;
-            XMLLoadString(node, "avoidLayerID", ref s);
+            s = LayerGeometry.XmlText(node, "avoidLayerID");
             avoidLayerID = s == null ? -1 : decimal.Parse(s, CultureInfo.InvariantCulture);
             irrigators = LoadIrrigators(node);
             applicationLayer = null;

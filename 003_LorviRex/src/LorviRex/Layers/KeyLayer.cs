@@ -243,38 +243,22 @@ namespace LorviRex.Layers
 
         protected override void AppendProperties(XmlDocument doc, XmlElement element)
         {
-            XMLAppend(doc, element, "KeySize", keySize);
-            XMLAppend(doc, element, "BorderColour", borderColour);
-            XMLAppend(doc, element, "BorderRadius", borderRadius);
-            XMLAppend(doc, element, "BorderThickness", borderThickness);
-            XMLAppend(doc, element, "TextColour", textColour);
+            AppendFrame(doc, element, "KeySize", keySize, borderColour, borderRadius, borderThickness, textColour);
         }
 
         protected override void LoadProperties(XmlNode node)
         {
-            XMLLoad(node, "KeySize", ref keySize);
-            XMLLoad(node, "BorderColour", ref borderColour);
-            XMLLoad(node, "BorderRadius", ref borderRadius);
-            XMLLoad(node, "BorderThickness", ref borderThickness);
-            XMLLoad(node, "TextColour", ref textColour);
+            LoadFrame(node, "KeySize", ref keySize, ref borderColour, ref borderRadius, ref borderThickness, ref textColour);
         }
 
         protected override void AddSqlColumns(Dictionary<string, object> columns)
         {
-            columns["slSize"] = keySize;
-            columns["lineColor"] = ColorTranslator.ToHtml(borderColour);
-            columns["pointSize"] = borderRadius;
-            columns["lineSize"] = borderThickness;
-            columns["textColor"] = ColorTranslator.ToHtml(textColour);
+            AddFrameColumns(columns, keySize, borderColour, borderRadius, borderThickness, textColour);
         }
 
         protected override void LoadSqlColumns(DataRow rw)
         {
-            keySize = Convert.ToDouble(rw["slSize"], CultureInfo.InvariantCulture);
-            borderColour = ColorTranslator.FromHtml(rw["lineColor"].ToString());
-            borderRadius = Convert.ToDouble(rw["pointSize"], CultureInfo.InvariantCulture);
-            borderThickness = Convert.ToDouble(rw["lineSize"], CultureInfo.InvariantCulture);
-            textColour = ColorTranslator.FromHtml(rw["textColor"].ToString());
+            LoadFrameColumns(rw, out keySize, out borderColour, out borderRadius, out borderThickness, out textColour);
         }
     }
 }

@@ -219,23 +219,18 @@ namespace LorviRex.Layers
             List<Pivot> copy = new List<Pivot>();
             foreach (Pivot pv in pivots)
                 copy.Add(pv.ShallowCopy());
-            undoList.Add(copy);
-            if (undoList.Count > NUM_UNDO)
-                undoList.RemoveAt(0);
+            LayerGeometry.PushUndo(undoList, copy);
         }
 
         public override void RemoveUndo()
         {
-            if (undoList.Count > 0)
-                undoList.RemoveAt(undoList.Count - 1);
+            LayerGeometry.DropUndo(undoList);
         }
 
         public override void Undo()
         {
-            if (undoList.Count == 0)
+            if (!LayerGeometry.PopUndo(undoList, ref pivots))
                 return;
-            pivots = undoList[undoList.Count - 1];
-            undoList.RemoveAt(undoList.Count - 1);
             modified = true;
             RenderGroupsChanged = true;
         }
@@ -281,14 +276,11 @@ namespace LorviRex.Layers
                 XmlNode tower = el.SelectSingleNode("tower");
                 if (tower != null)
                     pv.towerPt.LoadFromXML(tower);
-                string s = null;
-                XMLLoadString(el, "startAngle", ref s);
+                string s = LayerGeometry.XmlText(el, "startAngle");
                 if (s != null) pv.startAngle = LayerGeometry.ParseDouble(s);
-                s = null;
-                XMLLoadString(el, "endAngle", ref s);
+                s = LayerGeometry.XmlText(el, "endAngle");
                 if (s != null) pv.endAngle = LayerGeometry.ParseDouble(s);
-                s = null;
-                XMLLoadString(el, "radii", ref s);
+                s = LayerGeometry.XmlText(el, "radii");
                 pv.wheelPoints = ParseRadii(s);
                 pivots.Add(pv);
             }

@@ -161,11 +161,8 @@ namespace LorviRex.Layers
 
         public override bool MovePoint(int index, double newEast, double newNorth, double newAlt)
         {
-            if (index < 0 || index >= points.Count)
+            if (!LayerGeometry.SetPoint(points, index, newEast, newNorth, newAlt))
                 return false;
-            points[index].Easting = newEast;
-            points[index].Northing = newNorth;
-            points[index].Altitude = newAlt;
             modified = true;
             RenderGroupsChanged = true;
             return true;
@@ -173,9 +170,8 @@ namespace LorviRex.Layers
 
         public override bool ReplacePoint(int index, TALVIDEX.Common.GIS.Objects.Point newPt)
         {
-            if (index < 0 || index >= points.Count)
+            if (!LayerGeometry.SetPoint(points, index, newPt.ShallowCopy()))
                 return false;
-            points[index] = newPt.ShallowCopy();
             modified = true;
             RenderGroupsChanged = true;
             return true;
@@ -250,23 +246,18 @@ namespace LorviRex.Layers
 
         public override void AddUndo()
         {
-            undoList.Add(LayerGeometry.CopyPoints(points));
-            if (undoList.Count > NUM_UNDO)
-                undoList.RemoveAt(0);
+            LayerGeometry.PushUndo(undoList, LayerGeometry.CopyPoints(points));
         }
 
         public override void RemoveUndo()
         {
-            if (undoList.Count > 0)
-                undoList.RemoveAt(undoList.Count - 1);
+            LayerGeometry.DropUndo(undoList);
         }
 
         public override void Undo()
         {
-            if (undoList.Count == 0)
+            if (!LayerGeometry.PopUndo(undoList, ref points))
                 return;
-            points = undoList[undoList.Count - 1];
-            undoList.RemoveAt(undoList.Count - 1);
             selected = -1;
             modified = true;
             RenderGroupsChanged = true;
@@ -467,17 +458,13 @@ namespace LorviRex.Layers
         public override void LoadFromXML(XmlNode node)
         {
             base.LoadFromXML(node);
-            string s = null;
-            XMLLoadString(node, "style", ref s);
+            string s = LayerGeometry.XmlText(node, "style");
             if (s != null) style = (styles)Enum.Parse(typeof(styles), s);
-            s = null;
-            XMLLoadString(node, "pointSize", ref s);
+            s = LayerGeometry.XmlText(node, "pointSize");
             if (s != null) pointSize = LayerGeometry.ParseDouble(s);
-            s = null;
-            XMLLoadString(node, "showNames", ref s);
+            s = LayerGeometry.XmlText(node, "showNames");
             if (s != null) showNames = bool.Parse(s);
-            s = null;
-            XMLLoadString(node, "textScale", ref s);
+            s = LayerGeometry.XmlText(node, "textScale");
             if (s != null) TextScale = LayerGeometry.ParseDouble(s);
             points = LayerGeometry.LoadPoints(node);
             selected = -1;
@@ -519,11 +506,7 @@ namespace LorviRex.Layers
             if (!ok || layerOnly)
                 return ok;
 
-            ok = mapSQL.execSQL(conn, "BEGIN TRANSACTION;");
-            ok = ok && LayerGeometry.RemoveGeometrySQL(conn, ID);
-            for (int i = 0; ok && i < points.Count; i++)
-                ok = LayerGeometry.SavePointSQL(conn, ID, 0, -1, i, i, points[i]);
-            return mapSQL.execSQL(conn, ok ? "COMMIT;" : "ROLLBACK;") && ok;
+            return LayerGeometry.SaveGeometrySQL(conn, ID, points, 0, 0, null, null);
         }
 
         /// <summary>
@@ -599,6 +582,30 @@ namespace LorviRex.Layers
             foreach (Point p in pts)
                 copy.Add(p.ShallowCopy());
             return copy;
+        }
+
+        /// <summary>
+        /// Sets the position of the point at index; false outside the list.
+        /// </summary>
+        public static bool SetPoint(List<Point> pts, int index, double e, double n, double alt)
+        {
+            if (index < 0 || index >= pts.Count)
+                return false;
+            pts[index].Easting = e;
+            pts[index].Northing = n;
+            pts[index].Altitude = alt;
+            return true;
+        }
+
+        /// <summary>
+        /// Puts p in place of the point at index; false outside the list.
+        /// </summary>
+        public static bool SetPoint(List<Point> pts, int index, Point p)
+        {
+            if (index < 0 || index >= pts.Count)
+                return false;
+            pts[index] = p;
+            return true;
         }
 
         public static void MovePoints(List<Point> pts, double Xoff, double Yoff, double AltOff)
@@ -741,6 +748,39 @@ namespace LorviRex.Layers
             return r;
         }
 
+        #region undo
+
+        /// <summary>
+        /// Keeps a snapshot for Undo; the oldest goes when there are more than NUM_UNDO.
+        /// </summary>
+        public static void PushUndo<T>(List<T> undoList, T snapshot)
+        {
+            undoList.Add(snapshot);
+            if (undoList.Count > Layer.NUM_UNDO)
+                undoList.RemoveAt(0);
+        }
+
+        public static void DropUndo<T>(List<T> undoList)
+        {
+            if (undoList.Count > 0)
+                undoList.RemoveAt(undoList.Count - 1);
+        }
+
+        /// <summary>
+        /// Takes the latest snapshot off the list into target; false (target as it was) when
+        /// there is none.
+        /// </summary>
+        public static bool PopUndo<T>(List<T> undoList, ref T target)
+        {
+            if (undoList.Count == 0)
+                return false;
+            target = undoList[undoList.Count - 1];
+            undoList.RemoveAt(undoList.Count - 1);
+            return true;
+        }
+
+        #endregion
+
         #region render
 
         public static CustomVertex.PositionColored Vertex(DeviceInfo di, double e, double n, double alt, Color c)
@@ -821,6 +861,15 @@ namespace LorviRex.Layers
         #endregion
 
         #region xml
+
+        /// <summary>
+        /// The text of node's element name; null when there is none (XMLLoadString into null).
+        /// </summary>
+        public static string XmlText(XmlNode node, string name)
+        {
+            XmlNode element = node.SelectSingleNode(name);
+            return element == null ? null : element.InnerText;
+        }
 
         public static string ToText(double d)
         {
@@ -952,6 +1001,28 @@ namespace LorviRex.Layers
         }
 
         /// <summary>
+        /// Rewrites the layer's geometry in one transaction: its points (type 0), then for each of
+        /// count features (polylines or polygons) the row insertRow writes and that row's corners
+        /// (points rows of type). False, rolled back, when a statement fails.
+        /// </summary>
+        public static bool SaveGeometrySQL(SQLiteConnection conn, decimal layerID, List<Point> pts, int type, int count, Func<int, bool> insertRow, Func<int, int[]> corners)
+        {
+            bool ok = mapSQL.execSQL(conn, "BEGIN TRANSACTION;");
+            ok = ok && RemoveGeometrySQL(conn, layerID);
+            for (int i = 0; ok && i < pts.Count; i++)
+                ok = SavePointSQL(conn, layerID, 0, -1, i, i, pts[i]);
+            for (int f = 0; ok && f < count; f++)
+            {
+                ok = insertRow(f);
+                long rowID = mapSQL.execScalar(conn, "SELECT last_insert_rowid();");
+                int[] idx = corners(f);
+                for (int i = 0; ok && i < idx.Length; i++)
+                    ok = SavePointSQL(conn, layerID, type, rowID, i, idx[i], pts[idx[i]]);
+            }
+            return mapSQL.execSQL(conn, ok ? "COMMIT;" : "ROLLBACK;") && ok;
+        }
+
+        /// <summary>
         /// The layer's own points (type 0) in their order; null when the query fails.
         /// </summary>
         public static List<Point> LoadPointsSQL(SQLiteConnection conn, decimal layerID)
@@ -982,11 +1053,15 @@ namespace LorviRex.Layers
         }
 
         /// <summary>
-        /// For each row of table (polylines or polygons, in ID order) the indices of its corners
-        /// in the layer's list, from the points rows of the given type; null when a query fails.
+        /// The layer's rows of the features table (polylines or polygons, in ID order) and for
+        /// each the indices of its corners in the layer's list, from the points rows of the given
+        /// type; null when a query fails.
         /// </summary>
-        public static List<int[]> LoadCornersSQL(SQLiteConnection conn, decimal layerID, int type, DataTable features)
+        public static List<int[]> LoadCornersSQL(SQLiteConnection conn, decimal layerID, string featureTable, int type, out DataTable features)
         {
+            features = mapSQL.getSQL(conn, "SELECT * FROM " + featureTable + " WHERE layerID=@layerID ORDER BY ID;", new SQLiteParameter("@layerID", (long)layerID));
+            if (features == null)
+                return null;
             DataTable table = mapSQL.getSQL(conn, "SELECT typeID, iValue FROM points WHERE layerID=@layerID AND type=@type ORDER BY typeID, ind;",
                 new SQLiteParameter("@layerID", (long)layerID),
                 new SQLiteParameter("@type", type));

@@ -683,11 +683,8 @@ namespace LorviRex.Layers
 
         public override bool MovePoint(int index, double newEast, double newNorth, double newAlt)
         {
-            if (index < 0 || index >= points.Count)
+            if (!LayerGeometry.SetPoint(points, index, newEast, newNorth, newAlt))
                 return false;
-            points[index].Easting = newEast;
-            points[index].Northing = newNorth;
-            points[index].Altitude = newAlt;
             modified = true;
             RenderGroupsChanged = true;
             return true;
@@ -695,9 +692,8 @@ namespace LorviRex.Layers
 
         public override bool ReplacePoint(int index, TALVIDEX.Common.GIS.Objects.Point newPt)
         {
-            if (index < 0 || index >= points.Count)
+            if (!LayerGeometry.SetPoint(points, index, newPt.ShallowCopy()))
                 return false;
-            points[index] = newPt.ShallowCopy();
             modified = true;
             RenderGroupsChanged = true;
             return true;
@@ -765,23 +761,19 @@ namespace LorviRex.Layers
             }
             s.colours = new List<Color>(colours);
             s.textPoints = new List<int>(textPoints);
-            undoList.Add(s);
-            if (undoList.Count > NUM_UNDO)
-                undoList.RemoveAt(0);
+            LayerGeometry.PushUndo(undoList, s);
         }
 
         public override void RemoveUndo()
         {
-            if (undoList.Count > 0)
-                undoList.RemoveAt(undoList.Count - 1);
+            LayerGeometry.DropUndo(undoList);
         }
 
         public override void Undo()
         {
-            if (undoList.Count == 0)
+            Snapshot s = null;
+            if (!LayerGeometry.PopUndo(undoList, ref s))
                 return;
-            Snapshot s = undoList[undoList.Count - 1];
-            undoList.RemoveAt(undoList.Count - 1);
             points = s.points;
             polygons = s.polygons;
             colours = s.colours;
@@ -949,50 +941,35 @@ namespace LorviRex.Layers
         public override void LoadFromXML(XmlNode node)
         {
             base.LoadFromXML(node);
-            string s = null;
-            XMLLoadString(node, "fillColor", ref s);
+            string s = LayerGeometry.XmlText(node, "fillColor");
             if (s != null) fillColor = LayerGeometry.ParseColor(s);
-            s = null;
-            XMLLoadString(node, "opacity", ref s);
+            s = LayerGeometry.XmlText(node, "opacity");
             if (s != null) FillOpacity = LayerGeometry.ParseDouble(s);
-            s = null;
-            XMLLoadString(node, "lineColor", ref s);
+            s = LayerGeometry.XmlText(node, "lineColor");
             if (s != null) lineColor = LayerGeometry.ParseColor(s);
-            s = null;
-            XMLLoadString(node, "lineSize", ref s);
+            s = LayerGeometry.XmlText(node, "lineSize");
             if (s != null) lineSize = (float)LayerGeometry.ParseDouble(s);
-            s = null;
-            XMLLoadString(node, "displayType", ref s);
+            s = LayerGeometry.XmlText(node, "displayType");
             if (s != null) displayType = (DisplayType)Enum.Parse(typeof(DisplayType), s);
-            s = null;
-            XMLLoadString(node, "showPoints", ref s);
+            s = LayerGeometry.XmlText(node, "showPoints");
             if (s != null) ShowPoints = bool.Parse(s);
-            s = null;
-            XMLLoadString(node, "showNames", ref s);
+            s = LayerGeometry.XmlText(node, "showNames");
             if (s != null) showNames = bool.Parse(s);
-            s = null;
-            XMLLoadString(node, "showAreas", ref s);
+            s = LayerGeometry.XmlText(node, "showAreas");
             if (s != null) ShowAreas = bool.Parse(s);
-            s = null;
-            XMLLoadString(node, "use3DAreas", ref s);
+            s = LayerGeometry.XmlText(node, "use3DAreas");
             if (s != null) Use3DAreas = bool.Parse(s);
-            s = null;
-            XMLLoadString(node, "decPlace", ref s);
+            s = LayerGeometry.XmlText(node, "decPlace");
             if (s != null) AreaDecimalPlaces = int.Parse(s);
-            s = null;
-            XMLLoadString(node, "textColor", ref s);
+            s = LayerGeometry.XmlText(node, "textColor");
             if (s != null) TextColour = LayerGeometry.ParseColor(s);
-            s = null;
-            XMLLoadString(node, "textSize", ref s);
+            s = LayerGeometry.XmlText(node, "textSize");
             if (s != null) TextSize = int.Parse(s);
-            s = null;
-            XMLLoadString(node, "showLengths", ref s);
+            s = LayerGeometry.XmlText(node, "showLengths");
             if (s != null) ShowLengths = bool.Parse(s);
-            s = null;
-            XMLLoadString(node, "slColor", ref s);
+            s = LayerGeometry.XmlText(node, "slColor");
             if (s != null) ShowLengthsTextColour = LayerGeometry.ParseColor(s);
-            s = null;
-            XMLLoadString(node, "slSize", ref s);
+            s = LayerGeometry.XmlText(node, "slSize");
             if (s != null) ShowLengthsTextSize = int.Parse(s);
             points = LayerGeometry.LoadPoints(node);
 
@@ -1008,19 +985,15 @@ namespace LorviRex.Layers
                     string name = "";
                     XMLLoadString(pn, "name", ref name);
                     pg.name = name;
-                    s = null;
-                    XMLLoadString(pn, "dValue", ref s);
+                    s = LayerGeometry.XmlText(pn, "dValue");
                     if (s != null) pg.dValue = LayerGeometry.ParseDouble(s);
-                    s = null;
-                    XMLLoadString(pn, "opacity", ref s);
+                    s = LayerGeometry.XmlText(pn, "opacity");
                     if (s != null) pg.FillOpacity = LayerGeometry.ParseDouble(s);
                     Color c = fillColor;
-                    s = null;
-                    XMLLoadString(pn, "fillColor", ref s);
+                    s = LayerGeometry.XmlText(pn, "fillColor");
                     if (s != null) c = LayerGeometry.ParseColor(s);
                     int text = -1;
-                    s = null;
-                    XMLLoadString(pn, "textPoint", ref s);
+                    s = LayerGeometry.XmlText(pn, "textPoint");
                     if (s != null) text = int.Parse(s);
                     s = "";
                     XMLLoadString(pn, "indices", ref s);
@@ -1081,26 +1054,16 @@ namespace LorviRex.Layers
             if (!ok || layerOnly)
                 return ok;
 
-            ok = mapSQL.execSQL(conn, "BEGIN TRANSACTION;");
-            ok = ok && LayerGeometry.RemoveGeometrySQL(conn, ID);
-            for (int i = 0; ok && i < points.Count; i++)
-                ok = LayerGeometry.SavePointSQL(conn, ID, 0, -1, i, i, points[i]);
-            for (int g = 0; ok && g < polygons.Count; g++)
-            {
-                Polygon pg = polygons[g];
-                ok = mapSQL.execSQL(conn, "INSERT INTO polygons (layerID, name, fillColor, area3D, dValue1, iValue, opacity) VALUES (@layerID, @name, @fillColor, @area3D, @dValue1, @iValue, @opacity);",
+            return LayerGeometry.SaveGeometrySQL(conn, ID, points, (int)Layer.Type.PolygonLayer, polygons.Count,
+                g => mapSQL.execSQL(conn, "INSERT INTO polygons (layerID, name, fillColor, area3D, dValue1, iValue, opacity) VALUES (@layerID, @name, @fillColor, @area3D, @dValue1, @iValue, @opacity);",
                     new SQLiteParameter("@layerID", (long)ID),
-                    new SQLiteParameter("@name", pg.name ?? ""),
+                    new SQLiteParameter("@name", polygons[g].name ?? ""),
                     new SQLiteParameter("@fillColor", LayerGeometry.ColorToText(colours[g])),
                     new SQLiteParameter("@area3D", GetArea3D(g)),
-                    new SQLiteParameter("@dValue1", pg.dValue),
+                    new SQLiteParameter("@dValue1", polygons[g].dValue),
                     new SQLiteParameter("@iValue", textPoints[g]),
-                    new SQLiteParameter("@opacity", pg.FillOpacity));
-                long polygonID = mapSQL.execScalar(conn, "SELECT last_insert_rowid();");
-                for (int i = 0; ok && i < pg.points.Length; i++)
-                    ok = LayerGeometry.SavePointSQL(conn, ID, (int)Layer.Type.PolygonLayer, polygonID, i, pg.points[i], points[pg.points[i]]);
-            }
-            return mapSQL.execSQL(conn, ok ? "COMMIT;" : "ROLLBACK;") && ok;
+                    new SQLiteParameter("@opacity", polygons[g].FillOpacity)),
+                g => polygons[g].points);
         }
 
         /// <summary>
@@ -1128,11 +1091,9 @@ namespace LorviRex.Layers
 
             SQLiteConnection conn = di.workingConnection;
             List<Point> loaded = LayerGeometry.LoadPointsSQL(conn, ID);
-            DataTable table = mapSQL.getSQL(conn, "SELECT * FROM polygons WHERE layerID=@layerID ORDER BY ID;", new SQLiteParameter("@layerID", (long)ID));
-            if (loaded == null || table == null)
-                return false;
-            List<int[]> corners = LayerGeometry.LoadCornersSQL(conn, ID, (int)Layer.Type.PolygonLayer, table);
-            if (corners == null)
+            DataTable table;
+            List<int[]> corners = LayerGeometry.LoadCornersSQL(conn, ID, "polygons", (int)Layer.Type.PolygonLayer, out table);
+            if (loaded == null || corners == null)
                 return false;
 
             points = loaded;

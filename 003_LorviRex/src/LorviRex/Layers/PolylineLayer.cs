@@ -365,11 +365,8 @@ namespace LorviRex.Layers
 
         public override bool MovePoint(int index, double newEast, double newNorth, double newAlt)
         {
-            if (index < 0 || index >= points.Count)
+            if (!LayerGeometry.SetPoint(points, index, newEast, newNorth, newAlt))
                 return false;
-            points[index].Easting = newEast;
-            points[index].Northing = newNorth;
-            points[index].Altitude = newAlt;
             modified = true;
             RenderGroupsChanged = true;
             return true;
@@ -377,9 +374,8 @@ namespace LorviRex.Layers
 
         public override bool ReplacePoint(int index, TALVIDEX.Common.GIS.Objects.Point newPt)
         {
-            if (index < 0 || index >= points.Count)
+            if (!LayerGeometry.SetPoint(points, index, newPt.ShallowCopy()))
                 return false;
-            points[index] = newPt.ShallowCopy();
             modified = true;
             RenderGroupsChanged = true;
             return true;
@@ -447,23 +443,19 @@ namespace LorviRex.Layers
             s.points = LayerGeometry.CopyPoints(points);
             s.lines = CopyLines(lines);
             s.names = new List<string>(names);
-            undoList.Add(s);
-            if (undoList.Count > NUM_UNDO)
-                undoList.RemoveAt(0);
+            LayerGeometry.PushUndo(undoList, s);
         }
 
         public override void RemoveUndo()
         {
-            if (undoList.Count > 0)
-                undoList.RemoveAt(undoList.Count - 1);
+            LayerGeometry.DropUndo(undoList);
         }
 
         public override void Undo()
         {
-            if (undoList.Count == 0)
+            Snapshot s = null;
+            if (!LayerGeometry.PopUndo(undoList, ref s))
                 return;
-            Snapshot s = undoList[undoList.Count - 1];
-            undoList.RemoveAt(undoList.Count - 1);
             points = s.points;
             lines = s.lines;
             names = s.names;
@@ -610,26 +602,19 @@ namespace LorviRex.Layers
         public override void LoadFromXML(XmlNode node)
         {
             base.LoadFromXML(node);
-            string s = null;
-            XMLLoadString(node, "lineColor", ref s);
+            string s = LayerGeometry.XmlText(node, "lineColor");
             if (s != null) lineColor = LayerGeometry.ParseColor(s);
-            s = null;
-            XMLLoadString(node, "lineSize", ref s);
+            s = LayerGeometry.XmlText(node, "lineSize");
             if (s != null) lineSize = (float)LayerGeometry.ParseDouble(s);
-            s = null;
-            XMLLoadString(node, "displayType", ref s);
+            s = LayerGeometry.XmlText(node, "displayType");
             if (s != null) displayType = (DisplayType)Enum.Parse(typeof(DisplayType), s);
-            s = null;
-            XMLLoadString(node, "showNames", ref s);
+            s = LayerGeometry.XmlText(node, "showNames");
             if (s != null) showNames = bool.Parse(s);
-            s = null;
-            XMLLoadString(node, "showLengths", ref s);
+            s = LayerGeometry.XmlText(node, "showLengths");
             if (s != null) ShowLengths = bool.Parse(s);
-            s = null;
-            XMLLoadString(node, "showPoints", ref s);
+            s = LayerGeometry.XmlText(node, "showPoints");
             if (s != null) ShowPoints = bool.Parse(s);
-            s = null;
-            XMLLoadString(node, "textSize", ref s);
+            s = LayerGeometry.XmlText(node, "textSize");
             if (s != null) TextSize = int.Parse(s);
             points = LayerGeometry.LoadPoints(node);
 
@@ -643,11 +628,9 @@ namespace LorviRex.Layers
                     Polyline pl = new Polyline();
                     string name = "";
                     XMLLoadString(pn, "name", ref name);
-                    s = null;
-                    XMLLoadString(pn, "lineColor", ref s);
+                    s = LayerGeometry.XmlText(pn, "lineColor");
                     if (s != null) pl.lineColor = LayerGeometry.ParseColor(s);
-                    s = null;
-                    XMLLoadString(pn, "opacity", ref s);
+                    s = LayerGeometry.XmlText(pn, "opacity");
                     if (s != null) pl.FillOpacity = LayerGeometry.ParseDouble(s);
                     s = "";
                     XMLLoadString(pn, "indices", ref s);
@@ -697,22 +680,12 @@ namespace LorviRex.Layers
             if (!ok || layerOnly)
                 return ok;
 
-            ok = mapSQL.execSQL(conn, "BEGIN TRANSACTION;");
-            ok = ok && LayerGeometry.RemoveGeometrySQL(conn, ID);
-            for (int i = 0; ok && i < points.Count; i++)
-                ok = LayerGeometry.SavePointSQL(conn, ID, 0, -1, i, i, points[i]);
-            for (int l = 0; ok && l < lines.Count; l++)
-            {
-                ok = mapSQL.execSQL(conn, "INSERT INTO polylines (layerID, name, lineColor) VALUES (@layerID, @name, @lineColor);",
+            return LayerGeometry.SaveGeometrySQL(conn, ID, points, (int)Layer.Type.PolylineLayer, lines.Count,
+                l => mapSQL.execSQL(conn, "INSERT INTO polylines (layerID, name, lineColor) VALUES (@layerID, @name, @lineColor);",
                     new SQLiteParameter("@layerID", (long)ID),
                     new SQLiteParameter("@name", names[l]),
-                    new SQLiteParameter("@lineColor", LayerGeometry.ColorToText(lines[l].lineColor)));
-                long lineID = mapSQL.execScalar(conn, "SELECT last_insert_rowid();");
-                int[] idx = lines[l].points;
-                for (int i = 0; ok && i < idx.Length; i++)
-                    ok = LayerGeometry.SavePointSQL(conn, ID, (int)Layer.Type.PolylineLayer, lineID, i, idx[i], points[idx[i]]);
-            }
-            return mapSQL.execSQL(conn, ok ? "COMMIT;" : "ROLLBACK;") && ok;
+                    new SQLiteParameter("@lineColor", LayerGeometry.ColorToText(lines[l].lineColor))),
+                l => lines[l].points);
         }
 
         /// <summary>
@@ -732,11 +705,9 @@ namespace LorviRex.Layers
 
             SQLiteConnection conn = di.workingConnection;
             List<Point> loaded = LayerGeometry.LoadPointsSQL(conn, ID);
-            DataTable table = mapSQL.getSQL(conn, "SELECT * FROM polylines WHERE layerID=@layerID ORDER BY ID;", new SQLiteParameter("@layerID", (long)ID));
-            if (loaded == null || table == null)
-                return false;
-            List<int[]> corners = LayerGeometry.LoadCornersSQL(conn, ID, (int)Layer.Type.PolylineLayer, table);
-            if (corners == null)
+            DataTable table;
+            List<int[]> corners = LayerGeometry.LoadCornersSQL(conn, ID, "polylines", (int)Layer.Type.PolylineLayer, out table);
+            if (loaded == null || corners == null)
                 return false;
 
             points = loaded;

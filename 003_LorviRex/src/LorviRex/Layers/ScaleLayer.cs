@@ -175,38 +175,22 @@ namespace LorviRex.Layers
 
         protected override void AppendProperties(XmlDocument doc, XmlElement element)
         {
-            XMLAppend(doc, element, "ScaleSize", scaleSize);
-            XMLAppend(doc, element, "BorderColour", borderColour);
-            XMLAppend(doc, element, "BorderRadius", borderRadius);
-            XMLAppend(doc, element, "BorderThickness", borderThickness);
-            XMLAppend(doc, element, "TextColour", textColour);
+            AppendFrame(doc, element, "ScaleSize", scaleSize, borderColour, borderRadius, borderThickness, textColour);
         }
 
         protected override void LoadProperties(XmlNode node)
         {
-            XMLLoad(node, "ScaleSize", ref scaleSize);
-            XMLLoad(node, "BorderColour", ref borderColour);
-            XMLLoad(node, "BorderRadius", ref borderRadius);
-            XMLLoad(node, "BorderThickness", ref borderThickness);
-            XMLLoad(node, "TextColour", ref textColour);
+            LoadFrame(node, "ScaleSize", ref scaleSize, ref borderColour, ref borderRadius, ref borderThickness, ref textColour);
         }
 
         protected override void AddSqlColumns(Dictionary<string, object> columns)
         {
-            columns["slSize"] = scaleSize;
-            columns["lineColor"] = ColorTranslator.ToHtml(borderColour);
-            columns["pointSize"] = borderRadius;
-            columns["lineSize"] = borderThickness;
-            columns["textColor"] = ColorTranslator.ToHtml(textColour);
+            AddFrameColumns(columns, scaleSize, borderColour, borderRadius, borderThickness, textColour);
         }
 
         protected override void LoadSqlColumns(DataRow rw)
         {
-            scaleSize = Convert.ToDouble(rw["slSize"], CultureInfo.InvariantCulture);
-            borderColour = ColorTranslator.FromHtml(rw["lineColor"].ToString());
-            borderRadius = Convert.ToDouble(rw["pointSize"], CultureInfo.InvariantCulture);
-            borderThickness = Convert.ToDouble(rw["lineSize"], CultureInfo.InvariantCulture);
-            textColour = ColorTranslator.FromHtml(rw["textColor"].ToString());
+            LoadFrameColumns(rw, out scaleSize, out borderColour, out borderRadius, out borderThickness, out textColour);
         }
     }
 }

@@ -63,10 +63,7 @@ namespace LorviRex.Layers
         {
             LayerGeometry.DisposeGroups(renderGroups);
             renderGroups = new List<IRenderGroup>();
-            RenderGroup rg = new RenderGroup();
-            foreach (Irrigator ir in irrigators)
-                IrrigatorLayer.AddIrrigator(di, rg, ir, Color.SaddleBrown, Color.Blue);
-            renderGroups.Add(LayerGeometry.Finish(di, rg, 2));
+            renderGroups.Add(IrrigatorLayer.IrrigatorsGroup(di, irrigators));
             RenderGroupsChanged = false;
             return true;
         }
@@ -96,10 +93,7 @@ namespace LorviRex.Layers
 
         public override bool Select(double X, double Y, double Z)
         {
-            foreach (Irrigator ir in irrigators)
-                if (IrrigatorLayer.IrrigatorHit(ir, X, Y, LayerGeometry.SELECT_PIXELS * LayerGeometry.PixelSize(di)))
-                    return true;
-            return false;
+            return IrrigatorLayer.IrrigatorsHit(di, irrigators, X, Y);
         }
 
         public override bool setKeyProperties(double X, double Y, double Z, double size)
@@ -146,18 +140,12 @@ namespace LorviRex.Layers
 
         public override int FindPoint(double easting, double northing, double radius)
         {
-            List<Point> centres = new List<Point>();
-            foreach (Irrigator ir in irrigators)
-                centres.Add(ir.runtime.currentAPosition);
-            return LayerGeometry.FindPoint(centres, easting, northing, radius);
+            return LayerGeometry.FindPoint(IrrigatorLayer.Centres(irrigators), easting, northing, radius);
         }
 
         public override bool MoveLayer(double Xoff, double Yoff, double AltOff)
         {
-            List<Point> centres = new List<Point>();
-            foreach (Irrigator ir in irrigators)
-                centres.Add(ir.runtime.currentAPosition);
-            LayerGeometry.MovePoints(centres, Xoff, Yoff, AltOff);
+            LayerGeometry.MovePoints(IrrigatorLayer.Centres(irrigators), Xoff, Yoff, AltOff);
             modified = true;
             RenderGroupsChanged = true;
             return true;
@@ -176,32 +164,18 @@ namespace LorviRex.Layers
 
         public override void AddUndo()
         {
-            List<string> copy = new List<string>();
-            foreach (Irrigator ir in irrigators)
-                copy.Add(ir.GetOldXmlString());
-            undoList.Add(copy);
-            if (undoList.Count > NUM_UNDO)
-                undoList.RemoveAt(0);
+            LayerGeometry.PushUndo(undoList, IrrigatorLayer.IrrigatorsXml(irrigators));
         }
 
         public override void RemoveUndo()
         {
-            if (undoList.Count > 0)
-                undoList.RemoveAt(undoList.Count - 1);
+            LayerGeometry.DropUndo(undoList);
         }
 
         public override void Undo()
         {
-            if (undoList.Count == 0)
+            if (!IrrigatorLayer.UndoIrrigators(undoList, irrigators))
                 return;
-            irrigators.Clear();
-            foreach (string xml in undoList[undoList.Count - 1])
-            {
-                Irrigator ir = new Irrigator();
-                ir.LoadXmlString(xml);
-                irrigators.Add(ir);
-            }
-            undoList.RemoveAt(undoList.Count - 1);
             modified = true;
             RenderGroupsChanged = true;
         }
