@@ -140,5 +140,56 @@ namespace Tests
             Assert.Equal(first, restored);
             Directory.Delete(Path.GetDirectoryName(file), true);
         }
+
+        [Fact]
+        public void WithSpanishStoredTheProgramStartsWithSpanishMenus()
+        {
+            // The program's own start: Program.Main reads the language as frmOptions stores it.
+            LorviRex.Properties.Settings s = LorviRex.Properties.Settings.Default;
+            string language = s.Language;
+            System.Globalization.CultureInfo culture = TALVIDEX.Common.Localiser.Localisation.Culture;
+            string file = null, edit = null, polylines = null;
+            Exception error = null;
+            var ui = new Thread(() =>
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (o, e) =>
+                {
+                    frmMain form = Application.OpenForms.OfType<frmMain>().FirstOrDefault();
+                    if (form == null || !form.Visible)
+                        return;
+                    timer.Stop();
+                    file = Field<ToolStripItem>(form, "mnuFile").Text;
+                    edit = Field<ToolStripItem>(form, "mnuEdit").Text;
+                    polylines = Field<ToolStripItem>(form, "menuNewPolylineLayer").Text;
+                    Field<DeviceInfo>(form, "di").modified = false;
+                    form.Close();
+                };
+                timer.Start();
+                try
+                {
+                    typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                }
+                catch (Exception ex) { error = ex; }
+                timer.Dispose();
+            });
+            try
+            {
+                s.Language = "spanish";
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                Assert.True(ui.Join(60000), "the window did not close");
+            }
+            finally
+            {
+                s.Language = language;
+                TALVIDEX.Common.Localiser.Localisation.Culture = culture;
+            }
+
+            Assert.Null(error);
+            Assert.Equal("Archivo", file);
+            Assert.Equal("Edición", edit);
+            Assert.Equal("Capa de polilíneas (tuberías, etc.)", polylines);
+        }
     }
 }
