@@ -130,21 +130,21 @@ namespace LorviRex
             // cbLanguage
             // 
             this.cbLanguage.FormattingEnabled = true;
-            this.cbLanguage.Location = new System.Drawing.Point(107, 344);
+            this.cbLanguage.Location = new System.Drawing.Point(107, 318);
             this.cbLanguage.Name = "cbLanguage";
             this.cbLanguage.Size = new System.Drawing.Size(243, 21);
             this.cbLanguage.TabIndex = 1;
-            this.cbLanguage.Visible = false;
+            this.cbLanguage.Visible = true;
             // 
             // label1
             // 
             this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(35, 368);
+            this.label1.Location = new System.Drawing.Point(35, 321);
             this.label1.Name = "label1";
             this.label1.Size = new System.Drawing.Size(55, 13);
             this.label1.TabIndex = 2;
             this.label1.Text = "Language";
-            this.label1.Visible = false;
+            this.label1.Visible = true;
             // 
             // btnOK
             // 
