@@ -113,20 +113,5 @@ namespace Tests
             List<Vector2D> vs = new List<Vector2D> { new Vector2D(1, 2), new Vector2D(3, 4) };
             Assert.Equal(1, vs.IndexOf(new Vector2D(3, 4)));
         }
-
-        [Fact]
-        public void PolygonCollectionGivesValueOfTopPolygonContainingThePoint()
-        {
-            PolygonCollection pc = new PolygonCollection();
-            // L shape: the notch (8, 8) is outside.
-            pc.Add(new[] { new Point(0, 0), new Point(10, 0), new Point(10, 5), new Point(5, 5), new Point(5, 10), new Point(0, 10) }, 20);
-            pc.Add(new[] { new Point(8, 1), new Point(12, 1), new Point(12, 4), new Point(8, 4) }, 35);
-
-            Assert.Equal(20, pc.GetDValue(2, 8));
-            Assert.Equal(0, pc.GetDValue(8, 8));
-            Assert.Equal(35, pc.GetDValue(9, 2));
-            Assert.Equal(35, pc.GetDValue(11, 3));
-            Assert.Equal(0, pc.GetDValue(-1, 5));
-        }
     }
 }

@@ -8,18 +8,12 @@ using System.Text;
 using TALVIDEX.Common;
 using TALVIDEX.Common.FTPClient;
 using Xunit;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
     public class CommonUtilitiesTests
     {
-        private static string NewTempDir()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "cut" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
         [Fact]
         public void DefinitionZipWithOverwrittenFirstByteReadsBack()
         {
@@ -106,6 +100,7 @@ namespace Tests
             {
                 Assert.True(LoggingTraceListener.Level >= LoggingTraceListener.LogLevel.DEBUG);
                 // As TALVIDEX.VRI.Logger.Add hands them on: the level name is the category.
+                listener.WriteLine("New ABpos: AE:100.5 AN:200.5 BE:100.5 BN:300.5", LoggingTraceListener.LogLevel.Info.ToString());
                 listener.WriteLine("SprinklerValues: 10,20.5,30", LoggingTraceListener.LogLevel.Critical.ToString());
                 listener.WriteLine("Nd 1: Y, Nd 2: N, ", LoggingTraceListener.LogLevel.Debug.ToString());
                 listener.WriteLine("Exception: first\r\n   at second", LoggingTraceListener.LogLevel.ERROR.ToString());
@@ -113,12 +108,13 @@ namespace Tests
             using (LoggingTraceListener listener = new LoggingTraceListener(logPath, LoggingTraceListener.LogLevel.Info))
             {
                 listener.WriteLine("State:Running Nodes:2", LoggingTraceListener.LogLevel.Info.ToString());
+                listener.WriteLine("Mode:Run Speed:30000/60000", LoggingTraceListener.LogLevel.Info.ToString());
                 listener.WriteLine("TCP COMMAND RCVD: GET x", LoggingTraceListener.LogLevel.Debug.ToString());
                 listener.WriteLine("Unknown command: y", LoggingTraceListener.LogLevel.Error.ToString());
             }
 
             string[] lines = File.ReadAllLines(logPath);
-            Assert.Equal(6, lines.Length);
+            Assert.Equal(8, lines.Length);
             Assert.DoesNotContain(lines, l => l.Contains("TCP COMMAND"));
             // The .vrl import parses the first two fields of every line with this exact format.
             foreach (string line in lines)
@@ -126,13 +122,19 @@ namespace Tests
                 string[] items = line.Split(' ');
                 DateTime.ParseExact(items[0] + " " + items[1], "yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
             }
-            Assert.EndsWith(" State:Running Nodes:2", lines[4]);
+            Assert.EndsWith(" State:Running Nodes:2", lines[5]);
 
+            // LogAnalyser finds each entry at the arm's angle (A to B: north) and draws them.
             LogAnalyser.LogParser parser = new LogAnalyser.LogParser();
-            parser.Parse(new FileInfo(logPath));
-            Assert.Equal(new[] { 10, 20.5, 30 }, parser.GetRateLog(0).getRates());
-            LogAnalyser.NodeLogEntry nodes = new LogAnalyser.NodeLogEntry(lines[1]);
-            Assert.Equal(new[] { true, false }, nodes.nodes.Select(n => n.connected).ToArray());
+            Assert.True(parser.Parse(new FileInfo(logPath)));
+            Assert.Equal(new[] { 10, 20.5, 30 }, parser.GetRateLog(Math.PI / 2).getRates());
+            Assert.Equal(new[] { true, false }, parser.GetLog<LogAnalyser.NodeLogEntry>(Math.PI / 2).nodes.Select(n => n.connected).ToArray());
+            Assert.Equal(0.5, parser.GetLog<LogAnalyser.SpeedLogEntry>(Math.PI / 2).getSpeed(), 6);
+            Assert.Null(parser.GetLog<LogAnalyser.NodeLogEntry>(0));
+            using (var bmp = parser.GetNodesSpectragram())
+                Assert.Equal(2 * 8 + 110, bmp.Height);
+            using (var bmp = parser.GetRatesSpectragram())
+                Assert.True(bmp.Width > 50);
         }
 
         [Fact]

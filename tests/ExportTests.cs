@@ -202,6 +202,14 @@ namespace Tests
                 expected.Add(expected[0]);
                 SamePoints(expected, Line(track, 0), false);
                 Assert.Equal("North paddock", track.GetName(0));
+
+                // A line is a track too.
+                PolylineLayer line = NewLine(form);
+                file = Path.Combine(folder, "line.gpx");
+                Export(form, "mnuLayerExportGPX", file);
+                var lineBack = (PolylineLayer)Import(form, file).Single();
+                SamePoints(Line(line, 0), Line(lineBack, 0), false);
+                Assert.Equal("Main line", lineBack.GetName(0));
             });
         }
 

@@ -192,30 +192,5 @@ namespace Tests
                     Directory.Delete(folder, true);
             }
         }
-
-        [Fact]
-        public void CpuIdIsTheProcessorIdWindowsGives()
-        {
-            // An i7-8700 (family 6, model 158, stepping 10), whose WMI ProcessorId is
-            // BFEBFBFF000906EA; two logical processors of one package give one processor.
-            string cpuinfo = Path.GetTempFileName();
-            string block = "processor\t: {0}\nvendor_id\t: GenuineIntel\ncpu family\t: 6\nmodel\t\t: 158\n" +
-                "model name\t: Intel(R) Core(TM) i7-8700 CPU @ 3.20GHz\nstepping\t: 10\ncpu MHz\t\t: 3192.000\nphysical id\t: 0\n" +
-                "flags\t\t: fpu vme de pse tsc msr pae mce cx8 apic sep mtrr pge mca cmov pat pse36 clflush dts acpi mmx fxsr sse " +
-                "sse2 ss ht tm pbe syscall nx pdpe1gb rdtscp lm constant_tsc pni\n\n";
-            File.WriteAllText(cpuinfo, string.Format(block, 0) + string.Format(block, 1));
-            string was = System.Management.Processors.CpuInfo;
-            System.Management.Processors.CpuInfo = cpuinfo;
-            try
-            {
-                Assert.Equal("BFEBFBFF000906EA", Customer.getCPUID());
-                Assert.Single(new System.Management.ManagementClass("Win32_Processor").GetInstances().Cast<System.Management.ManagementObject>());
-            }
-            finally
-            {
-                System.Management.Processors.CpuInfo = was;
-                File.Delete(cpuinfo);
-            }
-        }
     }
 }

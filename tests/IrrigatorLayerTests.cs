@@ -4,65 +4,24 @@ using System.IO;
 using System.Xml;
 using LorviRex;
 using LorviRex.Layers;
-using TALVIDEX.Common.GIS;
 using TALVIDEX.VRI;
 using TALVIDEX.VRI.ApplicationPlan;
 using Xunit;
 using Point = TALVIDEX.Common.GIS.Objects.Point;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
     public class IrrigatorLayerTests
     {
-        // A 100 m pivot in Canterbury, in a project on NZTM. The plan: the east half of the pivot
-        // (a 200 x 400 m rectangle from the centre eastwards) at 60 %, and an avoid square 60-90 m
-        // east of the centre.
+        // The pivot of TestHelpers.PivotLayer with an avoid square 60-90 m east of the centre.
         private static IrrigatorLayer MakeLayer(out DeviceInfo di, out Point centre)
         {
-            di = new DeviceInfo(null);
-            di.coordSystem = new CoordinateSystem(GpsToolsNET.Datum.WGS_84, GpsToolsNET.Grid.NZTM, "");
-            centre = new Point { Latitude = -43.5, Longitude = 172.5 };
-            di.coordSystem.CalculateEastNorth(centre);
-
-            IrrigatorLayer layer = new IrrigatorLayer(di);
-            Irrigator ir = new Irrigator(new CoordinateSystem(di.coordSystem.Datum, di.coordSystem.Grid, di.coordSystem.Zone));
-            ir.Type = IrrigatorType.Pivot;
-            ir.OldApplicationType = ApplicationType.VRI_Percent_Based;
-            ir.spans.Add(new Span { DistanceFromA = 50 });
-            ir.spans.Add(new Span { DistanceFromA = 100 });
-            ir.nodes.Add(NodeWithSprinkler(25));
-            ir.nodes.Add(NodeWithSprinkler(75));
-            ir.runtime.currentAPosition = new Point(centre.Easting, centre.Northing);
-            layer.Add(ir);
-
-            layer.ApplicationLayer.Add(Square(centre, 0, -200, 200, 200));
-            layer.ApplicationLayer.GetPolygon(0).dValue = 60;
-            layer.ApplicationLayer.GetPolygon(0).name = "east";
-            layer.AvoidLayer.Add(Square(centre, 60, -15, 90, 15));
+            IrrigatorLayer layer = PivotLayer(60, out centre);
+            di = layer.di;
+            layer.AvoidLayer.Add(new[] { new Point(centre.Easting + 60, centre.Northing - 15), new Point(centre.Easting + 90, centre.Northing - 15),
+                new Point(centre.Easting + 90, centre.Northing + 15), new Point(centre.Easting + 60, centre.Northing + 15) });
             return layer;
-        }
-
-        private static Point[] Square(Point c, double west, double south, double east, double north)
-        {
-            return new[] { new Point(c.Easting + west, c.Northing + south), new Point(c.Easting + east, c.Northing + south),
-                new Point(c.Easting + east, c.Northing + north), new Point(c.Easting + west, c.Northing + north) };
-        }
-
-        private static Node NodeWithSprinkler(double xOffset)
-        {
-            Node n = new Node();
-            n.DistanceFromA = xOffset;
-            SprinklerGroup g = new SprinklerGroup();
-            g.Add(new SprinklerGeneric { XOffset = xOffset, SprayRadius = 3, FlowRate = 2 });
-            n.sprinklerGroups.Add(g);
-            return n;
-        }
-
-        // The map's value at a point east and north of the centre, in metres of the project grid.
-        private static double MapRate(IrrigatorLayer layer, DeviceInfo di, Point c, double east, double north)
-        {
-            Point p = Functions.recalcLatLonWGS84(new Point(c.Easting + east, c.Northing + north), di.coordSystem, di.version);
-            return layer.applicationMap.GetRate(p);
         }
 
         [Fact]
@@ -92,11 +51,11 @@ namespace Tests
 
             // The sweep: the plan's rate over the plan polygon, nothing over the avoid square or
             // west of the plan, and no value beyond the machine's reach.
-            Assert.Equal(60, MapRate(layer, di, c, 40 * Math.Cos(0.35), 40 * Math.Sin(0.35)), 6);
-            Assert.Equal(60, MapRate(layer, di, c, 80, -40), 6);
-            Assert.Equal(0, MapRate(layer, di, c, 75, 0));
-            Assert.Equal(0, MapRate(layer, di, c, -40, 10));
-            Assert.True(double.IsNaN(MapRate(layer, di, c, 150, 0)));
+            Assert.Equal(60, MapRate(layer, c, 40 * Math.Cos(0.35), 40 * Math.Sin(0.35)), 6);
+            Assert.Equal(60, MapRate(layer, c, 80, -40), 6);
+            Assert.Equal(0, MapRate(layer, c, 75, 0));
+            Assert.Equal(0, MapRate(layer, c, -40, 10));
+            Assert.True(double.IsNaN(MapRate(layer, c, 150, 0)));
 
             // The folder is a plan as the controller reads it.
             JsonApplicationPlan plan = new JsonApplicationPlan(new DirectoryInfo(result));

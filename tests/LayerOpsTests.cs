@@ -244,6 +244,24 @@ namespace Tests
             // Four triangles round the middle point, which keeps its height.
             Assert.Equal(4, mesh.TriangleCount);
             Assert.Equal(9, mesh.GetPoint(4).Altitude);
+            for (int i = 0; i < 4; i++)
+                Assert.Contains(4, mesh.GetTriangle(i));
+            Assert.Equal(new System.Drawing.RectangleF(0, 0, 10, 10), mesh.GetBounds());
+            Assert.True(mesh.Select(2, 1, 0));
+            Assert.False(mesh.Select(11, 1, 0));
+            mesh.UpdateBuffers();
+            var g = (TALVIDEX.Common.Render.RenderGroup)mesh.GetRenderGroups()[0];
+            Assert.Equal(12, g.colVertices.Count);
+            Assert.Equal(4, g.triCount);
+
+            // Moving the middle point out of the square changes the triangles; undo brings them back.
+            mesh.AddUndo();
+            mesh.MovePoint(4, 20, 5, 20);
+            Assert.Equal(3, mesh.TriangleCount);
+            Assert.Equal(20f, mesh.GetBounds().Width);
+            mesh.Undo();
+            Assert.Equal(4, mesh.TriangleCount);
+            Assert.Equal(5, mesh.GetPoint(4).Easting);
         }
 
         [Fact]

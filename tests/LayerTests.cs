@@ -1,13 +1,10 @@
 using System;
 using System.Data;
 using System.Data.SQLite;
-using System.Globalization;
-using System.IO;
 using System.Xml;
 using LorviRex;
 using LorviRex.Layers;
 using LorviRex.SQL;
-using TALVIDEX.Common.GIS;
 using Xunit;
 using Point = TALVIDEX.Common.GIS.Objects.Point;
 
@@ -246,13 +243,9 @@ namespace Tests
         [Fact]
         public void WorkingDatabaseIsWrittenBySaveSQLAndReadByLoadSQL()
         {
-            string path = Path.Combine(Path.GetTempPath(), "lrxlayers" + Guid.NewGuid().ToString("N") + ".db");
-            try
+            using (WorkingDatabase db = new WorkingDatabase())
             {
-                Assert.True(mapSQL.createDB(path));
-                SQLiteConnection conn = new SQLiteConnection();
-                conn.ConnectionString = "Data Source=" + path + ";Version=3;";
-                mapSQL.OpenDatabase(conn);
+                SQLiteConnection conn = db.Connection;
                 DeviceInfo di = MakeDevice();
                 di.workingConnection = conn;
 
@@ -279,52 +272,6 @@ namespace Tests
                 Assert.Equal(0L, mapSQL.execScalar(conn, "SELECT COUNT(*) FROM polygons;"));
                 Assert.Equal(0L, mapSQL.execScalar(conn, "SELECT COUNT(*) FROM points WHERE layerID=@ID;", new SQLiteParameter("@ID", (long)loaded[2].ID)));
                 Assert.Equal(2L, mapSQL.execScalar(conn, "SELECT COUNT(*) FROM layers;"));
-                conn.Close();
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
-        [Fact]
-        public void LayersExportToGpx()
-        {
-            DeviceInfo di = MakeDevice();
-            FarmLayer farm = MakeFarm(di);
-            string path = Path.Combine(Path.GetTempPath(), "lrx" + Guid.NewGuid().ToString("N") + ".gpx");
-            try
-            {
-                ((PointLayer)farm.Children[0]).ExportGPX(path);
-                XmlDocument gpx = new XmlDocument();
-                gpx.Load(path);
-                XmlNamespaceManager ns = new XmlNamespaceManager(gpx.NameTable);
-                ns.AddNamespace("g", "http://www.topografix.com/GPX/1/1");
-                XmlNodeList wpts = gpx.SelectNodes("/g:gpx/g:wpt", ns);
-                Assert.Equal(2, wpts.Count);
-                Assert.Equal("Trough <1> & \"top\"", wpts[0].SelectSingleNode("g:name", ns).InnerText);
-                // The WGS84 position goes back to the grid position the point has.
-                Point back = Functions.projectToGrid(
-                    double.Parse(wpts[0].Attributes["lat"].Value, CultureInfo.InvariantCulture),
-                    double.Parse(wpts[0].Attributes["lon"].Value, CultureInfo.InvariantCulture), di.coordSystem, di.version);
-                Assert.Equal(530010.25, back.Easting, 2);
-                Assert.Equal(180020.5, back.Northing, 2);
-
-                ((PolygonLayer)farm.Children[2]).ExportGPX(path);
-                gpx.Load(path);
-                XmlNodeList trks = gpx.SelectNodes("/g:gpx/g:trk", ns);
-                Assert.Equal(2, trks.Count);
-                Assert.Equal("North", trks[0].SelectSingleNode("g:name", ns).InnerText);
-                // A polygon's track is closed.
-                Assert.Equal(5, trks[0].SelectNodes("g:trkseg/g:trkpt", ns).Count);
-
-                ((PolylineLayer)farm.Children[1]).ExportGPX(path);
-                gpx.Load(path);
-                Assert.Equal(3, gpx.SelectNodes("/g:gpx/g:trk[g:name='Main']/g:trkseg/g:trkpt", ns).Count);
-            }
-            finally
-            {
-                File.Delete(path);
             }
         }
     }

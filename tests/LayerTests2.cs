@@ -14,7 +14,7 @@ using Point = TALVIDEX.Common.GIS.Objects.Point;
 namespace Tests
 {
     /// <summary>
-    /// Image, mesh, scale and text layers.
+    /// Image, scale and text layers (the mesh layer: LayerOpsTests, heightmap).
     /// </summary>
     public class LayerTests2
     {
@@ -53,41 +53,6 @@ namespace Tests
         }
 
         [Fact]
-        public void MeshLayerTriangulatesItsPoints()
-        {
-            MeshLayer mesh = new MeshLayer(new DeviceInfo(null));
-            double[,] pts = { { 0, 0, 10 }, { 10, 0, 12 }, { 10, 10, 14 }, { 0, 10, 12 }, { 5, 5, 20 } };
-            for (int i = 0; i < 5; i++)
-            {
-                Point p = new Point(pts[i, 0], pts[i, 1]);
-                p.Altitude = pts[i, 2];
-                mesh.AddPoint(p);
-            }
-
-            // The centre point joins every side of the square.
-            Assert.Equal(4, mesh.TriangleCount);
-            for (int i = 0; i < 4; i++)
-                Assert.Contains(4, mesh.GetTriangle(i));
-            Assert.Equal(new RectangleF(0, 0, 10, 10), mesh.GetBounds());
-            Assert.True(mesh.Select(2, 1, 0));
-            Assert.False(mesh.Select(11, 1, 0));
-
-            mesh.UpdateBuffers();
-            RenderGroup g = (RenderGroup)mesh.GetRenderGroups()[0];
-            Assert.Equal(12, g.colVertices.Count);
-            Assert.Equal(4, g.triCount);
-
-            // Moving the centre out of the square changes the triangles; undo brings them back.
-            mesh.AddUndo();
-            mesh.MovePoint(4, 20, 5, 20);
-            Assert.Equal(3, mesh.TriangleCount);
-            Assert.Equal(20f, mesh.GetBounds().Width);
-            mesh.Undo();
-            Assert.Equal(4, mesh.TriangleCount);
-            Assert.Equal(5, mesh.GetPoint(4).Easting);
-        }
-
-        [Fact]
         public void ScaleBarIsARoundLengthOfTheView()
         {
             DeviceInfo di = new DeviceInfo(null);
@@ -111,15 +76,10 @@ namespace Tests
         [Fact]
         public void TextLayerSavedToTheWorkingDatabaseReadsBack()
         {
-            string path = Path.Combine(Path.GetTempPath(), "lrx" + Guid.NewGuid().ToString("N") + ".db");
-            try
+            using (WorkingDatabase db = new WorkingDatabase())
             {
-                Assert.True(mapSQL.createDB(path));
                 DeviceInfo di = new DeviceInfo(null);
-                di.workingConnection = new SQLiteConnection();
-                di.workingConnection.ConnectionString = "Data Source=" + path + ";Version=3;";
-                Assert.True(mapSQL.OpenDatabase(di.workingConnection));
-                Assert.True(mapSQL.CheckUpdateDatabase(di.workingConnection));
+                di.workingConnection = db.Connection;
 
                 TextLayer text = new TextLayer(di);
                 text.Name = "Labels";
@@ -145,11 +105,6 @@ namespace Tests
 
                 Assert.True(back.RemoveSQL());
                 Assert.Equal(0L, mapSQL.execScalar(di.workingConnection, "SELECT COUNT(*) FROM points;"));
-                di.workingConnection.Close();
-            }
-            finally
-            {
-                File.Delete(path);
             }
         }
     }

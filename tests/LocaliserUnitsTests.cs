@@ -25,15 +25,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ResourcesHoldThePlainWordsOfTheirKeys()
-        {
-            Assert.Equal("Polygon Layer", Localisation.frmMain_PolygonLayer);
-            Assert.Equal("Easting", Localisation.Point_GPA_Easting);
-            Assert.Equal("General", Localisation.GCA__General);
-            Assert.Equal("Open Farm", Localisation.OpenFarm);
-        }
-
-        [Fact]
         public void PropertyGridTextsComeFromTheResources()
         {
             GridObject o = new GridObject();

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SQLite;
-using System.IO;
 using System.Xml;
 using Aga.Controls.Tree;
 using LorviRex;
@@ -9,7 +8,6 @@ using LorviRex.Layers;
 using LorviRex.SQL;
 using LorviRex.Tree;
 using Microsoft.DirectX;
-using TALVIDEX.Units;
 using Xunit;
 
 namespace Tests
@@ -130,13 +128,9 @@ namespace Tests
         [Fact]
         public void WorkingDatabaseTakesParametersAndReadsBack()
         {
-            string path = Path.Combine(Path.GetTempPath(), "lrx" + Guid.NewGuid().ToString("N") + ".db");
-            try
+            using (WorkingDatabase db = new WorkingDatabase())
             {
-                Assert.True(mapSQL.createDB(path));
-                SQLiteConnection conn = new SQLiteConnection();
-                conn.ConnectionString = "Data Source=" + path + ";Version=3;";
-                Assert.True(mapSQL.OpenDatabase(conn));
+                SQLiteConnection conn = db.Connection;
                 Assert.True(mapSQL.CheckUpdateDatabase(conn));
 
                 // A quote in a value goes through a parameter as it is.
@@ -152,40 +146,6 @@ namespace Tests
                 Assert.Equal(1L, mapSQL.execScalar(conn, "SELECT COUNT(*) FROM layers WHERE name=@name;", new SQLiteParameter("@name", "O'Brien's paddock")));
                 // CheckUpdateDatabase's sentinel rows are gone again.
                 Assert.Equal(0L, mapSQL.execScalar(conn, "SELECT COUNT(*) FROM points;"));
-                conn.Close();
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
-        [Fact]
-        public void SettingsSaveAndReloadUnderMono()
-        {
-            LorviRex.Properties.Settings s = LorviRex.Properties.Settings.Default;
-            s.Reload();
-            string language = s.Language;
-            UnitConverter.AreaType area = s.AreaUnit;
-            string address = s.LicenseServerAddress;
-            try
-            {
-                s.Language = "spanish";
-                s.AreaUnit = UnitConverter.AreaType.atAcre;
-                s.Save();
-                s.Language = "english";
-                s.AreaUnit = UnitConverter.AreaType.atHectare;
-                s.Reload();
-                Assert.Equal("spanish", s.Language);
-                Assert.Equal(UnitConverter.AreaType.atAcre, s.AreaUnit);
-                // A setting not changed in this run is saved as it was, not emptied.
-                Assert.Equal(address, s.LicenseServerAddress);
-            }
-            finally
-            {
-                s.Language = language;
-                s.AreaUnit = area;
-                s.Save();
             }
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -63,32 +62,6 @@ namespace Tests
             // Every triangle uses the centre point.
             Assert.All(triangles, t => Assert.Contains(4, new[] { t.p1, t.p2, t.p3 }));
             Assert.Throws<ArgumentException>(() => Triangulator.Delauney.Triangulate(points.Take(2).ToList()));
-        }
-
-        [Fact]
-        public void LogParserReadsAControllerLog()
-        {
-            string file = Path.GetTempFileName();
-            File.WriteAllLines(file, new[]
-            {
-                "2024-05-01 10:00:00.000 New ABpos: AE:100.5 AN:200.5 BE:100.5 BN:300.5",
-                "2024-05-01 10:00:01.000 Nd 1: Y, Nd 2: N, Nd 3: Y, ",
-                "2024-05-01 10:00:02.000 SprinklerValues: 5000, 10000, 0",
-                "2024-05-01 10:00:03.000 Mode:Run Speed:30000/60000",
-            });
-            var parser = new LogAnalyser.LogParser();
-            Assert.True(parser.Parse(new FileInfo(file)));
-
-            var nodes = parser.GetLog<LogAnalyser.NodeLogEntry>(Math.PI / 2);
-            Assert.Equal(new[] { true, false, true }, nodes.nodes.Select(n => n.connected));
-            Assert.Equal(new[] { 5000.0, 10000, 0 }, parser.GetRateLog(Math.PI / 2).getRates());
-            Assert.Equal(0.5, parser.GetLog<LogAnalyser.SpeedLogEntry>(Math.PI / 2).getSpeed(), 6);
-            Assert.Null(parser.GetLog<LogAnalyser.NodeLogEntry>(0));
-
-            using (var bmp = parser.GetNodesSpectragram())
-                Assert.Equal(3 * 8 + 110, bmp.Height);
-            using (var bmp = parser.GetRatesSpectragram())
-                Assert.True(bmp.Width > 50);
         }
 
         [Fact]

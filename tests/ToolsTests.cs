@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -18,6 +17,7 @@ using Waymex.Gps;
 using Xunit;
 using Point = TALVIDEX.Common.GIS.Objects.Point;
 using static Tests.MainFormHarness;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
@@ -26,27 +26,6 @@ namespace Tests
         private static T Find<T>(Form dialog, string name) where T : Control
         {
             return (T)dialog.Controls.Find(name, true).Single();
-        }
-
-        private static bool WaitFor(Func<bool> condition, int seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                if (DateTime.Now > end)
-                    return false;
-                Thread.Sleep(50);
-            }
-            return true;
-        }
-
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         [Fact]

@@ -12,6 +12,7 @@ using TALVIDEX.VRI;
 using TALVIDEX.VRI.ApplicationPlan;
 using Xunit;
 using Point = TALVIDEX.Common.GIS.Objects.Point;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
@@ -165,29 +166,6 @@ namespace Tests
             }
         }
 
-        private static bool WaitFor(Func<bool> condition, int seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (true)
-            {
-                try
-                {
-                    if (condition())
-                    {
-                        return true;
-                    }
-                }
-                catch (TimeoutException)
-                {
-                }
-                if (DateTime.Now > end)
-                {
-                    return false;
-                }
-                Thread.Sleep(100);
-            }
-        }
-
         /// <summary>
         /// The demo storage, the board stand-in (arm held still, pointing north) and the controller
         /// program started on them.
@@ -211,7 +189,7 @@ namespace Tests
                 {
                     com++;
                 }
-                DemoStorage.Write(Storage, com, 99, ClosedPort(), ClosedPort());
+                DemoStorage.Write(Storage, com, 99, FreePort(), FreePort());
 
                 pty = new PseudoTerminal();
                 pty.Link("/dev/ttyS" + (com - 1));
@@ -228,15 +206,6 @@ namespace Tests
                 controller.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
                 controller.BeginOutputReadLine();
                 controller.BeginErrorReadLine();
-            }
-
-            private static int ClosedPort()
-            {
-                TcpListener listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
-                listener.Start();
-                int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                return port;
             }
 
             /// <summary>

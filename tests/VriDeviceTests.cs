@@ -5,11 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Management;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
 using TALVIDEX.VRI;
 using TALVIDEX.VRI.RtuRouter;
 using Xunit;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
@@ -58,7 +60,7 @@ namespace Tests
                     // The board's frames come back through the port: an ack for the queue, the version
                     // taken in.
                     pty.Write(new byte[] { 0xAA, 0xAA, 8, 0x35 }.Concat(NodeMac).Concat(new byte[] { 0xAA, 0xAA, 4, 0x37, 1, 2, 0, 7 }).ToArray());
-                    Assert.True(WaitFor(() => board.GetDataQueueLength() == 1 && board.GetVersion() == "1.2.0.7"));
+                    Assert.True(WaitFor(() => board.GetDataQueueLength() == 1 && board.GetVersion() == "1.2.0.7", 2));
                     Command ack = board.GetDataQueueNext();
                     Assert.Equal(0x35, ack.command);
                     Assert.Equal(NodeMac, ack.data);
@@ -158,7 +160,7 @@ namespace Tests
         }
 
         [Fact]
-        public void NetworkCardMacComesFromSysClassNet()
+        public void HardwareKeyComesFromThePciNetworkCard()
         {
             string root = Path.Combine(Path.GetTempPath(), "sysfs-" + Guid.NewGuid().ToString("N"));
             string savedRoot = NetworkAdapters.SysRoot;
@@ -175,26 +177,11 @@ namespace Tests
                 Link("../../../../../bus/usb", root + "/devices/pci0000:00/0000:00:14.0/usb1/1-1/1-1:1.0/subsystem");
                 NetworkAdapters.SysRoot = root;
 
-                // The query RtuRouter and StateMachine make, and their loop: the last PCI card wins.
-                ManagementObjectSearcher nics = new ManagementObjectSearcher("Select MACAddress,PNPDeviceID FROM Win32_NetworkAdapter WHERE MACAddress IS NOT NULL AND PNPDeviceID IS NOT NULL");
-                List<string> found = new List<string>();
-                string mac = "00";
-                foreach (ManagementObject nic in nics.Get())
-                {
-                    found.Add(nic["MACAddress"] + " " + nic["PNPDeviceID"]);
-                    if (nic["PNPDeviceID"].ToString().Contains(@"PCI\"))
-                    {
-                        mac = nic["MACAddress"].ToString().Replace(":", string.Empty);
-                    }
-                }
-
-                Assert.Equal(new[]
-                {
-                    @"52:54:00:12:34:56 PCI\VEN_8086&DEV_100E\0000:00:02.0",
-                    @"02:FC:00:00:00:01 PCI\VEN_1AF4&DEV_1000\0000:00:03.0",
-                    @"0A:1B:2C:3D:4E:5F USB\1-1:1.0",
-                }, found);
-                Assert.Equal("02FC00000001", mac);
+                // The hardware key the controller sends FieldNET is the MD5 of the last PCI card's
+                // MAC, not the loopback's or the USB adapter's. (A StateMachine is not built here:
+                // its RtuRouter reads the version of the entry assembly, which a test run lacks.)
+                StateMachine sm = (StateMachine)FormatterServices.GetUninitializedObject(typeof(StateMachine));
+                Assert.Equal("cb66d956f96e6ef14cd7bac32f34f790", sm.GetHardwareKey(""));
             }
             finally
             {
@@ -223,15 +210,6 @@ namespace Tests
                 ln.WaitForExit();
                 Assert.Equal(0, ln.ExitCode);
             }
-        }
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++)
-            {
-                Thread.Sleep(20);
-            }
-            return condition();
         }
 
         /// <summary>

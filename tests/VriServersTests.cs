@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using IoBoard;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
@@ -72,32 +72,6 @@ namespace Tests
                 stream.Write(data, 0, data.Length);
                 return new StreamReader(stream, Encoding.ASCII).ReadToEnd();
             }
-        }
-
-        /// <summary>
-        /// True once the condition holds (a refused or broken connection counts as not yet).
-        /// </summary>
-        private static bool WaitFor(Func<bool> condition, int seconds)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (watch.Elapsed.TotalSeconds < seconds)
-            {
-                try
-                {
-                    if (condition())
-                    {
-                        return true;
-                    }
-                }
-                catch (IOException)
-                {
-                }
-                catch (SocketException)
-                {
-                }
-                Thread.Sleep(200);
-            }
-            return false;
         }
 
         /// <summary>
@@ -179,15 +153,6 @@ namespace Tests
                 return from;
             }
 
-            private static int FreePort()
-            {
-                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                return port;
-            }
-
             private static string Exe(Type type)
             {
                 return new Uri(type.Assembly.CodeBase).LocalPath;
@@ -256,7 +221,7 @@ namespace Tests
             /// </summary>
             public bool WaitFor(Func<string, bool> condition, int seconds)
             {
-                return VriServersTests.WaitFor(() =>
+                return TestHelpers.WaitFor(() =>
                 {
                     lock (lines)
                     {

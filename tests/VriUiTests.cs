@@ -15,13 +15,12 @@ using LorviRex;
 using LorviRex.Layers;
 using LorviRex.Tree;
 using TALVIDEX.Common;
-using TALVIDEX.Common.GIS;
 using TALVIDEX.VRI;
 using TALVIDEX.VRI.ApplicationPlan;
 using Xunit;
 using GisPoint = TALVIDEX.Common.GIS.Objects.Point;
-using Node = TALVIDEX.VRI.Node;
 using static Tests.MainFormHarness;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
@@ -32,64 +31,8 @@ namespace Tests
             return Delegate.CreateDelegate(delegateType, owner, name);
         }
 
-        // A 100 m pivot with A at centre (two spans, a sprinkler at 25 and 75 m) and the east half
-        // of its circle in the application layer at rate.
-        private static void MakePivot(IrrigatorLayer layer, Irrigator ir, GisPoint centre, double rate)
-        {
-            ir.Type = IrrigatorType.Pivot;
-            ir.OldApplicationType = ApplicationType.VRI_Percent_Based;
-            ir.spans.Add(new Span { DistanceFromA = 50 });
-            ir.spans.Add(new Span { DistanceFromA = 100 });
-            foreach (double x in new[] { 25.0, 75.0 })
-            {
-                Node n = new Node();
-                n.DistanceFromA = x;
-                SprinklerGroup g = new SprinklerGroup();
-                g.Add(new SprinklerGeneric { XOffset = x, SprayRadius = 3, FlowRate = 2 });
-                n.sprinklerGroups.Add(g);
-                ir.nodes.Add(n);
-            }
-            ir.runtime.currentAPosition = new GisPoint(centre.Easting, centre.Northing);
-            layer.ApplicationLayer.Add(new[] { new GisPoint(centre.Easting, centre.Northing - 200), new GisPoint(centre.Easting + 200, centre.Northing - 200),
-                new GisPoint(centre.Easting + 200, centre.Northing + 200), new GisPoint(centre.Easting, centre.Northing + 200) });
-            layer.ApplicationLayer.GetPolygon(0).dValue = rate;
-            layer.ApplicationLayer.GetPolygon(0).name = "east";
-        }
-
-        private static DeviceInfo CanterburyProject(DeviceInfo di, out GisPoint centre)
-        {
-            di.coordSystem = new CoordinateSystem(GpsToolsNET.Datum.WGS_84, GpsToolsNET.Grid.NZTM, "");
-            centre = new GisPoint { Latitude = -43.5, Longitude = 172.5 };
-            di.coordSystem.CalculateEastNorth(centre);
-            return di;
-        }
-
-        private static IrrigatorLayer PivotLayer(double rate)
-        {
-            GisPoint centre;
-            DeviceInfo di = CanterburyProject(new DeviceInfo(null), out centre);
-            IrrigatorLayer layer = new IrrigatorLayer(di);
-            Irrigator ir = new Irrigator(new CoordinateSystem(di.coordSystem.Datum, di.coordSystem.Grid, di.coordSystem.Zone));
-            layer.Add(ir);
-            MakePivot(layer, ir, centre, rate);
-            return layer;
-        }
-
-        private static double MapRate(IrrigatorLayer layer, GisPoint centre, double east, double north)
-        {
-            GisPoint p = Functions.recalcLatLonWGS84(new GisPoint(centre.Easting + east, centre.Northing + north), layer.di.coordSystem, layer.di.version);
-            return layer.applicationMap.GetRate(p);
-        }
-
-        private static string NewTempDir()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "vriui-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
         [Fact]
-        public void NewIrrigationLayerShowsInVriModeAndItsRateTableEditGivesTheApplicationMap()
+        public void NewIrrigationLayerShowsInVriModeAndItsRateTableEditSetsThePlanRate()
         {
             IrrigatorLayer layer = null;
             GisPoint centre = null;
@@ -152,17 +95,6 @@ namespace Tests
             Assert.Equal(new[] { "60 x1" }, shownRates);
             Assert.True(calcDialogFor);
             Assert.Equal(80, layer.ApplicationLayer.GetPolygon(0).dValue);
-
-            // The map calculated from the plan gives the rate the table set, inside the machine's reach.
-            var job = new IrrigatorLayer.calcAppMapThreadObject();
-            job.savePath = Path.Combine(NewTempDir(), "North") + "\\";
-            string result = null;
-            job.callback = path => result = path;
-            layer.calculateApplicationMapThreaded(job);
-            Assert.NotEqual("", result);
-            Assert.Equal(80, MapRate(layer, centre, 40, 30), 6);
-            Assert.Equal(0, MapRate(layer, centre, -40, 10));
-            Assert.True(double.IsNaN(MapRate(layer, centre, 150, 0)));
         }
 
         [Fact]
@@ -181,16 +113,18 @@ namespace Tests
                 Click(form, "tsVRIcalcApplication");
             }, dialog =>
             {
-                seen.Add(dialog.GetType().Name);
+                // A message box (Mono's MessageBoxForm) by its text.
+                seen.Add(dialog.GetType().Name == "MessageBoxForm" ? Field<string>(dialog, "msgbox_text") : dialog.GetType().Name);
                 return false;
             });
-            Assert.DoesNotContain("frmUploadVRIPlan", seen);
+            // The user is told how to define one instead.
+            Assert.Equal(new[] { "frmIrrigator", "The layer has no irrigator: double-click it to define one" }, seen);
         }
 
         [Fact]
         public void PlanSavedToDiskLoadsBackThroughJsonApplicationPlan()
         {
-            IrrigatorLayer layer = PivotLayer(45);
+            IrrigatorLayer layer = PivotLayer(45, out _);
             string dir = NewTempDir();
             string vri = Path.Combine(dir, "North.vri");
             int progress = -1;
@@ -272,7 +206,7 @@ namespace Tests
                 string portLine = ftp.StandardOutput.ReadLine();
                 Assert.True(portLine != null, "python3-pyftpdlib is needed for this test");
 
-                IrrigatorLayer layer = PivotLayer(70);
+                IrrigatorLayer layer = PivotLayer(70, out _);
                 Irrigator ir = layer.GetIrrigator(0);
                 ir.Hostname = "127.0.0.1";
                 ir.TcpPort = ((IPEndPoint)controller.LocalEndpoint).Port;
