@@ -202,15 +202,6 @@ namespace IoBoard
             }
         }
 
-        public bool GetOutput(int pin)
-        {
-            lock (stateLock)
-            {
-                bool on;
-                return outputs.TryGetValue(pin, out on) && on;
-            }
-        }
-
         /// <summary>
         /// The arm's bearing now, degrees anticlockwise from grid east.
         /// </summary>

@@ -51,11 +51,6 @@ namespace System.Data.SQLite
             return parameter;
         }
 
-        public SQLiteParameter AddWithValue(string parameterName, object value)
-        {
-            return Add(new SQLiteParameter(parameterName, value));
-        }
-
         public void AddRange(SQLiteParameter[] values)
         {
             foreach (SQLiteParameter p in values)

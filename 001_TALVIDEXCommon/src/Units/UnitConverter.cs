@@ -69,11 +69,6 @@ namespace TALVIDEX.Units
                 get { return symbol; }
             }
 
-            public double Factor
-            {
-                get { return factor; }
-            }
-
             public double Offset
             {
                 get { return offset; }

@@ -103,30 +103,6 @@ namespace LorviRex.Layers
                 if (c >= 0 && r >= 0 && c < rates.GetLength(0) && r < rates.GetLength(1))
                     rates[c, r] = value;
             }
-
-            /// <summary>
-            /// The value at a grid position; NaN outside the map or where nothing passed.
-            /// </summary>
-            public double Get(double easting, double northing)
-            {
-                int c = (int)Math.Floor((easting - west) / cellSize);
-                int r = (int)Math.Floor((north - northing) / cellSize);
-                if (c >= 0 && r >= 0 && c < rates.GetLength(0) && r < rates.GetLength(1))
-                    return rates[c, r];
-                return double.NaN;
-            }
-
-            /// <summary>
-            /// The value at a point given by its WGS84 latitude and longitude.
-            /// </summary>
-            public double GetRate(Point latLon)
-            {
-                Point p = new Point();
-                p.Latitude = latLon.Latitude;
-                p.Longitude = latLon.Longitude;
-                coordinateSystem.CalculateEastNorth(p);
-                return Get(p.Easting, p.Northing);
-            }
         }
 
         private List<Irrigator> irrigators = new List<Irrigator>();

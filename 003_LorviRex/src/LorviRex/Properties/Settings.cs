@@ -141,24 +141,5 @@ namespace LorviRex.Properties
             get { return (string)this["PlanServiceURL"]; }
             set { this["PlanServiceURL"] = value; }
         }
-
-        /// <summary>
-        /// The FTP server of the upload test code (frmUploadVriFtp, frmUploadVRIPlan.button1_Click).
-        /// </summary>
-        [UserScopedSetting]
-        [DefaultSettingValue("192.168.1.248")]
-        public string FtpHost
-        {
-            get { return (string)this["FtpHost"]; }
-            set { this["FtpHost"] = value; }
-        }
-
-        [UserScopedSetting]
-        [DefaultSettingValue("21")]
-        public int FtpPort
-        {
-            get { return (int)this["FtpPort"]; }
-            set { this["FtpPort"] = value; }
-        }
     }
 }
