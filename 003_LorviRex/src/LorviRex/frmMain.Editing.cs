@@ -472,6 +472,7 @@ namespace LorviRex
                 PolylineLayer tgt = (PolylineLayer)target;
                 int line = tgt.Add(FeaturePoints(src, src.GetPolyline(index).points), false, src.GetName(index));
                 tgt.GetPolyline(line).lineColor = src.GetPolyline(index).lineColor;
+                tgt.GetPolyline(line).FillOpacity = src.GetPolyline(index).FillOpacity;
             }
             else if (source is PolygonLayer)
             {

@@ -100,10 +100,7 @@ namespace LorviRex
             LayerTreeNode nd = currentNode == null ? null : currentNode.Tag as LayerTreeNode;
             if (nd == null)
                 return;
-            currentLayer.AddUndo();
-            undoList.Add(currentLayer);
-            if (undoList.Count > UNDO_LIMIT)
-                undoList.RemoveAt(0);
+            PushUndo(currentLayer);
             currentLayer.MoveLayer(dx, dy, dAlt);
             currentLayer.UpdateBuffers();
             SaveToWorking(currentLayer, ParentID(nd), nd.Index);
@@ -151,48 +148,10 @@ namespace LorviRex
         /// </summary>
         private static void MergeLayer(Layer source, Layer target)
         {
-            if (source is PointLayer)
-            {
-                PointLayer from = (PointLayer)source;
-                for (int i = 0; i < from.PointCount; i++)
-                    ((PointLayer)target).Add(from.GetPoint(i));
-            }
-            else if (source is PolylineLayer)
-            {
-                PolylineLayer from = (PolylineLayer)source, to = (PolylineLayer)target;
-                for (int l = 0; l < from.PolylineCount; l++)
-                {
-                    TALVIDEX.Common.GIS.Objects.Polyline line = from.GetPolyline(l);
-                    int added = to.Add(Corners(from, line.points), false, from.GetName(l));
-                    TALVIDEX.Common.GIS.Objects.Polyline copy = to.GetPolyline(added);
-                    copy.lineColor = line.lineColor;
-                    copy.FillOpacity = line.FillOpacity;
-                }
-            }
-            else if (source is PolygonLayer)
-            {
-                PolygonLayer from = (PolygonLayer)source, to = (PolygonLayer)target;
-                TALVIDEX.Common.GIS.Objects.Point[] textPoints = new TALVIDEX.Common.GIS.Objects.Point[from.PolygonCount];
-                for (int i = 0; i < from.PointCount; i++)
-                {
-                    int g = from.IsTextPoint(i);
-                    if (g >= 0)
-                        textPoints[g] = from.GetPoint(i);
-                }
-                for (int g = 0; g < from.PolygonCount; g++)
-                {
-                    TALVIDEX.Common.GIS.Objects.Polygon pg = from.GetPolygon(g);
-                    to.Add(Corners(from, pg.points), textPoints[g], false, -1, pg.name, false, from.GetColour(g), pg.dValue, pg.FillOpacity);
-                }
-            }
-        }
-
-        private static TALVIDEX.Common.GIS.Objects.Point[] Corners(Layer layer, int[] indices)
-        {
-            TALVIDEX.Common.GIS.Objects.Point[] pts = new TALVIDEX.Common.GIS.Objects.Point[indices.Length];
-            for (int i = 0; i < indices.Length; i++)
-                pts[i] = layer.GetPoint(indices[i]);
-            return pts;
+            int count = source is PointLayer ? ((PointLayer)source).PointCount : source is PolylineLayer ? ((PolylineLayer)source).PolylineCount
+                : source is PolygonLayer ? ((PolygonLayer)source).PolygonCount : 0;
+            for (int i = 0; i < count; i++)
+                CopyFeature(source, i, target);
         }
 
         /// <summary>
@@ -230,10 +189,10 @@ namespace LorviRex
                 total += area;
                 total3D += area3D;
                 string name = string.IsNullOrEmpty(pl.GetPolygon(g).name) ? Localisation.frmMain_Polygon + " " + (g + 1) : pl.GetPolygon(g).name;
-                text.AppendLine(name + ": " + AreaText(area) + "  3D: " + AreaText(area3D));
+                text.AppendLine(name + ": " + pl.AreaText(area) + "  3D: " + pl.AreaText(area3D));
             }
             text.AppendLine();
-            text.AppendLine(pl.Name + ": " + AreaText(total) + "  3D: " + AreaText(total3D));
+            text.AppendLine(pl.Name + ": " + pl.AreaText(total) + "  3D: " + pl.AreaText(total3D));
 
             pl.Use3DAreas = true;
             pl.UpdateBuffers();
@@ -241,12 +200,6 @@ namespace LorviRex
             propertyGrid1.Refresh();
             d3dControl_Paint(this, null);
             MessageBox.Show(text.ToString(), Localisation.frmMain_Areas);
-        }
-
-        private string AreaText(double squareMetres)
-        {
-            UnitConverter.Unit unit = di.units.AreaUserUnit;
-            return UnitConverter.Units.Convert(di.units.AreaSquareMetres, unit, squareMetres).ToString("F2") + " " + unit.Symbol;
         }
 
         private void mnuLayerCreate3Dheightmap_Click(object sender, EventArgs e)
@@ -278,8 +231,7 @@ namespace LorviRex
             MeshLayer mesh = new MeshLayer(di);
             foreach (Layer source in sources)
             {
-                int count = source is PointLayer ? ((PointLayer)source).PointCount : source is PolygonLayer ? ((PolygonLayer)source).PointCount : 0;
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i < PointCountOf(source); i++)
                 {
                     if (source is PolygonLayer && ((PolygonLayer)source).IsTextPoint(i) >= 0)
                         continue;

@@ -518,36 +518,14 @@ namespace LorviRex
         /// </summary>
         private string ChooseBackupVersion(string[] versions)
         {
-            using (Form dlg = new Form())
+            ListBox list = new ListBox();
+            list.SetBounds(10, 10, 380, 200);
+            list.Items.AddRange(versions);
+            if (versions.Length > 0)
+                list.SelectedIndex = 0;
+            using (Form dlg = InputDialog(mnuFileOpenBackupFile.Text.TrimEnd('.'), 400, 260, "OK", list))
             {
-                dlg.Text = mnuFileOpenBackupFile.Text.TrimEnd('.');
-                dlg.FormBorderStyle = FormBorderStyle.FixedDialog;
-                dlg.StartPosition = FormStartPosition.CenterParent;
-                dlg.ClientSize = new System.Drawing.Size(400, 260);
-                dlg.MinimizeBox = false;
-                dlg.MaximizeBox = false;
-                dlg.ShowInTaskbar = false;
-
-                ListBox list = new ListBox();
-                list.SetBounds(10, 10, 380, 200);
-                list.Items.AddRange(versions);
-                if (versions.Length > 0)
-                    list.SelectedIndex = 0;
-                Button ok = new Button();
-                ok.Text = "OK";
-                ok.DialogResult = DialogResult.OK;
-                ok.SetBounds(230, 222, 75, 26);
-                Button cancel = new Button();
-                cancel.Text = "Cancel";
-                cancel.DialogResult = DialogResult.Cancel;
-                cancel.SetBounds(315, 222, 75, 26);
                 list.DoubleClick += delegate { dlg.DialogResult = DialogResult.OK; };
-                dlg.Controls.Add(list);
-                dlg.Controls.Add(ok);
-                dlg.Controls.Add(cancel);
-                dlg.AcceptButton = ok;
-                dlg.CancelButton = cancel;
-
                 if (dlg.ShowDialog(this) != DialogResult.OK || list.SelectedItem == null)
                     return null;
                 return (string)list.SelectedItem;
@@ -799,7 +777,7 @@ namespace LorviRex
             if (parent != null && parent.Layer is FolderLayer)
                 ((FolderLayer)parent.Layer).RemoveChild(nd.Layer);
             nd.Parent.Nodes.Remove(nd);
-            if (printBorder != null && !TreeHolds(layerModel.Root, printBorder))
+            if (printBorder != null && FindLayerNode(layerModel.Root, printBorder) == null)
                 printBorder = null;
 
             di.modified = true;
@@ -817,17 +795,6 @@ namespace LorviRex
             }
             if (nd.Layer != null && di.workingConnection != null)
                 nd.Layer.RemoveSQL();
-        }
-
-        private static bool TreeHolds(Node parent, Layer layer)
-        {
-            foreach (Node child in parent.Nodes)
-            {
-                LayerTreeNode nd = child as LayerTreeNode;
-                if ((nd != null && nd.Layer == layer) || TreeHolds(child, layer))
-                    return true;
-            }
-            return false;
         }
 
         private void layers_ItemDrag(object sender, ItemDragEventArgs e)
@@ -982,11 +949,8 @@ namespace LorviRex
             ShowModeTree();
             LayoutToolStrips();
 
-            if (m == Mode.Print && printDocument.PrinterSettings.IsValid)
-            {
-                printRatio = (double)(printDocument.DefaultPageSettings.PrintableArea.Width - printDocument.DefaultPageSettings.Margins.Left - printDocument.DefaultPageSettings.Margins.Right) / (double)(printDocument.DefaultPageSettings.PrintableArea.Height - printDocument.DefaultPageSettings.Margins.Top - printDocument.DefaultPageSettings.Margins.Bottom);
-                printLandscape = printDocument.DefaultPageSettings.Landscape;
-            }
+            if (m == Mode.Print)
+                TakePageShape();
 
             EnableButtons();
             d3dControl_Paint(this, null);

@@ -67,18 +67,27 @@ namespace LorviRex
 
         /// <summary>
         /// The page dialog (bound to printDocument); the page's shape is then taken for the print
-        /// frame as menuFilePrint_Click takes it.
+        /// frame.
         /// </summary>
         private void mnuFilePageSetup_Click(object sender, EventArgs e)
         {
             dlgPageSetup.ShowDialog();
+            TakePageShape();
+            d3dControl_Paint(this, null);
+        }
 
+        /// <summary>
+        /// The print frame takes the shape (printable width over height inside the margins) and
+        /// orientation of printDocument's page, as menuFilePrint_Click does; nothing without a
+        /// valid printer.
+        /// </summary>
+        private void TakePageShape()
+        {
             if (printDocument.PrinterSettings.IsValid)
             {
                 printRatio = (double)(printDocument.DefaultPageSettings.PrintableArea.Width - printDocument.DefaultPageSettings.Margins.Left - printDocument.DefaultPageSettings.Margins.Right) / (double)(printDocument.DefaultPageSettings.PrintableArea.Height - printDocument.DefaultPageSettings.Margins.Top - printDocument.DefaultPageSettings.Margins.Bottom);
                 printLandscape = printDocument.DefaultPageSettings.Landscape;
             }
-            d3dControl_Paint(this, null);
         }
 
         #endregion
@@ -183,51 +192,61 @@ namespace LorviRex
         /// </summary>
         private bool ChooseGps(out int type, out int port)
         {
-            using (Form dlg = new Form())
+            Label lblType = new Label();
+            lblType.Text = Localisation.frmGpsDownload_GpsType;
+            lblType.SetBounds(10, 10, 120, 16);
+            ComboBox cmbType = new ComboBox();
+            cmbType.DropDownStyle = ComboBoxStyle.DropDownList;
+            cmbType.Items.AddRange(new object[] { "Garmin", "Magellan" });
+            cmbType.SelectedIndex = 0;
+            cmbType.SetBounds(10, 28, 120, 24);
+            Label lblPort = new Label();
+            lblPort.Text = Localisation.frmGpsDownload_GpsPort;
+            lblPort.SetBounds(150, 10, 120, 16);
+            ComboBox cmbPort = new ComboBox();
+            cmbPort.DropDownStyle = ComboBoxStyle.DropDownList;
+            cmbPort.Items.Add("USB");
+            for (int i = 1; i <= 12; i++)
+                cmbPort.Items.Add("COM " + i);
+            cmbPort.SelectedIndex = 0;
+            cmbPort.SetBounds(150, 28, 120, 24);
+            using (Form dlg = InputDialog(mnuToolDwnGPS.Text, 280, 110, Localisation.frmGpsDownload_Download, lblType, cmbType, lblPort, cmbPort))
             {
-                dlg.Text = mnuToolDwnGPS.Text;
-                dlg.FormBorderStyle = FormBorderStyle.FixedDialog;
-                dlg.StartPosition = FormStartPosition.CenterParent;
-                dlg.ClientSize = new System.Drawing.Size(280, 110);
-                dlg.MinimizeBox = false;
-                dlg.MaximizeBox = false;
-                dlg.ShowInTaskbar = false;
-
-                Label lblType = new Label();
-                lblType.Text = Localisation.frmGpsDownload_GpsType;
-                lblType.SetBounds(10, 10, 120, 16);
-                ComboBox cmbType = new ComboBox();
-                cmbType.DropDownStyle = ComboBoxStyle.DropDownList;
-                cmbType.Items.AddRange(new object[] { "Garmin", "Magellan" });
-                cmbType.SelectedIndex = 0;
-                cmbType.SetBounds(10, 28, 120, 24);
-                Label lblPort = new Label();
-                lblPort.Text = Localisation.frmGpsDownload_GpsPort;
-                lblPort.SetBounds(150, 10, 120, 16);
-                ComboBox cmbPort = new ComboBox();
-                cmbPort.DropDownStyle = ComboBoxStyle.DropDownList;
-                cmbPort.Items.Add("USB");
-                for (int i = 1; i <= 12; i++)
-                    cmbPort.Items.Add("COM " + i);
-                cmbPort.SelectedIndex = 0;
-                cmbPort.SetBounds(150, 28, 120, 24);
-                Button ok = new Button();
-                ok.Text = Localisation.frmGpsDownload_Download;
-                ok.DialogResult = DialogResult.OK;
-                ok.SetBounds(110, 72, 75, 26);
-                Button cancel = new Button();
-                cancel.Text = "Cancel";
-                cancel.DialogResult = DialogResult.Cancel;
-                cancel.SetBounds(195, 72, 75, 26);
-                dlg.Controls.AddRange(new Control[] { lblType, cmbType, lblPort, cmbPort, ok, cancel });
-                dlg.AcceptButton = ok;
-                dlg.CancelButton = cancel;
-
                 bool chosen = dlg.ShowDialog(this) == DialogResult.OK;
                 type = cmbType.SelectedIndex;
                 port = cmbPort.SelectedIndex;
                 return chosen;
             }
+        }
+
+        /// <summary>
+        /// A small fixed dialog titled title, width x height inside, holding controls above its
+        /// OK (okText) and Cancel buttons at the bottom right.
+        /// </summary>
+        private static Form InputDialog(string title, int width, int height, string okText, params Control[] controls)
+        {
+            Form dlg = new Form();
+            dlg.Text = title;
+            dlg.FormBorderStyle = FormBorderStyle.FixedDialog;
+            dlg.StartPosition = FormStartPosition.CenterParent;
+            dlg.ClientSize = new System.Drawing.Size(width, height);
+            dlg.MinimizeBox = false;
+            dlg.MaximizeBox = false;
+            dlg.ShowInTaskbar = false;
+            Button ok = new Button();
+            ok.Text = okText;
+            ok.DialogResult = DialogResult.OK;
+            ok.SetBounds(width - 170, height - 38, 75, 26);
+            Button cancel = new Button();
+            cancel.Text = "Cancel";
+            cancel.DialogResult = DialogResult.Cancel;
+            cancel.SetBounds(width - 85, height - 38, 75, 26);
+            dlg.Controls.AddRange(controls);
+            dlg.Controls.Add(ok);
+            dlg.Controls.Add(cancel);
+            dlg.AcceptButton = ok;
+            dlg.CancelButton = cancel;
+            return dlg;
         }
 
         #endregion

@@ -264,7 +264,11 @@ namespace LorviRex.Layers
             get { return selected; }
         }
 
-        private string AreaText(double squareMetres)
+        /// <summary>
+        /// An area in square metres as the layer shows it: in the user's area unit, to
+        /// AreaDecimalPlaces.
+        /// </summary>
+        public string AreaText(double squareMetres)
         {
             UnitConverter.Unit unit = di.units.AreaUserUnit;
             double v = UnitConverter.Units.Convert(di.units.AreaSquareMetres, unit, squareMetres);
