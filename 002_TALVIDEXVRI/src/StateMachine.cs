@@ -1072,8 +1072,7 @@ namespace TALVIDEX.VRI
             {
                 double dist = Functions.distance(ir.currentPlan.CentralPoint, p);
                 // A fix is stored only for a known node, within 20000 units of the plan centre,
-                // and with neither easting nor northing exactly 0. This needs ir.currentPlan to be
-                // non-null. A rejected fix is only logged.
+                // and with neither easting nor northing exactly 0. A rejected fix is only logged.
                 if (dist < 20000 && p.Easting != 0 && p.Northing != 0)
                 {
                     node.AddToGpsPositionArray(p);

@@ -6,7 +6,6 @@ namespace TALVIDEX.VRI.RtuRouter
   public interface IPhysicalController
   {
     bool Available { get; }
-    bool ControllerAvailable { get; }
 
     bool Initialise();
 

@@ -6,7 +6,7 @@ namespace TALVIDEX.VRI.RtuRouter
   /// one the last 100 bytes read from the port until one recognises its panel, then starts that
   /// one and hands it everything read.
   /// </summary>
-  public interface IPivotController
+  public interface IPivotController : IPhysicalController
   {
     /// <summary>
     /// The router whose serial port the panel is on; set before Start.
@@ -26,22 +26,5 @@ namespace TALVIDEX.VRI.RtuRouter
     /// driver's own requests (they go on to the FieldNET RTU server). May be empty.
     /// </summary>
     byte[] Parse(byte[] data);
-
-    bool Available { get; }
-    bool Initialise();
-
-    void SetTravelSpeed(double speed_proportion);
-    void SetEndGun1(bool state);
-    void SetEndGun2(bool state);
-
-    double GetTravelSpeed();
-    TravelDirection GetTravelDirection();
-    IrrigatorMode GetIrrigatorMode();
-    bool GetIrrigatingStatus();
-    bool GetRunningStatus();
-    double GetPressureValue();
-    bool GetChemigating();
-    bool GetACC1();
-    bool GetACC2();
   }
 }

@@ -334,11 +334,11 @@ namespace LorviRex.Layers
                 edges[groups.Count] = groups.Count > 1 ? 2 * groups[groups.Count - 1].XOffset - edges[groups.Count - 1] : groups[0].XOffset + groups[0].SprayRadius;
             }
             double length = ir.spans.Count > 0 ? ir.spans[ir.spans.Count - 1].DistanceFromA : 0;
-            double reach = Math.Max(length, edges[groups.Count]);
+            double reach = Math.Max(Reach(ir), edges[groups.Count]);
             if (reach <= 0)
                 throw new InvalidOperationException("The irrigator has no spans or sprinklers");
             double cell = Math.Max(1.0, Math.Ceiling(2 * reach / 400));
-            bool lateral = ir.Type == IrrigatorType.Lateral || ir.Type == IrrigatorType.GeoLateral || ir.Type == IrrigatorType.LateralMonitor;
+            bool lateral = IsLateral(ir);
             double angle = ir.runtime.currentAngle;
 
             ApplicationMap map;
@@ -541,7 +541,7 @@ namespace LorviRex.Layers
             string file = AskSaveFile("Export corner angles", "csv files (*.csv)|*.csv");
             if (ir == null || file == null)
                 return;
-            bool lateral = ir.Type == IrrigatorType.Lateral || ir.Type == IrrigatorType.GeoLateral || ir.Type == IrrigatorType.LateralMonitor;
+            bool lateral = IsLateral(ir);
             StringBuilder sb = new StringBuilder();
             ir.cornerDefinition.cornerAngles.Sort();
             foreach (CornerDefinition.CornerAngle ca in ir.cornerDefinition.cornerAngles)
