@@ -7,6 +7,7 @@ using LorviRex.Layers;
 using LorviRex.SQL;
 using Xunit;
 using Point = TALVIDEX.Common.GIS.Objects.Point;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
@@ -70,19 +71,6 @@ namespace Tests
             paddocks.Add(Square(530200, 180000, 50), null, false, -1, "South", true, System.Drawing.Color.Red, 0, 1);
             farm.AddChild(paddocks);
             return farm;
-        }
-
-        // The project file as frmMain's SaveProjectToXml builds it and LoadProjectFromXml reads it.
-        private static XmlDocument SaveProject(DeviceInfo di, FarmLayer farm)
-        {
-            XmlDocument doc = new XmlDocument();
-            XmlElement project = doc.CreateElement("talvidexProject");
-            di.AppendToXmlDoc(doc, project);
-            doc.AppendChild(project);
-            XmlElement child = doc.CreateElement("child");
-            child.AppendChild(farm.GetXmlElement(doc));
-            project.AppendChild(child);
-            return doc;
         }
 
         [Fact]

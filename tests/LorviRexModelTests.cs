@@ -9,6 +9,7 @@ using LorviRex.SQL;
 using LorviRex.Tree;
 using Microsoft.DirectX;
 using Xunit;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
@@ -104,13 +105,7 @@ namespace Tests
             Assert.Equal(2, changes);
 
             // Saved as LoadProjectFromXml reads it: the "FarmLayer" element under "child".
-            XmlDocument doc = new XmlDocument();
-            XmlElement project = doc.CreateElement("talvidexProject");
-            di.AppendToXmlDoc(doc, project);
-            doc.AppendChild(project);
-            XmlElement child = doc.CreateElement("child");
-            child.AppendChild(farm.GetXmlElement(doc));
-            project.AppendChild(child);
+            XmlNode project = SaveProject(di, farm).DocumentElement;
 
             DeviceInfo di2 = new DeviceInfo(null);
             di2.LoadFromXML(project);

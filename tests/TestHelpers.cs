@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Xml;
 using LorviRex;
 using LorviRex.Layers;
 using LorviRex.SQL;
@@ -56,6 +57,19 @@ namespace Tests
             string dir = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
+        }
+
+        // The project file as frmMain's SaveProjectToXml builds it and LoadProjectFromXml reads it.
+        public static XmlDocument SaveProject(DeviceInfo di, FarmLayer farm)
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlElement project = doc.CreateElement("talvidexProject");
+            di.AppendToXmlDoc(doc, project);
+            doc.AppendChild(project);
+            XmlElement child = doc.CreateElement("child");
+            child.AppendChild(farm.GetXmlElement(doc));
+            project.AppendChild(child);
+            return doc;
         }
 
         // A project on NZTM with its centre in Canterbury.
