@@ -120,6 +120,31 @@ namespace Tests
         }
 
         [Fact]
+        public void CrossingOfAVerticalLineTouchingCircleAndTheSystemsZone()
+        {
+            // (0,0)-(10,10) crosses the vertical (5,-5)-(5,20) at (5,5), within both.
+            Point x = Functions.linesCross(new Point(0, 0), new Point(10, 10), new Point(5, -5), new Point(5, 20));
+            Assert.Equal(5.0, x.Easting, 9);
+            Assert.Equal(5.0, x.Northing, 9);
+            Assert.Equal(1, x.index);
+
+            // Radius 3.5 on y = 0, touching the circle of radius 2 at (0,5): the one centre is (0,3.5).
+            Point[] c = Functions.getCirclesTangentLineCircleRadius(new Point(0, 0), new Point(10, 0), new Point(0, 5), 2, 3.5);
+            Assert.Single(c);
+            Assert.Equal(0.0, c[0].Easting, 9);
+            Assert.Equal(3.5, c[0].Northing, 9);
+
+            // 150.5 E lies in zone 56; the system's zone 55 (meridian 147 E) is used both ways.
+            CoordinateSystem z55 = new CoordinateSystem(Datum.WGS84, Grid.UTM_SOUTH, "55");
+            Point p = LatLon(-35, 150.5);
+            z55.CalculateEastNorth(p);
+            Assert.InRange(p.Easting, 800000, 850000);
+            z55.RecalcLatLonWGS84(p);
+            Assert.Equal(-35, p.Latitude, 6);
+            Assert.Equal(150.5, p.Longitude, 6);
+        }
+
+        [Fact]
         public void ArcPointsLieOnTheCircleFromStartToEnd()
         {
             Point centre = new Point(1000, 2000);

@@ -326,6 +326,8 @@ namespace TALVIDEX.Common.GIS
 
                 objPosition.Datum = newDatum;
                 objPosition.Grid = newGrid;
+                if (zone != "")
+                    objPosition.Zone = zone;
 
                 pt.Easting = objPosition.Easting;
                 pt.Northing = objPosition.Northing;

@@ -48,7 +48,7 @@ namespace TALVIDEX.Common.GIS
                 else
                 {
                     // Line j is vertical, so the crossing lies on line i at j's easting.
-                    outp.Easting = i2.Easting;
+                    outp.Easting = j1.Easting;
                     outp.Northing = Bi + Ai * outp.Easting;
                 }
             }
@@ -371,7 +371,7 @@ namespace TALVIDEX.Common.GIS
                 }
                 else if (SomethingTo_do_with_Triangle < ACCY)
                 {
-                    return new Point[] { new Point(J.Easting + a1 * dist1, J.Northing + a1 * dist1) };
+                    return new Point[] { new Point(J.Easting - a1 * dist1, J.Northing - b1 * dist1) };
                 }
 
 
