@@ -267,5 +267,41 @@ namespace Tests
             WriteTga(Path.Combine(dir, "map.tga"), 0xC900);
             Assert.Equal(-10, new TgaApplicationMap(Path.Combine(dir, "map.tga")).GetValue(1002.5, 1997.5));
         }
+
+        [Fact]
+        public void TgaMapReadsItsLastColumnAndGoesOnPastAnAvoidCell()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "tgaplan" + Guid.NewGuid().ToString("N"))).FullName;
+            // Halfway across the right-hand column of the top row, and the bottom right pixel.
+            Point[] lastColumn = { new Point(1015, 2000), new Point(1015, 1985) };
+            Assert.Equal(new double[] { 20, 40 }, new TgaApplicationMap(WriteTga(Path.Combine(dir, "map.tga"), 0x4D00)).GetValue(lastColumn));
+            // An avoid value in the first cell asked for leaves the next one its value.
+            Point[] pts = { new Point(1002.5, 1997.5), new Point(1005, 1985) };
+            Assert.Equal(new double[] { -10, 35 }, new TgaApplicationMap(WriteTga(Path.Combine(dir, "map.tga"), 0xC900)).GetValue(pts));
+        }
+
+        [Fact]
+        public void LateralAPositionLiesBackAlongTheLineOfItsGpsNodes()
+        {
+            Irrigator ir = new Irrigator();
+            ir.Type = IrrigatorType.Lateral;
+            ir.LateralBasePosition = new Point(0, 0);
+            ir.spans.Add(new Span { DistanceFromA = 400 });
+            double[][] fixes = { new double[] { 50, 1000, 1000 }, new double[] { 350, 1000, 1300 } };
+            foreach (double[] f in fixes)
+            {
+                Node n = new Node();
+                n.DistanceFromA = f[0];
+                n.features.Add(NodeFeature.GPS);
+                n.AddToGpsPositionArray(new Point(f[1], f[2]));
+                ir.nodes.Add(n);
+            }
+
+            Assert.True(ir.CalculateABpositions());
+            Assert.Equal(1000, ir.runtime.currentAPosition.Easting, 6);
+            Assert.Equal(950, ir.runtime.currentAPosition.Northing, 6);
+            Assert.Equal(1000, ir.runtime.currentBPosition.Easting, 6);
+            Assert.Equal(1350, ir.runtime.currentBPosition.Northing, 6);
+        }
     }
 }

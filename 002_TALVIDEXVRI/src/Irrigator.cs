@@ -506,7 +506,7 @@ namespace TALVIDEX.VRI
                 }
                 Point position1 = nd1.GpsPosition;
                 double distanceFromA1 = nd1.DistanceFromA;
-                Point position2 = nd1.GpsPosition;
+                Point position2 = nd2 != null ? nd2.GpsPosition : nd1.GpsPosition;
                 int i = 0;
                 // In FieldPlus the line is bent, so the bearing and the B extrapolation start from
                 // the last junction before the end of the main line, not from nd1. jns[1] must

@@ -292,7 +292,7 @@ namespace TALVIDEX.VRI
                         V0 = hf.toFloat();
 
 
-                        if (xPos + 1 < bytesPerRow)
+                        if (xPos + 1 < tgaWidth)
                         {
                             hf.Value = br.ReadUInt16();
                             V1 = hf.toFloat();
@@ -308,7 +308,7 @@ namespace TALVIDEX.VRI
                             hf.Value = br.ReadUInt16();
                             V2 = hf.toFloat();
 
-                            if (xPos + 1 < bytesPerRow)
+                            if (xPos + 1 < tgaWidth)
                             {
                                 hf.Value = br.ReadUInt16();
                                 V3 = hf.toFloat();
@@ -327,8 +327,9 @@ namespace TALVIDEX.VRI
                         if (V0 == -10 || V1 == -10 || V2 == -10 || V3 == -10)
                         {
                             retVals[valsPos] = -10;
+                            valsPos++;
                             // Get out of here!
-                            break;
+                            continue;
                         }
 
                         // Work out any 'ignore' situations:

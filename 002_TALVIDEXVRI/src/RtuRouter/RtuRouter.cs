@@ -493,7 +493,7 @@ namespace TALVIDEX.VRI.RtuRouter
 
               byte[] p = receivedPacket.ToArray();
 
-              if (p[0] == 'M' & p.Length>17 )
+              if (p[0] == 'M' & p.Length>=17 )
                 {
                   receivedPacket.RemoveRange(0, 13);
                   p = receivedPacket.ToArray();
