@@ -231,6 +231,41 @@ namespace Tests
         }
 
         [Fact]
+        public void GpsLoggerChainsKeepEachPointWithItsOwnAltitudeAndSingleDigitDegrees()
+        {
+            string folder = NewFolder();
+            string log = Path.Combine(folder, "walk.log");
+            // Three points in each chain (water, bush, track, building, fence), at 7d30'-7d32' N,
+            // 80d30'-80d34' E: 0730.000,N is 7.5, 08030.000,E is 80.5.
+            int[] idents = { 133, 132, 131, 130, 1 };
+            string text = "";
+            for (int c = 0; c < idents.Length; c++)
+                for (int k = 0; k < 3; k++)
+                    text += "0," + idents[c] + ",07" + (30 + k) + ".000,N,080" + (30 + c) + ".000,E," + (10 * c + k) + "\r\n";
+            File.WriteAllText(log, text);
+
+            Run(form =>
+            {
+                Field<DeviceInfo>(form, "di").coordSystem = new CoordinateSystem(Datum.WGS84, Grid.UTM_NORTH, "");
+                Import(form, log);
+                Dictionary<string, Layer> layers = Layers(form);
+                string[] chains = { "water", "bush", "track", "building", "fence" };
+                for (int c = 0; c < chains.Length; c++)
+                {
+                    // The file is read from its end: the chain runs from the last point to the first.
+                    List<GisPoint> line = LinePoints((PolylineLayer)layers["walk.log " + chains[c] + "Lines"], 0);
+                    Assert.Equal(3, line.Count);
+                    for (int k = 0; k < 3; k++)
+                    {
+                        AssertAt(form, 7.5 + (2 - k) / 60.0, 80.5 + c / 60.0, line[k]);
+                        Assert.Equal(10 * c + 2 - k, line[k].Altitude);
+                    }
+                }
+            });
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void GpxDgpTscAndKmlBecomeLayersInTheProjectGridAndAreSavedWithIt()
         {
             string folder = NewFolder();
@@ -445,7 +480,8 @@ namespace Tests
             // Without an irrigator layer the nodes are 10 m apart from A towards B.
             var bad = (PointLayer)layers["pivot.vrlbad Nodes"];
             Assert.Equal(new[] { 1020.0, 1030.0 }, Enumerable.Range(0, bad.PointCount).Select(i => Math.Round(bad.GetPoint(i).Easting, 6)));
-            Assert.Equal(0, ((PointLayer)layers["pivot.vrlGood Nodes"]).PointCount);
+            var good = (PointLayer)layers["pivot.vrlGood Nodes"];
+            Assert.Equal(new[] { 1010.0 }, Enumerable.Range(0, good.PointCount).Select(i => Math.Round(good.GetPoint(i).Easting, 6)));
             Directory.Delete(folder, true);
         }
 

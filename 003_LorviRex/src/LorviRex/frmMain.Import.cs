@@ -646,9 +646,7 @@ namespace LorviRex
                                         StringBuilder sb = new StringBuilder();
                                         props[l] = rec3.Header[l].Name;
 
-                                        // The polygon import looks for a "LONG" column rather than
-                                        // "LON" to pick the grid zone.
-                                        if (rec3.Header[l].ColumnType == DbfColumn.DbfColumnType.Number && props[l] == "LONG")
+                                        if (rec3.Header[l].ColumnType == DbfColumn.DbfColumnType.Number && props[l] == "LON")
                                         {
                                             if ((di.coordSystem.Grid == Grid.Universal) || (di.coordSystem.Grid == Grid.USNationalGrid))
                                             {
@@ -958,7 +956,7 @@ namespace LorviRex
                                         if (Math.Abs(np.Latitude) < 10000 && Math.Abs(np.Longitude) < 100000)
                                         {
                                             // add strange new method for T8
-                                            double int_part = double.Parse(np.Latitude.ToString().Substring(0, 2));
+                                            double int_part = Math.Floor(np.Latitude / 100);
                                             double dec_part = (np.Latitude - (int_part * 100)) / 60.0;
                                             np.Latitude = int_part + dec_part;
                                             if (!np.isNorth)
@@ -966,7 +964,7 @@ namespace LorviRex
                                                 np.Latitude = -np.Latitude;
                                             }
 
-                                            int_part = double.Parse(np.Longitude.ToString().Substring(0, 3));
+                                            int_part = Math.Floor(np.Longitude / 100);
                                             dec_part = (np.Longitude - (int_part * 100)) / 60.0;
                                             np.Longitude = int_part + dec_part;
                                             if (!np.isEast)
@@ -1026,9 +1024,7 @@ namespace LorviRex
 
                                                         pts[1].Easting = np.Easting;
                                                         pts[1].Northing = np.Northing;
-                                                        // The new end point takes the previous point's
-                                                        // altitude, not its own.
-                                                        pts[1].Altitude = lastWaterNode.Altitude;
+                                                        pts[1].Altitude = np.Altitude;
                                                         waterLine.Add(pts);
 
                                                         foundWater = true;
@@ -1036,9 +1032,9 @@ namespace LorviRex
                                                     else if (foundWater)
                                                     {
                                                         Point temp = new Point();
-                                                        temp.Easting = lastWaterNode.Easting;
-                                                        temp.Northing = lastWaterNode.Northing;
-                                                        temp.Altitude = lastWaterNode.Altitude;
+                                                        temp.Easting = np.Easting;
+                                                        temp.Northing = np.Northing;
+                                                        temp.Altitude = np.Altitude;
                                                         waterLine.AddToLast(temp);
                                                     }
 
@@ -1061,7 +1057,7 @@ namespace LorviRex
 
                                                         pts[1].Easting = np.Easting;
                                                         pts[1].Northing = np.Northing;
-                                                        pts[1].Altitude = lastBushNode.Altitude;
+                                                        pts[1].Altitude = np.Altitude;
                                                         bushLine.Add(pts);
 
                                                         foundbush = true;
@@ -1069,9 +1065,9 @@ namespace LorviRex
                                                     else if (foundbush)
                                                     {
                                                         Point temp = new Point();
-                                                        temp.Easting = lastBushNode.Easting;
-                                                        temp.Northing = lastBushNode.Northing;
-                                                        temp.Altitude = lastBushNode.Altitude;
+                                                        temp.Easting = np.Easting;
+                                                        temp.Northing = np.Northing;
+                                                        temp.Altitude = np.Altitude;
                                                         bushLine.AddToLast(temp);
                                                     }
 
@@ -1092,7 +1088,7 @@ namespace LorviRex
 
                                                         pts[1].Easting = np.Easting;
                                                         pts[1].Northing = np.Northing;
-                                                        pts[1].Altitude = lastStructureNode.Altitude;
+                                                        pts[1].Altitude = np.Altitude;
                                                         structureLine.Add(pts);
 
                                                         foundstructure = true;
@@ -1100,9 +1096,9 @@ namespace LorviRex
                                                     else if (foundstructure)
                                                     {
                                                         Point temp = new Point();
-                                                        temp.Easting = lastStructureNode.Easting;
-                                                        temp.Northing = lastStructureNode.Northing;
-                                                        temp.Altitude = lastStructureNode.Altitude;
+                                                        temp.Easting = np.Easting;
+                                                        temp.Northing = np.Northing;
+                                                        temp.Altitude = np.Altitude;
                                                         structureLine.AddToLast(temp);
                                                     }
 
@@ -1123,7 +1119,7 @@ namespace LorviRex
 
                                                         pts[1].Easting = np.Easting;
                                                         pts[1].Northing = np.Northing;
-                                                        pts[1].Altitude = lastBuildingNode.Altitude;
+                                                        pts[1].Altitude = np.Altitude;
                                                         buildingLine.Add(pts);
 
                                                         foundbuilding = true;
@@ -1131,9 +1127,9 @@ namespace LorviRex
                                                     else if (foundbuilding)
                                                     {
                                                         Point temp = new Point();
-                                                        temp.Easting = lastBuildingNode.Easting;
-                                                        temp.Northing = lastBuildingNode.Northing;
-                                                        temp.Altitude = lastBuildingNode.Altitude;
+                                                        temp.Easting = np.Easting;
+                                                        temp.Northing = np.Northing;
+                                                        temp.Altitude = np.Altitude;
                                                         buildingLine.AddToLast(temp);
                                                     }
 
@@ -1155,15 +1151,15 @@ namespace LorviRex
 
                                                         lpts[1].Easting = np.Easting;
                                                         lpts[1].Northing = np.Northing;
-                                                        lpts[1].Altitude = lastFenceNode.Altitude;
+                                                        lpts[1].Altitude = np.Altitude;
                                                         fenceLine.Add(lpts);
                                                     }
                                                     else if (drivingNodeIsOn > 1)
                                                     {
                                                         Point temp = new Point();
-                                                        temp.Easting = lastFenceNode.Easting;
-                                                        temp.Northing = lastFenceNode.Northing;
-                                                        temp.Altitude = lastFenceNode.Altitude;
+                                                        temp.Easting = np.Easting;
+                                                        temp.Northing = np.Northing;
+                                                        temp.Altitude = np.Altitude;
                                                         fenceLine.AddToLast(temp);
                                                     }
 
@@ -1898,7 +1894,8 @@ namespace LorviRex
                         Point p = new Point();
                         p.Easting = feature.geometry.coordinates[0, i, 0];
                         p.Northing = feature.geometry.coordinates[0, i, 1];
-                        p.Altitude = feature.geometry.coordinates[0, i, 2];
+                        if (feature.geometry.coordinates.GetLength(2) > 2)
+                            p.Altitude = feature.geometry.coordinates[0, i, 2];
                         ppoints.Add(p);
                     }
                     polyLayer.Add(ppoints.ToArray());
@@ -2059,7 +2056,7 @@ namespace LorviRex
                                         {
                                             dist = index * 10;
                                         }
-                                        Functions.interpolate(lastp, newp, dist);
+                                        nodeLayer.AddPoint(Functions.interpolate(lastp, newp, dist), false);
                                     }
                                     index++;
                                 }
