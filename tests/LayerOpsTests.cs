@@ -265,6 +265,26 @@ namespace Tests
         }
 
         [Fact]
+        public void HeightmapKeepsTheThinTriangleOnTheOuterEdge()
+        {
+            MeshLayer mesh = null;
+            RunMainForm(form =>
+            {
+                Click(form, "mnuFileNewProject");
+                Click(form, "menuNewPointLayer");
+                var pl = (PointLayer)Selected(form);
+                foreach (Point p in new[] { P(-40, 70, 1), P(60, 90, 2), P(140, 110, 3), P(0, 0, 4), P(100, 0, 5), P(50, 40, 6) })
+                    pl.AddPoint(p);
+                Click(form, "mnuLayerCreate3Dheightmap");
+                mesh = Selected(form) as MeshLayer;
+            });
+
+            // Six points, four on the hull: 2 * 6 - 2 - 4 triangles, one of them (-40,70)-(60,90)-(140,110).
+            Assert.Equal(6, mesh.TriangleCount);
+            Assert.Contains(Enumerable.Range(0, 6), i => new HashSet<int>(mesh.GetTriangle(i)).SetEquals(new[] { 0, 1, 2 }));
+        }
+
+        [Fact]
         public void ZoomToLayerShowsTheLayerInTheMiddleOfTheView()
         {
             double x = 0, y = 0, width = 0;

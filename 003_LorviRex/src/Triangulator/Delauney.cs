@@ -56,13 +56,14 @@ namespace Triangulator
 
             double dx = maxX - minX;
             double dy = maxY - minY;
-            double deltaMax = (dx > dy ? dx : dy);
+            double deltaMax = 100000 * (dx > dy ? dx : dy);
             double midx = 0.5 * (maxX + minX);
             double midy = 0.5 * (maxY + minY);
             // The three super-triangle corners are appended to the caller's list at indices vcnt
-            // to vcnt+2 and stay there until the end of this method. For a box from 0 to 10 on
-            // both axes, deltaMax is 10 and the middle is (5,5), giving corners (-15,-5), (5,25)
-            // and (25,-5).
+            // to vcnt+2 and stay there until the end of this method. deltaMax is 100000 times the
+            // extent, so only a circumcircle that large (a near-straight triangle) reaches a corner.
+            // For a box from 0 to 10 on both axes, deltaMax is 1000000 and the middle is (5,5),
+            // giving corners (-1999995,-999995), (5,2000005) and (2000005,-999995).
             Vertex.Add(new Point(midx - 2 * deltaMax, midy - deltaMax));
             Vertex.Add(new Point(midx, midy + 2 * deltaMax));
             Vertex.Add(new Point(midx + 2 * deltaMax, midy - deltaMax));
