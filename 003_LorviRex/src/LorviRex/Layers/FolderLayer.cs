@@ -31,10 +31,11 @@ namespace LorviRex.Layers
         }
 
         /// <summary>
-        /// Reads Name, children and Visible directly and does not call the base loader.
+        /// Reads the base fields (Name, Visible, ShowInKey, ID), then the children.
         /// </summary>
         public override void LoadFromXML(XmlNode node)
         {
+            base.LoadFromXML(node);
             XmlNode temp = node.SelectSingleNode("Name");
             if (temp != null) Name = temp.InnerText;
 
