@@ -228,7 +228,7 @@ namespace Tests
         [Fact]
         public void HeightmapTriangulatesThePointsOfTheLayer()
         {
-            MeshLayer mesh = null;
+            MeshLayer mesh = null, thin = null;
             RunMainForm(form =>
             {
                 Click(form, "mnuFileNewProject");
@@ -238,7 +238,18 @@ namespace Tests
                     pl.AddPoint(p);
                 Click(form, "mnuLayerCreate3Dheightmap");
                 mesh = Selected(form) as MeshLayer;
+                Click(form, "menuNewPointLayer");
+                pl = (PointLayer)Selected(form);
+                foreach (Point p in new[] { P(-40, 70, 1), P(60, 90, 2), P(140, 110, 3), P(0, 0, 4), P(100, 0, 5), P(50, 40, 6) })
+                    pl.AddPoint(p);
+                Click(form, "mnuLayerCreate3Dheightmap");
+                thin = Selected(form) as MeshLayer;
             });
+
+            // Six points, four on the hull: 2 * 6 - 2 - 4 triangles, one of them the thin
+            // (-40,70)-(60,90)-(140,110) on the outer edge.
+            Assert.Equal(6, thin.TriangleCount);
+            Assert.Contains(Enumerable.Range(0, 6), i => new HashSet<int>(thin.GetTriangle(i)).SetEquals(new[] { 0, 1, 2 }));
 
             Assert.NotNull(mesh);
             // Four triangles round the middle point, which keeps its height.
@@ -262,26 +273,6 @@ namespace Tests
             mesh.Undo();
             Assert.Equal(4, mesh.TriangleCount);
             Assert.Equal(5, mesh.GetPoint(4).Easting);
-        }
-
-        [Fact]
-        public void HeightmapKeepsTheThinTriangleOnTheOuterEdge()
-        {
-            MeshLayer mesh = null;
-            RunMainForm(form =>
-            {
-                Click(form, "mnuFileNewProject");
-                Click(form, "menuNewPointLayer");
-                var pl = (PointLayer)Selected(form);
-                foreach (Point p in new[] { P(-40, 70, 1), P(60, 90, 2), P(140, 110, 3), P(0, 0, 4), P(100, 0, 5), P(50, 40, 6) })
-                    pl.AddPoint(p);
-                Click(form, "mnuLayerCreate3Dheightmap");
-                mesh = Selected(form) as MeshLayer;
-            });
-
-            // Six points, four on the hull: 2 * 6 - 2 - 4 triangles, one of them (-40,70)-(60,90)-(140,110).
-            Assert.Equal(6, mesh.TriangleCount);
-            Assert.Contains(Enumerable.Range(0, 6), i => new HashSet<int>(mesh.GetTriangle(i)).SetEquals(new[] { 0, 1, 2 }));
         }
 
         [Fact]
