@@ -19,6 +19,7 @@ using TALVIDEX.Common.GIS;
 using Xunit;
 using GisPoint = TALVIDEX.Common.GIS.Objects.Point;
 using static Tests.MainFormHarness;
+using static Tests.TestHelpers;
 
 namespace Tests
 {
@@ -78,13 +79,6 @@ namespace Tests
             return Farm(form).Nodes.Cast<LayerTreeNode>().Select(n => n.Layer.LayerType + " " + n.Layer.Name).ToList();
         }
 
-        private static string NewFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         private static void NewZealand(frmMain form)
         {
             Field<DeviceInfo>(form, "di").coordSystem = new CoordinateSystem(Datum.NZGD_2000, Grid.NZTM, "");
@@ -134,7 +128,7 @@ namespace Tests
         [Fact]
         public void ShapefilesOfPointsLinesAndPolygonsBecomeTheirLayersWithTheirAttributes()
         {
-            string folder = NewFolder();
+            string folder = NewTempDir();
             string pts = Path.Combine(folder, "bores.shp"), lines = Path.Combine(folder, "pipes.shp"), polys = Path.Combine(folder, "paddocks.shp");
             WriteShapefile(pts, ShapeLib.ShapeType.Point, new[] { new[] { 172.5 }, new[] { 172.51 } }, new[] { new[] { -43.5 }, new[] { -43.49 } },
                 new[] { "name" }, new[] { new object[] { "Bore 1" }, new object[] { "Bore 2" } });
@@ -188,7 +182,7 @@ namespace Tests
         [Fact]
         public void GpsLoggerFilesBecomeMarkerAndChainLayersAndOtherCsvGoesThroughTheColumnDialog()
         {
-            string folder = NewFolder();
+            string folder = NewTempDir();
             string log = Path.Combine(folder, "walk.log"), csv = Path.Combine(folder, "troughs.csv");
             // preident, ident, ddmm.mmm, N|S, dddmm.mmm, E|W, altitude: 4330.6 S is -43.51.
             File.WriteAllText(log, "0,133,4330.000,S,17230.000,E,10\r\n0,133,4330.600,S,17230.600,E,11\r\n129,0,4331.200,S,17231.200,E,12\r\n"
@@ -233,7 +227,7 @@ namespace Tests
         [Fact]
         public void GpsLoggerChainsKeepEachPointWithItsOwnAltitudeAndSingleDigitDegrees()
         {
-            string folder = NewFolder();
+            string folder = NewTempDir();
             string log = Path.Combine(folder, "walk.log");
             // Three points in each chain (water, bush, track, building, fence), at 7d30'-7d32' N,
             // 80d30'-80d34' E: 0730.000,N is 7.5, 08030.000,E is 80.5.
@@ -268,7 +262,7 @@ namespace Tests
         [Fact]
         public void GpxDgpTscAndKmlBecomeLayersInTheProjectGridAndAreSavedWithIt()
         {
-            string folder = NewFolder();
+            string folder = NewTempDir();
             string gpx = Path.Combine(folder, "trip.gpx"), dgp = Path.Combine(folder, "log.dgp"), tsc = Path.Combine(folder, "survey.tsc"), kml = Path.Combine(folder, "farm.kml");
             File.WriteAllText(gpx, "<?xml version=\"1.0\"?>\n<gpx version=\"1.1\" creator=\"test\" xmlns=\"http://www.topografix.com/GPX/1/1\">\n"
                 + "<wpt lat=\"-43.5\" lon=\"172.5\"><ele>12</ele><name>Gate (north)</name></wpt>\n<wpt lat=\"-43.49\" lon=\"172.51\"><name>Shed</name></wpt>\n"
@@ -376,7 +370,7 @@ namespace Tests
         [Fact]
         public void WorldFilesAndGeoTiffPlaceTheirImagesAndOnlyImagesComeInAtLevelThree()
         {
-            string folder = NewFolder();
+            string folder = NewTempDir();
             using (var bmp = new Bitmap(4, 2))
                 bmp.Save(Path.Combine(folder, "Photo.jpg"), ImageFormat.Jpeg);
             // Pixel 2 m wide, 2 m high; the centre of the top-left pixel at 1001, 4999.
@@ -422,7 +416,7 @@ namespace Tests
         [Fact]
         public void GeoJsonPlansAndVriFilesBecomePolygonLayersOfTheirRatesAndAreSavedWithTheProject()
         {
-            string folder = NewFolder();
+            string folder = NewTempDir();
             WritePlan(Path.Combine(folder, "plan"));
             // A .vri is the plan folder zipped, its first byte overwritten, as the plan upload
             // form saves it.
@@ -456,7 +450,7 @@ namespace Tests
         [Fact]
         public void ControllerLogGivesTheBPositionsAndTheNodesReportedOff()
         {
-            string folder = NewFolder();
+            string folder = NewTempDir();
             string vrl = Path.Combine(folder, "pivot.vrl");
             // Lines as the controller's LoggingTraceListener writes them.
             var listener = new LoggingTraceListener(vrl, LoggingTraceListener.LogLevel.Debug);
@@ -488,7 +482,7 @@ namespace Tests
         [Fact]
         public void FileImportToolbarButtonAndMapDropImportIntoTheSelectedFarm()
         {
-            string folder = NewFolder();
+            string folder = NewTempDir();
             string[] files = Enumerable.Range(1, 3).Select(i => Path.Combine(folder, "pts" + i + ".tsc")).ToArray();
             foreach (string file in files)
                 File.WriteAllText(file, "P1,172.5,-43.5,10\n");

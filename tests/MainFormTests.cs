@@ -38,17 +38,10 @@ namespace Tests
             return lines;
         }
 
-        private static string TempProject()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "mainform-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return Path.Combine(folder, "farm.wml");
-        }
-
         [Fact]
         public void ProjectWithFarmAndPolygonLayerSavedAndOpenedHasTheSameTree()
         {
-            string file = TempProject();
+            string file = Path.Combine(TestHelpers.NewTempDir(), "farm.wml");
             List<string> saved = null, opened = null;
             string title = null;
             RunMainForm(form =>
@@ -111,7 +104,7 @@ namespace Tests
         [Fact]
         public void OpenFromBackupGivesTheChosenEarlierVersion()
         {
-            string file = TempProject();
+            string file = Path.Combine(TestHelpers.NewTempDir(), "farm.wml");
             List<string> first = null, restored = null;
             RunMainForm(form =>
             {
