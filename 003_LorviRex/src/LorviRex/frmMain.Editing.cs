@@ -192,6 +192,17 @@ namespace LorviRex
         }
 
         /// <summary>
+        /// Under Mono the wheel goes to the focused control and on to the form, never to the map
+        /// panel (it takes no focus): a wheel over the map is handed to panel1_MouseWheel.
+        /// </summary>
+        private void frmMain_MouseWheel(object sender, MouseEventArgs e)
+        {
+            System.Drawing.Point p = pnlRender.PointToClient(MousePosition);
+            if (pnlRender.ClientRectangle.Contains(p))
+                panel1_MouseWheel(pnlRender, new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta));
+        }
+
+        /// <summary>
         /// Off the map the rubber band goes back onto the last point placed, the measurement
         /// counts only the points clicked and the snap ends.
         /// </summary>
