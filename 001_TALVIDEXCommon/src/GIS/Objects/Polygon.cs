@@ -10,9 +10,9 @@ namespace TALVIDEX.Common.GIS.Objects
     public class Polygon
     {
         public int[] points = new int[0];
-        public string name;
-        public double dValue;
-        public double FillOpacity = 1.0;
+        public string name { get; set; }
+        public double dValue { get; set; }
+        public double FillOpacity { get; set; } = 1.0;
 
         public int PointCount
         {

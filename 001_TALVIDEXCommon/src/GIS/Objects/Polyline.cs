@@ -9,7 +9,7 @@ namespace TALVIDEX.Common.GIS.Objects
     public class Polyline
     {
         public int[] points = new int[0];
-        public Color lineColor = Color.Black;
+        public Color lineColor { get; set; } = Color.Black;
         public double FillOpacity = 1.0;
 
         public int PointCount
