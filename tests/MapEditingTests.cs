@@ -355,6 +355,56 @@ namespace Tests
         }
 
         [Fact]
+        public void SelectShowsAFeaturesValuesAndSendToLayerIsOneUndo()
+        {
+            List<string> lineRows = null, polygonRows = null;
+            PolygonLayer first = null, second = null;
+            RunMainForm(form =>
+            {
+                // The names of the rows the grid shows for what Select picked; name edited there.
+                var grid = Field<PropertyGrid>(form, "propertyGrid1");
+                Func<List<GridItem>> rows = () =>
+                {
+                    GridItem root = grid.SelectedGridItem;
+                    while (root.Parent != null)
+                        root = root.Parent;
+                    return root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).ToList();
+                };
+                Draw(form, "menuNewPolylineLayer", 100, 300, 300, 300);
+                Click(form, "tsSelect");
+                ClickMap(form, 200, 301);
+                lineRows = rows().Select(r => r.Label).ToList();
+
+                Draw(form, "menuNewPolygonLayer", 100, 100, 300, 100, 300, 250);
+                first = (PolygonLayer)Current(form);
+                Click(form, "tsSelect");
+                ClickMap(form, 280, 120);
+                polygonRows = rows().Select(r => r.Label).ToList();
+                GridItem name = rows().First(r => r.Label == "name");
+                name.PropertyDescriptor.SetValue(grid.SelectedObject, "paddock");
+
+                Click(form, "menuNewPolygonLayer");
+                second = (PolygonLayer)Current(form);
+                var tree = Field<TreeViewAdv>(form, "layers");
+                tree.SelectedNode = tree.AllNodes.First(n => n.Tag is LayerTreeNode && ((LayerTreeNode)n.Tag).Layer == first);
+                Click(form, "tsSendLayer");
+                ClickMap(form, 280, 120);
+                Assert.Equal("paddock", second.GetPolygon(0).name);
+                Click(form, "tsUndo");
+            }, (Action<Form>)(dialog =>
+            {
+                dialog.Controls.OfType<CheckedListBox>().First().SetItemChecked(1, true);
+                dialog.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            }));
+            Assert.Contains("lineColor", lineRows);
+            Assert.Subset(new HashSet<string>(polygonRows), new HashSet<string> { "name", "dValue", "FillOpacity", "PointCount" });
+            // One Undo puts the polygon back in its layer and takes it out of the other.
+            Assert.Equal(1, first.PolygonCount);
+            Assert.Equal("paddock", first.GetPolygon(0).name);
+            Assert.Equal(0, second.PolygonCount);
+        }
+
+        [Fact]
         public void DefineRatesSetsTheClickedPolygonsValue()
         {
             double value = 0, expected = 1;

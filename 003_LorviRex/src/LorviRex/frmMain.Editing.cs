@@ -452,25 +452,24 @@ namespace LorviRex
             int index = SelectedIndexOf(source);
             source.UpdateBuffers();
             d3dControl_Paint(this, null);
-            SelectLayer dlg = new SelectLayer(getTopNode(), new Layer.Type[] { source.LayerType }, Localisation.frmMain_SendToLayer);
-            if (dlg.ShowDialog(this) != DialogResult.OK)
+            List<Layer> changed = new List<Layer>();
+            using (SelectLayer dlg = new SelectLayer(getTopNode(), new Layer.Type[] { source.LayerType }, Localisation.frmMain_SendToLayer))
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                    changed = dlg.selectedLayers.FindAll(target => target != source);
+            if (changed.Count == 0)
                 return;
-            bool sent = false;
-            foreach (Layer target in dlg.selectedLayers)
+            // The targets and the source go back together with one Undo.
+            changed.Add(source);
+            PushUndo(changed.ToArray());
+            foreach (Layer target in changed)
             {
                 if (target == source)
                     continue;
-                PushUndo(target);
                 CopyFeature(source, index, target);
                 LayerEdited(target);
-                sent = true;
             }
-            if (sent)
-            {
-                PushUndo(source);
-                RemoveFeature(source, index);
-                LayerEdited(source);
-            }
+            RemoveFeature(source, index);
+            LayerEdited(source);
         }
 
         private static void CopyFeature(Layer source, int index, Layer target)
@@ -712,12 +711,13 @@ namespace LorviRex
         #region Undo and saving
 
         /// <summary>
-        /// Keeps the layer as it is for Undo (the last UNDO_LIMIT changes are kept).
+        /// Keeps the layers as they are for one Undo (the last UNDO_LIMIT changes are kept).
         /// </summary>
-        private void PushUndo(Layer ly)
+        private void PushUndo(params Layer[] group)
         {
-            ly.AddUndo();
-            undoList.Add(ly);
+            foreach (Layer ly in group)
+                ly.AddUndo();
+            undoList.Add(group.Length == 1 ? (object)group[0] : group);
             if (undoList.Count > UNDO_LIMIT)
                 undoList.RemoveAt(0);
             tsUndo.Enabled = true;
@@ -750,16 +750,19 @@ namespace LorviRex
         }
 
         /// <summary>
-        /// Undo puts back the layer changed last as it was before that change.
+        /// Undo puts back the layers changed last as they were before that change.
         /// </summary>
         private void mnuEditUndo_Click(object sender, EventArgs e)
         {
             if (undoList.Count == 0)
                 return;
-            Layer ly = (Layer)undoList[undoList.Count - 1];
+            object last = undoList[undoList.Count - 1];
             undoList.RemoveAt(undoList.Count - 1);
-            ly.Undo();
-            LayerEdited(ly);
+            foreach (Layer ly in last as Layer[] ?? new[] { (Layer)last })
+            {
+                ly.Undo();
+                LayerEdited(ly);
+            }
             // A feature shown in the grid may be gone.
             propertyGrid1.SelectedObject = currentLayer;
             EnableButtons();
