@@ -111,7 +111,8 @@ namespace LorviRex
                     int near = currentLayer == null ? -1 : currentLayer.FindPoint(x, y, SnapRadius());
                     if (near >= 0)
                         up = currentLayer.GetPoint(near).ShallowCopy();
-                    new frmGpsUploadPt(up, di).ShowDialog(this);
+                    using (frmGpsUploadPt frm = new frmGpsUploadPt(up, di))
+                        frm.ShowDialog(this);
                     break;
                 case Tool.SetPaddockRate:
                     SetRateClick(x, y);
@@ -280,10 +281,12 @@ namespace LorviRex
             {
                 if (currentLayer is TextLayer)
                 {
-                    frm1ValueCancel frm = new frm1ValueCancel(Localisation.frmMain_Text);
-                    if (frm.ShowDialog(this) != DialogResult.OK || frm.getValue() == "")
-                        return;
-                    pt.name = frm.getValue();
+                    using (frm1ValueCancel frm = new frm1ValueCancel(Localisation.frmMain_Text))
+                    {
+                        if (frm.ShowDialog(this) != DialogResult.OK || frm.getValue() == "")
+                            return;
+                        pt.name = frm.getValue();
+                    }
                 }
                 PushUndo(currentLayer);
                 currentLayer.AddPoint(pt);
@@ -560,10 +563,10 @@ namespace LorviRex
                 return;
             string unit = di.getUserValueString(UnitConverter.UnitType.DEPTH, 0, 0);
             unit = percent ? "%" : unit.Substring(unit.IndexOf(' ') + 1);
-            frm1ValueCancel frm = new frm1ValueCancel(ly.GetPolygon(g).name + " " + Localisation.frmMain_Rates + " (" + unit + ")");
             double rate;
-            if (frm.ShowDialog(this) != DialogResult.OK || !double.TryParse(frm.getValue(), out rate))
-                return;
+            using (frm1ValueCancel frm = new frm1ValueCancel(ly.GetPolygon(g).name + " " + Localisation.frmMain_Rates + " (" + unit + ")"))
+                if (frm.ShowDialog(this) != DialogResult.OK || !double.TryParse(frm.getValue(), out rate))
+                    return;
             PushUndo(ly);
             ly.GetPolygon(g).dValue = percent ? rate : di.getSystemValue(UnitConverter.UnitType.DEPTH, rate);
             LayerEdited(ly);
@@ -846,10 +849,10 @@ namespace LorviRex
         {
             if (!AskParallelOffset())
                 return;
-            frm1ValueCancel frm = new frm1ValueCancel("Number of parallel lines");
             int count;
-            if (frm.ShowDialog(this) == DialogResult.OK && int.TryParse(frm.getValue(), out count) && count > 0)
-                AddParallels(count);
+            using (frm1ValueCancel frm = new frm1ValueCancel("Number of parallel lines"))
+                if (frm.ShowDialog(this) == DialogResult.OK && int.TryParse(frm.getValue(), out count) && count > 0)
+                    AddParallels(count);
         }
 
         /// <summary>
@@ -861,13 +864,15 @@ namespace LorviRex
             PolylineLayer ly = currentLayer as PolylineLayer;
             if (ly == null || parallelLine < 0 || parallelLine >= ly.PolylineCount)
                 return false;
-            frm1ValueCancel frm = new frm1ValueCancel("Offset of the parallel line, now " + di.getUserValueString(UnitConverter.UnitType.Distance, parallelOffset, 2) + " (negative: to the right)");
-            if (frm.ShowDialog(this) != DialogResult.OK)
-                return false;
-            double offset;
-            if (double.TryParse(frm.getValue(), out offset))
-                parallelOffset = di.getSystemValue(UnitConverter.UnitType.Distance, offset);
-            return true;
+            using (frm1ValueCancel frm = new frm1ValueCancel("Offset of the parallel line, now " + di.getUserValueString(UnitConverter.UnitType.Distance, parallelOffset, 2) + " (negative: to the right)"))
+            {
+                if (frm.ShowDialog(this) != DialogResult.OK)
+                    return false;
+                double offset;
+                if (double.TryParse(frm.getValue(), out offset))
+                    parallelOffset = di.getSystemValue(UnitConverter.UnitType.Distance, offset);
+                return true;
+            }
         }
 
         private void AddParallels(int count)

@@ -75,11 +75,14 @@ namespace LorviRex
         /// </summary>
         private double[] AskOffset(string prompt)
         {
-            frm1ValueCancel frm = new frm1ValueCancel(prompt);
-            frm.Text = mnuLayerMoveLayer.Text;
-            if (frm.ShowDialog(this) != DialogResult.OK)
-                return null;
-            string[] parts = frm.getValue().Split(new[] { ' ', ',', ';', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] parts;
+            using (frm1ValueCancel frm = new frm1ValueCancel(prompt))
+            {
+                frm.Text = mnuLayerMoveLayer.Text;
+                if (frm.ShowDialog(this) != DialogResult.OK)
+                    return null;
+                parts = frm.getValue().Split(new[] { ' ', ',', ';', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            }
             if (parts.Length == 0 || parts.Length > 3)
                 return null;
             double[] offset = new double[3];
@@ -118,11 +121,14 @@ namespace LorviRex
             LayerTreeNode parent = nd == null ? null : nd.Parent as LayerTreeNode;
             if (parent == null)
                 return;
-            SelectLayer screen = new SelectLayer(parent, new Layer.Type[] { currentLayer.LayerType }, mnuLayerMerge.Text);
-            if (screen.ShowDialog(this) != DialogResult.OK)
+            List<Layer> chosen = null;
+            using (SelectLayer screen = new SelectLayer(parent, new Layer.Type[] { currentLayer.LayerType }, mnuLayerMerge.Text))
+                if (screen.ShowDialog(this) == DialogResult.OK)
+                    chosen = screen.selectedLayers;
+            if (chosen == null)
                 return;
             Layer target = currentLayer;
-            foreach (Layer source in screen.selectedLayers)
+            foreach (Layer source in chosen)
             {
                 if (source == target)
                     continue;
@@ -216,9 +222,9 @@ namespace LorviRex
             LayerTreeNode top = getTopNode();
             if (top == null)
                 return;
-            SelectLayer screen = new SelectLayer(top, new Layer.Type[] { Layer.Type.PointLayer, Layer.Type.PolygonLayer }, mnuCreate3DHeightmap.Text);
-            if (screen.ShowDialog(this) == DialogResult.OK)
-                CreateHeightmap(screen.selectedLayers);
+            using (SelectLayer screen = new SelectLayer(top, new Layer.Type[] { Layer.Type.PointLayer, Layer.Type.PolygonLayer }, mnuCreate3DHeightmap.Text))
+                if (screen.ShowDialog(this) == DialogResult.OK)
+                    CreateHeightmap(screen.selectedLayers);
         }
 
         /// <summary>
@@ -257,10 +263,12 @@ namespace LorviRex
             PolygonLayer boundary = null;
             if (!frmCornerGuideSetup.existing)
             {
-                SelectLayer screen = new SelectLayer((LayerTreeNode)layers.SelectedNode.Parent.Tag, new Layer.Type[] { Layer.Type.PolygonLayer }, Localisation.frmMain_PolygonLayer);
-                if (screen.ShowDialog(this) != DialogResult.OK)
-                    return;
-                boundary = (PolygonLayer)screen.selectedLayers[0];
+                using (SelectLayer screen = new SelectLayer((LayerTreeNode)layers.SelectedNode.Parent.Tag, new Layer.Type[] { Layer.Type.PolygonLayer }, Localisation.frmMain_PolygonLayer))
+                {
+                    if (screen.ShowDialog(this) != DialogResult.OK)
+                        return;
+                    boundary = (PolygonLayer)screen.selectedLayers[0];
+                }
             }
             Cursor = Cursors.WaitCursor;
             try
@@ -310,11 +318,14 @@ namespace LorviRex
         private void mnuLayerSendToGPS_Click(object sender, EventArgs e)
         {
             if (currentLayer is PointLayer)
-                new frmGpsUploadLayer((PointLayer)currentLayer).ShowDialog(this);
+                using (frmGpsUploadLayer frm = new frmGpsUploadLayer((PointLayer)currentLayer))
+                    frm.ShowDialog(this);
             else if (currentLayer is PolylineLayer)
-                new frmGpsUploadLayer((PolylineLayer)currentLayer).ShowDialog(this);
+                using (frmGpsUploadLayer frm = new frmGpsUploadLayer((PolylineLayer)currentLayer))
+                    frm.ShowDialog(this);
             else if (currentLayer is PolygonLayer)
-                new frmGpsUploadLayer((PolygonLayer)currentLayer).ShowDialog(this);
+                using (frmGpsUploadLayer frm = new frmGpsUploadLayer((PolygonLayer)currentLayer))
+                    frm.ShowDialog(this);
         }
     }
 }

@@ -722,7 +722,8 @@ namespace LorviRex
             IrrigatorLayer irrigatorLayer = nd.Layer as IrrigatorLayer;
             if (irrigatorLayer != null && irrigatorLayer.GetIrrigator(0) != null)
             {
-                new frmIrrigator(irrigatorLayer, nd.Parent as LayerTreeNode, irrigatorLayer.GetIrrigator(0)).ShowDialog(this);
+                using (frmIrrigator frm = new frmIrrigator(irrigatorLayer, nd.Parent as LayerTreeNode, irrigatorLayer.GetIrrigator(0)))
+                    frm.ShowDialog(this);
                 irrigatorLayer.UpdateBuffers();
                 SaveToWorking(irrigatorLayer, ParentID(nd), nd.Index);
                 propertyGrid1.Refresh();

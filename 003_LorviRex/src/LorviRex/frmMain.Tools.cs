@@ -99,9 +99,9 @@ namespace LorviRex
         /// </summary>
         private void mnuEditOptions_Click(object sender, EventArgs e)
         {
-            frmOptions options = new frmOptions();
-            if (options.ShowDialog(this) != DialogResult.OK)
-                return;
+            using (frmOptions options = new frmOptions())
+                if (options.ShowDialog(this) != DialogResult.OK)
+                    return;
             frmOptions.setUserUnitsFromSettings(di.units);
             updateNodeBuffers(layers);
             propertyGrid1.Refresh();
