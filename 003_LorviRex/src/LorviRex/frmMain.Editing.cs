@@ -127,7 +127,6 @@ namespace LorviRex
             double x = e.X;
             double y = e.Y;
             di.DisplayToCoord(ref x, ref y);
-            ShowPosition(x, y);
 
             if (tempTool == Tool.View && (leftButDown || rightButDown))
             {
@@ -177,6 +176,7 @@ namespace LorviRex
                 }
                 d3dControl_Paint(this, null);
             }
+            ShowPosition(x, y);
             ptLastMousePosit = new PointF(e.X, e.Y);
         }
 
