@@ -3,6 +3,7 @@
 // (Debian's libshp under Mono, see MapTools.dll.config); written from this project's callers.
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace MapTools
 {
@@ -133,8 +134,16 @@ namespace MapTools
         [DllImport(Library, CharSet = CharSet.Ansi)]
         public static extern int DBFAddField(IntPtr hDBF, string szFieldName, DBFFieldType eType, int nWidth, int nDecimals);
 
-        [DllImport(Library, CharSet = CharSet.Ansi)]
-        public static extern int DBFWriteStringAttribute(IntPtr hDBF, int iShape, int iField, string szFieldValue);
+        /// <summary>
+        /// Writes the text in Windows-1252, the code page DBFCreate marks the file with (LDID/87).
+        /// </summary>
+        public static int DBFWriteStringAttribute(IntPtr hDBF, int iShape, int iField, string szFieldValue)
+        {
+            return DBFWriteStringAttribute(hDBF, iShape, iField, Encoding.GetEncoding(1252).GetBytes(szFieldValue + "\0"));
+        }
+
+        [DllImport(Library)]
+        private static extern int DBFWriteStringAttribute(IntPtr hDBF, int iShape, int iField, byte[] szFieldValue);
 
         [DllImport(Library)]
         public static extern int DBFWriteDoubleAttribute(IntPtr hDBF, int iShape, int iField, double dFieldValue);
