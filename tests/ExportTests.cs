@@ -213,6 +213,28 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void AccentedNameThroughAShapefileAndAPointByGreenwichThroughGpxComeBack()
+        {
+            RunMainForm((form, folder) =>
+            {
+                var layer = (PointLayer)NewLayer(form, "menuNewPointLayer");
+                layer.Add(Pt(400010.25, 300020.5, 12.5, "Süd"));
+                string file = Path.Combine(folder, "sud.shp");
+                Export(form, "mnuLayerExportShapeEastNorth", file);
+                Assert.Equal("Süd", ((PointLayer)Import(form, file).Single()).GetPoint(0).name);
+
+                // 0.2 m east of Greenwich: a longitude under 1e-5 degrees.
+                layer = (PointLayer)NewLayer(form, "menuNewPointLayer");
+                DeviceInfo di = Field<DeviceInfo>(form, "di");
+                GisPoint near = Functions.projectToGrid(51.4779, 0.000003, di.coordSystem, di.version);
+                layer.Add(Pt(near.Easting, near.Northing, 0.000002, "Meridian"));
+                file = Path.Combine(folder, "meridian.gpx");
+                Export(form, "mnuLayerExportGPX", file);
+                SamePoints(AllPoints(layer), AllPoints((PointLayer)Import(form, file).Single()));
+            });
+        }
+
         // The DXF's (group code, value) pairs.
         private static List<KeyValuePair<int, string>> DxfGroups(string file)
         {

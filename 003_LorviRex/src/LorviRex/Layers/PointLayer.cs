@@ -1175,15 +1175,15 @@ namespace LorviRex.Layers
         /// <summary>
         /// One wpt or trkpt element: the point's WGS84 latitude and longitude (worked out from its
         /// grid position in the project's coordinate system, on a copy), elevation, time when set,
-        /// and name when it has one.
+        /// and name when it has one. Numbers are plain decimals (GPX's xsd:decimal, no exponent).
         /// </summary>
         public static void WriteGpxPoint(XmlWriter w, string element, Point p, DeviceInfo di)
         {
             Point wgs = Functions.recalcLatLonWGS84(p.ShallowCopy(), di.coordSystem, di.version);
             w.WriteStartElement(element);
-            w.WriteAttributeString("lat", wgs.Latitude.ToString("R", CultureInfo.InvariantCulture));
-            w.WriteAttributeString("lon", wgs.Longitude.ToString("R", CultureInfo.InvariantCulture));
-            w.WriteElementString("ele", p.Altitude.ToString("R", CultureInfo.InvariantCulture));
+            w.WriteAttributeString("lat", wgs.Latitude.ToString("0.###############", CultureInfo.InvariantCulture));
+            w.WriteAttributeString("lon", wgs.Longitude.ToString("0.###############", CultureInfo.InvariantCulture));
+            w.WriteElementString("ele", p.Altitude.ToString("0.###############", CultureInfo.InvariantCulture));
             if (p.time != default(DateTime))
                 w.WriteElementString("time", XmlConvert.ToString(p.time, XmlDateTimeSerializationMode.Utc));
             if (!string.IsNullOrEmpty(p.name))
