@@ -293,6 +293,11 @@ namespace LorviRex
             ShapeLib.ShapeType type = ly is PointLayer ? ShapeLib.ShapeType.PointZ : (ring ? ShapeLib.ShapeType.PolygonZ : ShapeLib.ShapeType.ArcZ);
             IntPtr hSHP = ShapeLib.SHPCreate(path, type);
             IntPtr hDBF = ShapeLib.DBFCreate(Path.ChangeExtension(path, ".dbf"));
+            if (hSHP == IntPtr.Zero || hDBF == IntPtr.Zero)
+            {
+                MessageBox.Show("The file could not be made: " + path);
+                return;
+            }
             int fText = ShapeLib.DBFAddField(hDBF, "text", ShapeLib.DBFFieldType.FTString, 80, 0);
             int fDate = ShapeLib.DBFAddField(hDBF, "Date", ShapeLib.DBFFieldType.FTString, 10, 0);
             int fTime = ShapeLib.DBFAddField(hDBF, "Time", ShapeLib.DBFFieldType.FTString, 8, 0);
