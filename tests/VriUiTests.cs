@@ -98,6 +98,28 @@ namespace Tests
         }
 
         [Fact]
+        public void NewIrrigationLayersExportedDefinitionHasItsAPosition()
+        {
+            GisPoint expected = null;
+            Definition definition = new Definition();
+            RunUi(() => new frmMain(), main =>
+            {
+                frmMain form = (frmMain)main;
+                Click(form, "mnuFileNewProject");
+                Click(form, "mnuNewIrrigation");
+                Irrigator ir = ((IrrigatorLayer)form.currentLayer).GetIrrigator(0);
+                // As the irrigator dialog's Export Definition makes it.
+                definition.LoadFromIrrigator(ir);
+                DeviceInfo di = Field<DeviceInfo>(form, "di");
+                GisPoint a = ir.runtime.currentAPosition;
+                expected = Functions.recalcLatLonWGS84(new GisPoint(a.Easting, a.Northing), di.coordSystem, di.version);
+            });
+            Assert.NotEqual(0, expected.Latitude);
+            Assert.Equal(expected.Latitude, definition.DefaultAposition.latitude, 9);
+            Assert.Equal(expected.Longitude, definition.DefaultAposition.longitude, 9);
+        }
+
+        [Fact]
         public void CalculateWithoutAnIrrigatorOpensNoPlanDialog()
         {
             var seen = new List<string>();

@@ -38,7 +38,7 @@ namespace LorviRex
 
             double x = pnlRender.Width / 2, y = pnlRender.Height / 2;
             di.DisplayToCoord(ref x, ref y);
-            using (frmIrrigator frm = new frmIrrigator(ly, (LayerTreeNode)nd.Parent, new TALVIDEX.Common.GIS.Objects.Point(x, y)))
+            using (frmIrrigator frm = new frmIrrigator(ly, (LayerTreeNode)nd.Parent, Functions.recalcLatLonWGS84(new TALVIDEX.Common.GIS.Objects.Point(x, y), di.coordSystem, di.version)))
                 frm.ShowDialog(this);
             ly.UpdateBuffers();
             SaveToWorking(ly, ParentID(nd), nd.Index);
