@@ -147,7 +147,7 @@ namespace LorviRex
             if (ir == null)
                 return;
             Cursor = Cursors.WaitCursor;
-            string runtime = ControllerRequest(ir, "GET RUNTIME");
+            string runtime = ir.Hostname == "" ? null : ControllerRequest(ir, "GET RUNTIME");
             string position = runtime == null ? null : ControllerRequest(ir, "GET POSITION");
             Cursor = Cursors.Default;
             if (position == null)
