@@ -1643,8 +1643,8 @@ namespace LorviRex
                 pointLayer.UpdateBuffers();
                 pointLayer.Name = fileName2.Name + " Points";
                 SaveToWorking(pointLayer, topNode.Layer.ID, topNode.Nodes.Count);
-                // resultNode is not set.
-                topNode.AddChild(new Tree.LayerTreeNode(pointLayer));
+                resultNode = new Tree.LayerTreeNode(pointLayer);
+                topNode.AddChild(resultNode);
                 pointLayer = null;
             }
             else if (FileName.EndsWith(".tsc"))
@@ -1915,10 +1915,10 @@ namespace LorviRex
                 polyLayer.UpdateBuffers();
                 polyLayer.Name = FI.Name;
 
-                // This layer is added to the tree without SaveToWorking and is not selected
-                // afterwards.
+                SaveToWorking(polyLayer, topNode.Layer.ID, topNode.Nodes.Count);
                 var node = new Tree.LayerTreeNode(polyLayer);
                 topNode.AddChild(node);
+                resultNode = node;
             }
             else if (FileName.ToLower().EndsWith(".vri"))
             {
