@@ -129,6 +129,9 @@ namespace TALVIDEX.VRI.RtuRouter
         if (disposing)
         {
           // Dispose managed resources.
+          if (controller != null)
+            controller.Stop();
+
           if (tcp_client != null)
           {
             tcp_client.Dispose();
