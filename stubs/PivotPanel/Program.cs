@@ -7,6 +7,8 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using Mono.Unix;
+using Mono.Unix.Native;
 
 namespace PivotPanel
 {
@@ -117,6 +119,16 @@ namespace PivotPanel
                 file.IsBackground = true;
                 file.Start();
             }
+
+            // SIGINT or SIGTERM takes the link away, as the I/O board stand-in does.
+            Thread stop = new Thread(() =>
+            {
+                UnixSignal.WaitAny(new UnixSignal[] { new UnixSignal(Signum.SIGINT), new UnixSignal(Signum.SIGTERM) });
+                unlink(link);
+                Environment.Exit(0);
+            });
+            stop.IsBackground = true;
+            stop.Start();
 
             string line;
             while ((line = Console.ReadLine()) != null)
