@@ -15,6 +15,7 @@ using LorviRex;
 using LorviRex.Layers;
 using LorviRex.Tree;
 using TALVIDEX.Common;
+using TALVIDEX.Common.GIS;
 using TALVIDEX.VRI;
 using TALVIDEX.VRI.ApplicationPlan;
 using Xunit;
