@@ -327,34 +327,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SendToLayerMovesThePolygonClicked()
-        {
-            PolygonLayer first = null, second = null;
-            RunMainForm(form =>
-            {
-                Draw(form, "menuNewPolygonLayer", 100, 100, 300, 100, 300, 250);
-                first = (PolygonLayer)Current(form);
-                first.GetPolygon(0).name = "paddock";
-                Click(form, "menuNewPolygonLayer");
-                second = (PolygonLayer)Current(form);
-                // Back to the first layer through the tree.
-                var tree = Field<TreeViewAdv>(form, "layers");
-                tree.SelectedNode = tree.AllNodes.First(n => n.Tag is LayerTreeNode && ((LayerTreeNode)n.Tag).Layer == first);
-                Click(form, "tsSendLayer");
-                ClickMap(form, 280, 120);
-            }, (Action<Form>)(dialog =>
-            {
-                var list = dialog.Controls.OfType<CheckedListBox>().First();
-                list.SetItemChecked(1, true);
-                dialog.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
-            }));
-            Assert.Equal(0, first.PolygonCount);
-            Assert.Equal(1, second.PolygonCount);
-            Assert.Equal("paddock", second.GetPolygon(0).name);
-            Assert.Equal(3, second.GetPolygon(0).PointCount);
-        }
-
-        [Fact]
         public void SelectShowsAFeaturesValuesAndSendToLayerIsOneUndo()
         {
             List<string> lineRows = null, polygonRows = null;
@@ -389,7 +361,9 @@ namespace Tests
                 tree.SelectedNode = tree.AllNodes.First(n => n.Tag is LayerTreeNode && ((LayerTreeNode)n.Tag).Layer == first);
                 Click(form, "tsSendLayer");
                 ClickMap(form, 280, 120);
+                Assert.Equal(0, first.PolygonCount);
                 Assert.Equal("paddock", second.GetPolygon(0).name);
+                Assert.Equal(3, second.GetPolygon(0).PointCount);
                 Click(form, "tsUndo");
             }, (Action<Form>)(dialog =>
             {
