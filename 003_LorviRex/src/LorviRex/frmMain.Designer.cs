@@ -1745,7 +1745,6 @@ namespace LorviRex
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMain_FormClosing);
             this.Load += new System.EventHandler(this.Form1_Load);
-            this.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.frmMain_MouseWheel);
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.frmMain_Paint);
             this.Resize += new System.EventHandler(this.Form1_Resize);
             this.menu.ResumeLayout(false);

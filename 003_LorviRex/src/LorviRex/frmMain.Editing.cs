@@ -21,7 +21,7 @@ namespace LorviRex
     /// of points being added is held in tempLn, tempPoly or tempPt until Yes puts it into the
     /// current layer (No drops it); the last point of tempLn and tempPoly follows the mouse.
     /// </summary>
-    public partial class frmMain : Form
+    public partial class frmMain : Form, IMessageFilter
     {
         /// <summary>
         /// Whether an arc is being drawn while adding a polygon or line: the next click is the
@@ -193,14 +193,22 @@ namespace LorviRex
         }
 
         /// <summary>
-        /// Under Mono the wheel goes to the focused control and on to the form, never to the map
-        /// panel (it takes no focus): a wheel over the map is handed to panel1_MouseWheel.
+        /// The wheel (WM_MOUSEWHEEL) goes to the focused control, or nowhere when nothing has the
+        /// focus: one turned over the map is handed to panel1_MouseWheel alone, whatever has the
+        /// focus, unless a dialog of the program is up.
         /// </summary>
-        private void frmMain_MouseWheel(object sender, MouseEventArgs e)
+        public bool PreFilterMessage(ref Message m)
         {
+            if (m.Msg != 0x20A)
+                return false;
             System.Drawing.Point p = pnlRender.PointToClient(MousePosition);
-            if (pnlRender.ClientRectangle.Contains(p))
-                panel1_MouseWheel(pnlRender, new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta));
+            if (!pnlRender.ClientRectangle.Contains(p))
+                return false;
+            foreach (Form f in Application.OpenForms)
+                if (f != this && f.Modal)
+                    return false;
+            panel1_MouseWheel(pnlRender, new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, (short)((long)m.WParam >> 16)));
+            return true;
         }
 
         /// <summary>

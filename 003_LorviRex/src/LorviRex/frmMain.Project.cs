@@ -59,6 +59,7 @@ namespace LorviRex
 
             workingFile = Path.Combine(Path.GetTempPath(), "LorviRex-" + Guid.NewGuid().ToString("N") + ".db");
             OpenWorkingDatabase();
+            Application.AddMessageFilter(this);
 
             // Under Mono an AutoSize form keeps its docked panels at their first size, so a
             // maximised window would not show the VRI strip: the window lays out by docking.
@@ -102,6 +103,7 @@ namespace LorviRex
             }
 
             isClosing = true;
+            Application.RemoveMessageFilter(this);
             adTimer.Stop();
             licenseTimer.Stop();
             timer2.Stop();
