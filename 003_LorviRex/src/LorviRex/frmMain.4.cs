@@ -675,8 +675,7 @@ namespace LorviRex
             {
                 try
                 {
-                    currentLayer.UpdateBuffers();
-                    propertyGrid1.Refresh();
+                    LayerEdited(currentLayer);
                 }
                 catch (OutOfMemoryException)
                 {
