@@ -272,9 +272,10 @@ namespace Tests
         public void TgaMapReadsItsLastColumnAndGoesOnPastAnAvoidCell()
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "tgaplan" + Guid.NewGuid().ToString("N"))).FullName;
-            // Halfway across the right-hand column of the top row, and the bottom right pixel.
-            Point[] lastColumn = { new Point(1015, 2000), new Point(1015, 1985) };
-            Assert.Equal(new double[] { 20, 40 }, new TgaApplicationMap(WriteTga(Path.Combine(dir, "map.tga"), 0x4D00)).GetValue(lastColumn));
+            // Halfway across the right-hand column of the top row, one pixel past the east edge
+            // (no value) and the bottom right pixel.
+            Point[] lastColumn = { new Point(1015, 2000), new Point(1025, 2000), new Point(1015, 1985) };
+            Assert.Equal(new double[] { 20, -1, 40 }, new TgaApplicationMap(WriteTga(Path.Combine(dir, "map.tga"), 0x4D00)).GetValue(lastColumn));
             // An avoid value in the first cell asked for leaves the next one its value.
             Point[] pts = { new Point(1002.5, 1997.5), new Point(1005, 1985) };
             Assert.Equal(new double[] { -10, 35 }, new TgaApplicationMap(WriteTga(Path.Combine(dir, "map.tga"), 0xC900)).GetValue(pts));

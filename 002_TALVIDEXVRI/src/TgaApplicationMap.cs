@@ -258,7 +258,7 @@ namespace TALVIDEX.VRI
                         yPos = (int)Math.Floor(yPosF);
 
                         // Check file position:
-                        if (xPos < -0.5 || xPos > tgaWidth || yPos < -0.5 || yPos > tgaHeight)
+                        if (xPos < -0.5 || xPos >= tgaWidth || yPos < -0.5 || yPos >= tgaHeight)
                         {
                             // No value, set -1
                             retVals[valsPos] = -1;
