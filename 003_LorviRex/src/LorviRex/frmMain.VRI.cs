@@ -160,7 +160,7 @@ namespace LorviRex
             string[] r = runtime.Split(' ');
             string[] p = position.Split(' ');
             string text = r.Length == 6 ? string.Format("Mode: {1}\r\nState: {2}\r\nNodes: {3}\r\nFlow: {4}\r\nPressure: {5}\r\n", r) : runtime + "\r\n";
-            text += p.Length == 7 ? string.Format("A: Lat {1} Lon {2} Speed {3}%\r\nB: Lat {4} Lon {5} Speed {6}%", p) : position;
+            text += p.Length == 7 ? string.Format("A: Lat {1} Lon {2} Speed {3}\r\nB: Lat {4} Lon {5} Speed {6}", p) : position;
             MessageBox.Show(text, ir.Name + " - " + tsVRIviewStatus.Text);
         }
 
