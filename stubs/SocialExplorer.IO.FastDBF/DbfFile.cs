@@ -167,7 +167,7 @@ namespace SocialExplorer.IO.FastDBF
     /// </summary>
     public class DbfRecord
     {
-        private static readonly Encoding TextEncoding = Encoding.GetEncoding("ISO-8859-1");
+        private static readonly Encoding TextEncoding = Encoding.GetEncoding(1252);
         private string[] values;
 
         public DbfHeader Header { get; private set; }
