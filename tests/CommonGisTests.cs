@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using GpsToolsNET;
 using TALVIDEX.Common.GIS;
 using TALVIDEX.Common.GIS.Objects;
@@ -44,6 +45,11 @@ namespace Tests
             p = utm.RecalcLatLonWGS84(new Point(627106.5, 4484124.4));
             Assert.InRange(p.Latitude, 40.4999997, 40.5000017);
             Assert.InRange(p.Longitude, -73.4995554, -73.4995534);
+            // Its shapefile .prj names the NAD 27 geographic system, datum and spheroid.
+            string prj = Path.GetTempFileName();
+            utm.CreateShapePrjFile(prj, false);
+            Assert.Contains("GEOGCS[\"GCS_North_American_1927\",DATUM[\"D_North_American_1927\",SPHEROID[\"Clarke_1866\"", File.ReadAllText(prj));
+            File.Delete(prj);
 
             // NZTM2000: the test points of LINZ's NZTM2000 conversion software (nztm.zip):
             // NZGD2000 -34.444065991, 172.739193967 <-> E 1576041.150, N 6188574.240.

@@ -56,16 +56,16 @@ namespace TALVIDEX.Common.GIS
                             {"BD_72","D_Belge_1972"},
                             {"ED_50","D_European_1950"},
                             {"DHDN_RAUENBERG","D_Deutsches_Hauptdreiecksnetz"},
-                            {"NAD_83 ","D_North_American_1983"},
-                            {"NAD_27_US_ALASKA ","D_North_American_1927"},
-                            {"NAD_27_US_EAST ","D_North_American_1927"},
-                            {"NAD_27_US_CONUS ","D_North_American_1927"},
-                            {"NAD_27_US_WEST ","D_North_American_1927"},
-                            {"AMERSFOORT ","D_Amersfoort"},
-                            {"ROME_40 ","D_Roma_1940"},
-                            {"NGO_48 ","D_NGO_1948"},
-                            {"ED_50_DENMARK ","D_European_1950"},
-                            {"JTSK_DATUM ","D_S_JTSK"}
+                            {"NAD_83","D_North_American_1983"},
+                            {"NAD_27_US_ALASKA","D_North_American_1927"},
+                            {"NAD_27_US_EAST","D_North_American_1927"},
+                            {"NAD_27_US_CONUS","D_North_American_1927"},
+                            {"NAD_27_US_WEST","D_North_American_1927"},
+                            {"AMERSFOORT","D_Amersfoort"},
+                            {"ROME_40","D_Roma_1940"},
+                            {"NGO_48","D_NGO_1948"},
+                            {"ED_50_DENMARK","D_European_1950"},
+                            {"JTSK_DATUM","D_S_JTSK"}
                          };
 
         static readonly Dictionary<string, string> SpheroidNames = new Dictionary<string, string>()
@@ -88,16 +88,16 @@ namespace TALVIDEX.Common.GIS
                                     {"BD_72","International_1924"},
                                     {"ED_50","International_1924"},
                                     {"DHDN_RAUENBERG","Bessel_1841"},
-                                    {"NAD_83 ","GRS_1980"},
-                                    {"NAD_27_US_ALASKA ","Clarke_1866"},
-                                    {"NAD_27_US_EAST ","Clarke_1866"},
-                                    {"NAD_27_US_CONUS ","Clarke_1866"},
-                                    {"NAD_27_US_WEST ","Clarke_1866"},
-                                    {"AMERSFOORT ","Bessel_1841"},
-                                    {"ROME_40 ","International_1924"},
-                                    {"NGO_48 ","Bessel_Modified"},
-                                    {"ED_50_DENMARK ","International_1924"},
-                                    {"JTSK_DATUM ","Bessel_1841"}
+                                    {"NAD_83","GRS_1980"},
+                                    {"NAD_27_US_ALASKA","Clarke_1866"},
+                                    {"NAD_27_US_EAST","Clarke_1866"},
+                                    {"NAD_27_US_CONUS","Clarke_1866"},
+                                    {"NAD_27_US_WEST","Clarke_1866"},
+                                    {"AMERSFOORT","Bessel_1841"},
+                                    {"ROME_40","International_1924"},
+                                    {"NGO_48","Bessel_Modified"},
+                                    {"ED_50_DENMARK","International_1924"},
+                                    {"JTSK_DATUM","Bessel_1841"}
                                   };
 
 
@@ -121,16 +121,16 @@ namespace TALVIDEX.Common.GIS
                                     {"BD_72","GCS_Belge_1972"},
                                     {"ED_50","GCS_European_1950"},
                                     {"DHDN_RAUENBERG","GCS_Deutsches_Hauptdreiecksnetz"},
-                                    {"NAD_83 ","GCS_North_American_1983"},
-                                    {"NAD_27_US_ALASKA ","GCS_North_American_1927"},
-                                    {"NAD_27_US_EAST ","GCS_North_American_1927"},
-                                    {"NAD_27_US_CONUS ","GCS_North_American_1927"},
-                                    {"NAD_27_US_WEST ","GCS_North_American_1927"},
-                                    {"AMERSFOORT ","GCS_Amersfoort"},
-                                    {"ROME_40 ","GCS_Roma_1940"},
-                                    {"NGO_48 ","GCS_NGO_1948"},
-                                    {"ED_50_DENMARK ","GCS_European_1950"},
-                                    {"JTSK_DATUM ","GCS_S_JTSK"}
+                                    {"NAD_83","GCS_North_American_1983"},
+                                    {"NAD_27_US_ALASKA","GCS_North_American_1927"},
+                                    {"NAD_27_US_EAST","GCS_North_American_1927"},
+                                    {"NAD_27_US_CONUS","GCS_North_American_1927"},
+                                    {"NAD_27_US_WEST","GCS_North_American_1927"},
+                                    {"AMERSFOORT","GCS_Amersfoort"},
+                                    {"ROME_40","GCS_Roma_1940"},
+                                    {"NGO_48","GCS_NGO_1948"},
+                                    {"ED_50_DENMARK","GCS_European_1950"},
+                                    {"JTSK_DATUM","GCS_S_JTSK"}
                                  };
 
         /// <summary>
