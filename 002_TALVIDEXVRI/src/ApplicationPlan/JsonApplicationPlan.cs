@@ -337,11 +337,13 @@ namespace TALVIDEX.VRI.ApplicationPlan
                         else
                             color = Colours.GetBlendedColor((f.properties.application_depth / this.MaxDepth) * 100);   
 
-                        Brush b = new SolidBrush(color);
-                        PointF[] points = GetCanvasCoordinates(f.geometry, scale, centreCoordinate, centreCanvas);
-                        if (points.Length > 0)
+                        using (Brush b = new SolidBrush(color))
                         {
-                            g.FillPolygon(b, points);
+                            PointF[] points = GetCanvasCoordinates(f.geometry, scale, centreCoordinate, centreCanvas);
+                            if (points.Length > 0)
+                            {
+                                g.FillPolygon(b, points);
+                            }
                         }                        
                     }
                 }
@@ -358,6 +360,8 @@ namespace TALVIDEX.VRI.ApplicationPlan
             {                
                 // The legend height is capped at 400 px and keeps 100 px clear of the draw area.
                 int canvasScaleHeight = Math.Min(drawArea.Height - 100, 400);
+                if (canvasScaleHeight < 2)
+                    return;
                 bool regen = false;
                 if (scaleImage == null)
                 { regen = true; }
