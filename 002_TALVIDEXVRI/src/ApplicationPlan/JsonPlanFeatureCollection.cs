@@ -54,6 +54,7 @@ namespace TALVIDEX.VRI.ApplicationPlan
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -77,6 +78,7 @@ namespace TALVIDEX.VRI.ApplicationPlan
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
