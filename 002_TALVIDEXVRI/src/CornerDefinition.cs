@@ -228,9 +228,13 @@ namespace TALVIDEX.VRI
                             // bSys 5°, aSys -10° gives input -5° and interp (−5+10)/15 = 1/3.
                             curSysAngle -= 2 * Math.PI;
                         }
-                        // Divides by zero when both bracketing entries share a systemAngle, which
+                        // Defaults to 1 when both bracketing entries share a systemAngle, which
                         // AddAngle allows when the arm angles differ.
-                        double interp = (curSysAngle - aSys) / (bSys - aSys);
+                        double interp = 1.0;
+                        if (bSys != aSys)
+                        {
+                            interp = (curSysAngle - aSys) / (bSys - aSys);
+                        }
                         double aCor = prev.cornerAngle;
                         double bCor = testValue.cornerAngle;
                         // Treats a jump of more than 270° between neighbouring arm angles as a
@@ -389,7 +393,11 @@ namespace TALVIDEX.VRI
                         {
                             curSysAngle -= 2 * Math.PI;
                         }
-                        double interp = (curSysAngle - aSys) / (bSys - aSys);
+                        double interp = 1.0;
+                        if (bSys != aSys)
+                        {
+                            interp = (curSysAngle - aSys) / (bSys - aSys);
+                        }
                         double aCor = prev.zOuterAngle;
                         double bCor = testValue.zOuterAngle;
                         if (Math.Abs(aCor - bCor) > ((3 * Math.PI) / 2))
