@@ -133,14 +133,14 @@ namespace TALVIDEX.VRI
             hash = 31 * hash + DefaultAposition.GetHashCode();
             hash = 31 * hash + LateralBasePosition.GetHashCode();
 
-            hash = 31 * hash + Nodes.GetHashCode();
-            hash = 31 * hash + Spans.GetHashCode();
-            hash = 31 * hash + CornerDefinition.GetHashCode();
+            hash = 31 * hash + Nodes.Count;
+            hash = 31 * hash + Spans.Count;
+            hash = 31 * hash + CornerDefinition.Count;
             hash = 31 * hash + EndGun1.GetHashCode();
             hash = 31 * hash + EndGun2.GetHashCode();
 
-            hash = 31 * hash + inputs.GetHashCode();
-            hash = 31 * hash + outputs.GetHashCode();
+            hash = 31 * hash + inputs.Count;
+            hash = 31 * hash + outputs.Count;
 
             hash = 31 * hash + FieldnetServer.GetHashCode();
 
@@ -286,9 +286,9 @@ namespace TALVIDEX.VRI
                 if (toks.Length > 1 && toks[0].ToLower().StartsWith("h"))
                 {
                     FieldnetServer.vri_protocol = toks[0] + "://";
-                    int p = 80;
+                    int p = toks[0].ToLower() == "https" ? 443 : 80;
                     if (toks.Length > 2)
-                        int.TryParse(toks[2], out p);
+                        int.TryParse(toks[2].Split('/')[0], out p);
                     FieldnetServer.vri_port = p;
                 }
 
@@ -775,8 +775,8 @@ namespace TALVIDEX.VRI
         public override int GetHashCode()
         {
             return this.mac_address.GetHashCode()
-                + this.sprinklers.GetHashCode()
-                + this.features.GetHashCode();
+                + this.sprinklers.Count
+                + this.features.Count;
                 
         }
         public override bool Equals(object obj)
