@@ -103,22 +103,22 @@ namespace TALVIDEX.VRI
                         }
                         else
                         {
-                            MessageBox.Show("Incorrect response from FieldNET");
+                            throw new Exception("Incorrect response from FieldNET");
                         }
                     }
                     else
                     {
-                        MessageBox.Show("FieldNET:" + response.Data.message);
+                        throw new Exception("FieldNET:" + response.Data.message);
                     }
                 }
                 else
                 {
-                    MessageBox.Show("Cannot connect to FieldNET");
+                    throw new Exception("Cannot connect to FieldNET");
                 }
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Cannot connect to FieldNET");
+                throw;
             }
         }
 
