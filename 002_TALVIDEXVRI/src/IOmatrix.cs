@@ -39,9 +39,8 @@ namespace TALVIDEX.VRI
 
         public void SetTravelSpeed(double speed_proportion, bool forceRtuRouterSpeed)
         {
-            // Returns without driving anything while either device is missing, even when the
-            // source is plain Output and only IOControl would be used.
-            if (stateMachine.IOControl == null || stateMachine.rtu_router == null)
+            // Returns without driving anything while IOControl is missing.
+            if (stateMachine.IOControl == null)
             {
                 return;
             }
@@ -218,10 +217,9 @@ namespace TALVIDEX.VRI
             stateMachine.IOControl.SetPressureAnalogSensorType(stateMachine.iosettings.pressureAnalogSensor);
 
             // determine which device to get pressure from
-            if (stateMachine.iosettings.pressureInputSource == IOsettings.PressureInput.FieldBOSS_VISION && stateMachine.rtu_router.ControllerAvailable)
+            if (stateMachine.iosettings.pressureInputSource == IOsettings.PressureInput.FieldBOSS_VISION && stateMachine.rtu_router != null && stateMachine.rtu_router.ControllerAvailable)
             {
-                // There is no rtu_router null check here, unlike the speed and end-gun paths, so a
-                // null router with this source throws.
+                // As with the speed and end-gun paths, a null router falls back to local input.
                 return stateMachine.rtu_router.GetPressureValue();
             }
             else
@@ -236,10 +234,9 @@ namespace TALVIDEX.VRI
             stateMachine.IOControl.SetRunningInput(stateMachine.iosettings.runningInput);
 
             // determine where to get the running status
-            if (stateMachine.iosettings.runningStatusSource == IOsettings.RunningStatus.FieldBOSS_VISION && stateMachine.rtu_router.ControllerAvailable)
+            if (stateMachine.iosettings.runningStatusSource == IOsettings.RunningStatus.FieldBOSS_VISION && stateMachine.rtu_router != null && stateMachine.rtu_router.ControllerAvailable)
             {
-                // As with pressure, rtu_router is dereferenced without a null check when this
-                // source is selected.
+                // As with pressure, a null router falls back to the other sources.
                 return stateMachine.rtu_router.GetRunningStatus();
             }
             else if (stateMachine.iosettings.runningStatusSource == IOsettings.RunningStatus.NodeCount)
