@@ -366,6 +366,10 @@ namespace TALVIDEX.VRI
                             {
                                 if (Directory.Exists(dirPlanName_tmp1234))
                                 {
+                                    if (Directory.Exists(dirPlan.FullName))
+                                    {
+                                        Directory.Delete(dirPlan.FullName, true);
+                                    }
                                     Directory.Move(dirPlanName_tmp1234, dirPlan.FullName);
                                 }
                             }
