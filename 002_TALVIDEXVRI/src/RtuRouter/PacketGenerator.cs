@@ -24,7 +24,7 @@ namespace TALVIDEX.VRI.RtuRouter
 
 			// A read is sent as a write to address 0x8000 whose data holds the target address and
 			// byte count.
-			return make_write_packet(0x8000/*read*/, data_packet);
+			return make_write_packet(0x8000/*read*/, data_packet, add_asterix);
 		}
 
 		public static Packet make_write_packet(int address, Packet data_packet)
