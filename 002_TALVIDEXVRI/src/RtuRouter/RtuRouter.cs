@@ -100,6 +100,9 @@ namespace TALVIDEX.VRI.RtuRouter
 
       this.serial_port_number = serial_port_number;
       this.serial_port_baudrate = serial_baud_rate;
+
+      sp_manager.CurrentSerialSettings.PortName = "COM" + serial_port_number;
+      sp_manager.CurrentSerialSettings.BaudRate = serial_baud_rate;
     }
 
 
@@ -155,6 +158,12 @@ namespace TALVIDEX.VRI.RtuRouter
             autodetectTimer.Dispose();
             autodetectTimer = null;
           }
+
+          if (signalStrengthTimer != null)
+          {
+            signalStrengthTimer.Dispose();
+            signalStrengthTimer = null;
+          }
         }
       }
 
@@ -177,6 +186,12 @@ namespace TALVIDEX.VRI.RtuRouter
       {
         autodetectTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
         this.autodetectRunning = false;
+      }
+
+      if (signalStrengthTimer != null)
+      {
+        signalStrengthTimer.Dispose();
+        signalStrengthTimer = null;
       }
 
       if (sp_manager != null)
@@ -364,7 +379,8 @@ namespace TALVIDEX.VRI.RtuRouter
 
         if (controller.Autodetect(data))
         {
-          autodetectTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+          if (autodetectTimer != null)
+            autodetectTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
           this.autodetectRunning = false;
 
           if (this.controller == null || controller.GetType() != this.controller.GetType())
@@ -525,11 +541,13 @@ namespace TALVIDEX.VRI.RtuRouter
 
               if (p[0] == '0' && p[1] == '0' && p[2] == '0' && p[3] == 'F')
               {
+                ignore_count = 0;
                 this.SendSignalStrength();
               }
 
               if (p[0] == '0' && p[1] == '0' && p[2] == '1' && p[3] == '1')
               {
+                ignore_count = 0;
                 tcp_client.Send(";" + uid + "0011" + Assembly.GetEntryAssembly().GetName().Version + "\r\n");
               }
 
