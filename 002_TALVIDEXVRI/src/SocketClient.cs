@@ -48,6 +48,10 @@ namespace TALVIDEX.VRI
                     reconnectTimer.Dispose();
                     reconnectTimer = null;
                 }
+                if (client != null)
+                {
+                    client.Close();
+                }
             }
 
             _disposed = true;
@@ -168,10 +172,10 @@ namespace TALVIDEX.VRI
 			{
 				Logger.Add("Cannot connect to server: " + ex.Message, TALVIDEX.Common.LoggingTraceListener.LogLevel.Error);
 			}
+            // Cleared before the handler runs, so IsConnected reports the real state inside it.
+            tryingToConnect = false;
             // Runs even when the connect failed, so a handler must check IsConnected itself.
             processConnected();
-            // Cleared only after the handler returns, so IsConnected reports true inside it.
-            tryingToConnect = false;
 		}
         private void processConnected()
         {
