@@ -14,7 +14,7 @@ namespace TALVIDEX.VRI
         public static ushort[] offsettable = new ushort[64];
         public static ushort[] basetable = new ushort[512];
         public static byte[] shifttable = new byte[512];
-        public static ushort h;
+        public ushort h;
         /// <summary>
         /// Turns a subnormal half mantissa into a normalised float mantissa. The loop shifts until
         /// the implicit leading bit appears and lowers the exponent once per shift. The input must
