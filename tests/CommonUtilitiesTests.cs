@@ -135,6 +135,14 @@ namespace Tests
                 Assert.Equal(2 * 8 + 110, bmp.Height);
             using (var bmp = parser.GetRatesSpectragram())
                 Assert.True(bmp.Width > 50);
+
+            // A log with rates but no node entries has no node bitmap to draw.
+            string ratesPath = Path.Combine(dir, "rates.vrl");
+            File.WriteAllLines(ratesPath, lines.Where(l => !l.Contains("Nd 1")));
+            parser = new LogAnalyser.LogParser();
+            Assert.True(parser.Parse(new FileInfo(ratesPath)));
+            using (var bmp = parser.GetNodesSpectragram())
+                Assert.Equal(1, bmp.Width);
         }
 
         [Fact]

@@ -66,7 +66,7 @@ namespace LogAnalyser
         public Bitmap GetNodesSpectragram()
         {
             Bitmap bmp = new Bitmap(1, 1);
-            if (log.Count > 0)
+            if (log.Any(le => le.GetType() == typeof(NodeLogEntry)))
             {
                 int height = 1;
                 bool isBounded = false;
@@ -192,7 +192,7 @@ namespace LogAnalyser
         public Bitmap GetRatesSpectragram()
         {
             Bitmap bmp = new Bitmap(1, 1);
-            if (log.Count > 0)
+            if (log.Any(le => le.GetType() == typeof(RatesLogEntry)))
             {
                 int height = 1;
                 int hlc = 2;
