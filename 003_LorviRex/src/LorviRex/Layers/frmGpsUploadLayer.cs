@@ -67,7 +67,7 @@ namespace LorviRex.Layers
 
 		private void btnInsertItems_Click(object sender, System.EventArgs e)
 		{
-			DeviceBase Device;
+			DeviceBase Device = null;
 			bool foundDevice = false;
 
 			try
@@ -232,6 +232,17 @@ namespace LorviRex.Layers
 			}
 			catch (Exception)
 			{
+				if (Device != null)
+				{
+					try
+					{
+						Device.ClosePort();
+					}
+					catch(Exception)
+					{
+					}
+				}
+
 				// The USB-storage export runs only for Garmin when no product name was read. In
 				// every other case this catch shows nothing.
 				if (!foundDevice && cmbType.SelectedIndex == 0)
