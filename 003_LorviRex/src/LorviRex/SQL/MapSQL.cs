@@ -435,7 +435,12 @@ namespace LorviRex.SQL
                 newCommand.CommandText = SQL;
                 // The direct cast needs the result to be a 64-bit integer. SQLite integers such as
                 // COUNT(*) or last_insert_rowid() arrive as Int64.
-                return (long)newCommand.ExecuteScalar();
+                object result = newCommand.ExecuteScalar();
+                if (result == null || result == DBNull.Value)
+                {
+                    return -1;
+                }
+                return (long)result;
 			}
 			catch (System.Data.SQLite.SQLiteException newException)
 			{
