@@ -243,6 +243,7 @@ namespace LorviRex
             }
             catch (Exception)
             {
+                gpsFound = false;
             }
 
             // This is reached when no receiver answered or any step above threw; only Garmin falls
