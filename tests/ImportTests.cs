@@ -272,6 +272,7 @@ namespace Tests
             File.WriteAllText(kml, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document><name>Farm</name>\n"
                 + "<Placemark><name>Pump</name><Point><coordinates>172.5,-43.5,0</coordinates></Point></Placemark>\n"
                 + "<Placemark><name>Race</name><LineString><coordinates>172.5,-43.5,0 172.51,-43.49,0</coordinates></LineString></Placemark>\n"
+                + "<Placemark><name>Fence</name><LineString><coordinates>172.5,-43.5 172.51,-43.49</coordinates></LineString></Placemark>\n"
                 + "<Placemark><name>Block</name><address>7.5</address><Polygon><outerBoundaryIs><LinearRing><coordinates>172.5,-43.5,0 172.5,-43.49,0 172.51,-43.49,0 172.5,-43.5,0</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark>\n"
                 + "</Document></kml>\n");
 
@@ -310,6 +311,8 @@ namespace Tests
                 Assert.Equal(new[] { "Farm", "Farm", "Farm" }, farm.Skip(5).Select(l => l.Name));
                 AssertAt(form, -43.5, 172.5, ((PointLayer)farm[5]).GetPoint(0));
                 Assert.Equal(2, LinePoints((PolylineLayer)farm[6], 0).Count);
+                // Tuples without an altitude (lon,lat) are points too.
+                AssertAt(form, -43.49, 172.51, LinePoints((PolylineLayer)farm[6], 1)[1]);
                 var block = (PolygonLayer)farm[7];
                 Assert.Equal(7.5, block.GetPolygon(0).dValue);
                 AssertAt(form, -43.49, 172.51, block.GetPoint(block.GetPolygon(0).points[2]));

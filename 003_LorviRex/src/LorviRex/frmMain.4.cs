@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Globalization;
 using System.Diagnostics;
 using System.Windows.Forms;
 using Microsoft.DirectX;
@@ -132,16 +133,16 @@ namespace LorviRex
                                 foreach (string tuple in tuples)
                                 {
                                     string[] coord = tuple.Split(',');
-                                    // Only lon,lat,alt triples are kept. A tuple without altitude,
-                                    // such as "172.5,-43.5", has two parts and is skipped
-                                    // silently. Double.Parse uses the current culture and throws
-                                    // on text it cannot read.
-                                    if (coord.Length == 3)
+                                    // Tuples of lon,lat or lon,lat,alt are kept; altitude is read
+                                    // only when present. Numbers are parsed with the invariant
+                                    // culture, and Double.Parse throws on text it cannot read.
+                                    if (coord.Length == 2 || coord.Length == 3)
                                     {
                                         Point p = new Point();
-                                        p.Longitude = Double.Parse(coord[0]);
-                                        p.Latitude = Double.Parse(coord[1]);
-                                        p.Altitude = Double.Parse(coord[2]);
+                                        p.Longitude = Double.Parse(coord[0], CultureInfo.InvariantCulture);
+                                        p.Latitude = Double.Parse(coord[1], CultureInfo.InvariantCulture);
+                                        if (coord.Length == 3)
+                                            p.Altitude = Double.Parse(coord[2], CultureInfo.InvariantCulture);
                                         // The point is projected from longitude and latitude into
                                         // the project's grid coordinate system before it is
                                         // stored.
@@ -157,14 +158,14 @@ namespace LorviRex
                                     pgLy = new PolygonLayer(di);
 
                                 // The polygon is always added, even if no tuple was a valid
-                                // triple, in which case its point array is empty.
+                                // tuple, in which case its point array is empty.
                                 pgLy.Add(ptList.ToArray(), new Point(), true, -1, plm.name, true, Color.LightGray, 0, 1);
 
                                 double polyValue;
                                 // The placemark's address field, if it holds a number, becomes the
                                 // polygon's value. It is applied to the polygon just added, which
                                 // is the last index.
-                                if (double.TryParse(plm.address, out polyValue))
+                                if (double.TryParse(plm.address, NumberStyles.Float, CultureInfo.InvariantCulture, out polyValue))
                                 {
                                     pgLy.GetPolygon(pgLy.PolygonCount - 1).dValue = polyValue;
                                 }
@@ -176,19 +177,20 @@ namespace LorviRex
                             if (pl.coordinates != null)
                             {
                                 // Same tuple splitting as the polygon boundary. Tuples that are
-                                // not three-part are dropped.
+                                // not two- or three-part are dropped.
                                 string[] tuples = pl.coordinates.Split("\n ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                                 List<Point> ptList = new List<Point>();
                                 int i = 0;
                                 foreach (string tuple in tuples)
                                 {
                                     string[] coord = tuple.Split(',');
-                                    if (coord.Length == 3)
+                                    if (coord.Length == 2 || coord.Length == 3)
                                     {
                                         Point p = new Point();
-                                        p.Longitude = Double.Parse(coord[0]);
-                                        p.Latitude = Double.Parse(coord[1]);
-                                        p.Altitude = Double.Parse(coord[2]);
+                                        p.Longitude = Double.Parse(coord[0], CultureInfo.InvariantCulture);
+                                        p.Latitude = Double.Parse(coord[1], CultureInfo.InvariantCulture);
+                                        if (coord.Length == 3)
+                                            p.Altitude = Double.Parse(coord[2], CultureInfo.InvariantCulture);
                                         ptList.Add(TALVIDEX.Common.GIS.Functions.projectToGrid(p, di.coordSystem, di.version));
                                     }
                                     i++;
@@ -209,19 +211,20 @@ namespace LorviRex
                                 foreach (string tuple in tuples)
                                 {
                                     string[] coord = tuple.Split(',');
-                                    if (coord.Length == 3)
+                                    if (coord.Length == 2 || coord.Length == 3)
                                     {
                                         Point p = new Point();
-                                        p.Longitude = Double.Parse(coord[0]);
-                                        p.Latitude = Double.Parse(coord[1]);
-                                        p.Altitude = Double.Parse(coord[2]);
+                                        p.Longitude = Double.Parse(coord[0], CultureInfo.InvariantCulture);
+                                        p.Latitude = Double.Parse(coord[1], CultureInfo.InvariantCulture);
+                                        if (coord.Length == 3)
+                                            p.Altitude = Double.Parse(coord[2], CultureInfo.InvariantCulture);
                                         // The name is set before projection, which relies on
                                         // projectToGrid keeping the name on the point it returns.
                                         p.name = plm.name;
 
                                         p = TALVIDEX.Common.GIS.Functions.projectToGrid(p, di.coordSystem, di.version);
 
-                                        // Each coordinate triple becomes its own point, so a Point
+                                        // Each coordinate tuple becomes its own point, so a Point
                                         // element holding several tuples adds several points.
                                         if (ptLy == null)
                                             ptLy = new PointLayer(di);
