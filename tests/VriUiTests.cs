@@ -253,6 +253,13 @@ namespace Tests
                         Application.DoEvents();
                         Thread.Sleep(50);
                     }
+                    // With no controller answering, nothing is sent and the dialog says so.
+                    TcpListener gone = new TcpListener(IPAddress.Loopback, 0);
+                    gone.Start();
+                    ir.TcpPort = ((IPEndPoint)gone.LocalEndpoint).Port;
+                    gone.Stop();
+                    job.callback(job.savePath);
+                    Assert.Equal("Upload Failed", Field<string>(upload, "eventsText"));
                     upload.Close();
                 });
 

@@ -278,7 +278,13 @@ namespace LorviRex
 			// including the folder-plan option, gets the plan folder's files copied as they are.
 			if (this.savePath.EndsWith(".vri") && !this.cbOldFolderPlan.Checked)
 			{
-				TALVIDEX.Common.Utilities.ZipDirectory(path, this.savePath, "");
+				if (!TALVIDEX.Common.Utilities.ZipDirectory(path, this.savePath, ""))
+				{
+					this.eventsText = "Saving Failed";
+					this.updateProgressCalc(new LorviRex.Layers.IrrigatorLayer.progress(0, this.progressImage));
+					this.saving = false;
+					return;
+				}
 				using (BinaryWriter bw = new BinaryWriter(File.Open(this.savePath, FileMode.Open)))
 				{
 					bw.BaseStream.Position = 0L;
@@ -438,7 +444,17 @@ namespace LorviRex
 			ICSharpCode.SharpZipLib.Zip.FastZip ft = new ICSharpCode.SharpZipLib.Zip.FastZip();
 			string fileFilter = null;
 			string zipName = path + ".zip";
-			ft.CreateZip(zipName, path, true, fileFilter);
+			try
+			{
+				ft.CreateZip(zipName, path, true, fileFilter);
+			}
+			catch (Exception)
+			{
+				this.eventsText = "Upload Failed";
+				this.uploadingDirect = false;
+				return;
+			}
+			bool started = false;
 			if (this.Connect(this.irrigator.Hostname, this.irrigator.TcpPort, "GET PLANSAVAILABLE"))
 			{
 				FTP_ProgressBar.FtpSettings settings = new FTP_ProgressBar.FtpSettings();
@@ -450,19 +466,22 @@ namespace LorviRex
 				settings.SourceFile = zipName;
 				settings.Passive = true;
 				int count = 0;
+				this.eventsText = "Upload Started";
 				// StartFTPTransfer returns false only while an earlier transfer is still running.
 				// This tries up to six times in all, 400 ms apart, which is about 2 seconds.
-				while (!this.StartFTPTransfer(settings) && count < 5)
+				while (!(started = this.StartFTPTransfer(settings)) && count < 5)
 				{
 					count++;
 					Thread.Sleep(400);
 				}
 			}
 			// This runs once the transfer has been handed to the background worker, not after it
-			// ends. ftpProgress1_RunWorkerCompleted sets the final status and asks the controller
-			// to pick up the new plan.
-			this.eventsText = "Upload Complete";
-			MessageBox.Show("Plan uploaded successfully");
+			// ends. ftpProgress1_RunWorkerCompleted reports the final result and asks the
+			// controller to pick up the new plan.
+			if (!started)
+			{
+				this.eventsText = "Upload Failed";
+			}
 			this.uploadingDirect = false;
 		}
 		private void btnFindIrrigator_Click(object sender, EventArgs e)
@@ -642,6 +661,7 @@ namespace LorviRex
 			this.Connect(this.irrigator.Hostname, this.irrigator.TcpPort, "SET FINDEXTRACTPLANS");
 			this.Connect(this.irrigator.Hostname, this.irrigator.TcpPort, "GET PLANSAVAILABLE");
 			this.eventsText = "Upload Complete";
+			MessageBox.Show("Plan uploaded successfully");
 		}
 		private void ftpProgress1_ProgressChanged(object sender, ProgressChangedEventArgs e)
 		{
