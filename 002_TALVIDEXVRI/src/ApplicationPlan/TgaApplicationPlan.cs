@@ -250,6 +250,8 @@ namespace TALVIDEX.VRI.ApplicationPlan
             if (isLoaded)
             {
                 int canvasScaleHeight = Math.Min(drawArea.Height - 100, 400);
+                if (canvasScaleHeight < 2)
+                    return;
                 if (scaleImage == null || scaleImage.Height != canvasScaleHeight)
                 {
                     scaleImage = new Bitmap(15, canvasScaleHeight);
