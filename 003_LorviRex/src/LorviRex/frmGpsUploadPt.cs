@@ -196,7 +196,7 @@ namespace LorviRex
 
         private void btnInsertItems_Click(object sender, EventArgs e)
         {
-            DeviceBase device;
+            DeviceBase device = null;
             bool gpsFound = false;
             try
             {
@@ -244,6 +244,13 @@ namespace LorviRex
             catch (Exception)
             {
                 gpsFound = false;
+            }
+            finally
+            {
+                if (device != null)
+                {
+                    device.ClosePort();
+                }
             }
 
             // This is reached when no receiver answered or any step above threw; only Garmin falls

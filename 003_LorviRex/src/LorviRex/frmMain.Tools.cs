@@ -135,12 +135,15 @@ namespace LorviRex
                     device.OpenPort(port);
                 waypoints = device.GetWaypoints();
                 tracklogs = device.GetTrackLogs();
-                device.ClosePort();
             }
             catch (Exception)
             {
                 MessageBox.Show(Localisation.frmGpsDownload_On, Localisation.frmGpsDownload_Found, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
+            }
+            finally
+            {
+                device.ClosePort();
             }
 
             if (waypoints.Count > 0)
