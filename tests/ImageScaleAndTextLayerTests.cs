@@ -16,7 +16,7 @@ namespace Tests
     /// <summary>
     /// Image, scale and text layers (the mesh layer: LayerOpsTests, heightmap).
     /// </summary>
-    public class LayerTests2
+    public class ImageScaleAndTextLayerTests
     {
         [Fact]
         public void ImageLayerPlacedByItsWorldFile()
