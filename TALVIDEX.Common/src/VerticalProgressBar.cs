@@ -13,9 +13,9 @@ namespace TALVIDEX.Common
         {
             get
             {
-                System.Security.Permissions.SecurityPermission formIconPermission =
+                System.Security.Permissions.SecurityPermission unmanagedCodePermission =
                     new System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityPermissionFlag.UnmanagedCode);
-                formIconPermission.Demand();
+                unmanagedCodePermission.Demand();
 
                 System.Windows.Forms.CreateParams cp = base.CreateParams;
 
@@ -58,13 +58,13 @@ namespace TALVIDEX.Common
                     int blockHeight = 10;
                     // Integer division already truncates, so this is the fill rounded down to
                     // whole 10 px blocks, e.g. 57 becomes 50.
-                    int numberOfBlocks = Convert.ToInt32(stepHeight / blockHeight) * blockHeight;
-                    int topPos = Height - numberOfBlocks - 2;
+                    int wholeBlocksHeight = (stepHeight / blockHeight) * blockHeight;
+                    int topPos = Height - wholeBlocksHeight - 2;
                     int remainder = stepHeight % blockHeight;
                     // The remainder strip sits on top of the whole blocks; both end 2 px above the
                     // bottom edge.
                     int topPos2 = Height - stepHeight - 2;
-                    ProgressBarRenderer.DrawVerticalChunks(e.Graphics, new Rectangle(3, topPos, blockWidth, numberOfBlocks));
+                    ProgressBarRenderer.DrawVerticalChunks(e.Graphics, new Rectangle(3, topPos, blockWidth, wholeBlocksHeight));
                     ProgressBarRenderer.DrawVerticalChunks(e.Graphics, new Rectangle(3, topPos2, blockWidth, remainder));
                 }
 

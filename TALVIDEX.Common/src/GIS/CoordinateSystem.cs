@@ -470,9 +470,9 @@ namespace TALVIDEX.Common.GIS
 
             // File.CreateText replaces any existing file of that name, so an earlier .prj is
             // overwritten rather than appended to.
-            StreamWriter objReader = File.CreateText(fileName);
-            objReader.WriteLine(sPRJ);
-            objReader.Close();
+            StreamWriter prjWriter = File.CreateText(fileName);
+            prjWriter.WriteLine(sPRJ);
+            prjWriter.Close();
 
         }
 

@@ -364,24 +364,24 @@ namespace TALVIDEX.Common.GIS
 
                 // This is the squared offset of the candidate centres along the line from the foot
                 // point. Negative means no solution, near zero means one touching solution.
-                double SomethingTo_do_with_Triangle = (radius - jRad) * (radius - jRad) - dist1 * dist1;
-                if (SomethingTo_do_with_Triangle < -ACCY)
+                double offset = (radius - jRad) * (radius - jRad) - dist1 * dist1;
+                if (offset < -ACCY)
                 {
                     return new Point[0];
                 }
-                else if (SomethingTo_do_with_Triangle < ACCY)
+                else if (offset < ACCY)
                 {
                     return new Point[] { new Point(J.Easting - a1 * dist1, J.Northing - b1 * dist1) };
                 }
 
 
-                SomethingTo_do_with_Triangle = Math.Sqrt(SomethingTo_do_with_Triangle);
+                offset = Math.Sqrt(offset);
 
                 double x = J.Easting - a1 * dist1;
                 double y = J.Northing - b1 * dist1;
 
-                double dx = b1 * SomethingTo_do_with_Triangle;
-                double dy = a1 * SomethingTo_do_with_Triangle;
+                double dx = b1 * offset;
+                double dy = a1 * offset;
 
                 // The two centres lie symmetrically either side of the perpendicular through J.
                 return new Point[] { new Point(x - dx, y + dy), new Point(x + dx, y - dy) };
@@ -487,10 +487,10 @@ namespace TALVIDEX.Common.GIS
 
             D = Math.Sqrt(D);
             double rS = 1.0 / S;
-            double Easting = (h - D) * rS;
-            double Northing = (h + D) * rS;
+            double t1 = (h - D) * rS;
+            double t2 = (h + D) * rS;
 
-            return new Point[] { new Point(x + u * Easting, y + v * Easting), new Point(x + u * Northing, y + v * Northing) };
+            return new Point[] { new Point(x + u * t1, y + v * t1), new Point(x + u * t2, y + v * t2) };
         }
 
         public static Point recalcLatLonWGS84(Point pt, CoordinateSystem cs, double version)
