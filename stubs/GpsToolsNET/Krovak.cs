@@ -16,8 +16,8 @@ namespace GpsToolsNET
             Constants(grid, datum, out e, out alphaC, out phiP, out B, out t0, out n, out r0);
 
             double phi = latitude * Math.PI / 180.0;
-            double sinPhi = e * Math.Sin(phi);
-            double U = 2 * (Math.Atan(t0 * Math.Pow(Math.Tan(phi / 2 + Math.PI / 4), B) / Math.Pow((1 + sinPhi) / (1 - sinPhi), e * B / 2)) - Math.PI / 4);
+            double eSinPhi = e * Math.Sin(phi);
+            double U = 2 * (Math.Atan(t0 * Math.Pow(Math.Tan(phi / 2 + Math.PI / 4), B) / Math.Pow((1 + eSinPhi) / (1 - eSinPhi), e * B / 2)) - Math.PI / 4);
             double V = B * CustomGrid.NormaliseLongitude(grid.LongitudeOfOrigin - longitude) * Math.PI / 180.0;
             double T = Math.Asin(Math.Cos(alphaC) * Math.Sin(U) + Math.Sin(alphaC) * Math.Cos(U) * Math.Cos(V));
             double D = Math.Asin(Math.Cos(U) * Math.Sin(V) / Math.Cos(T));
@@ -47,9 +47,9 @@ namespace GpsToolsNET
             double phi = U;
             for (int i = 0; i < 20; i++)
             {
-                double sinPhi = e * Math.Sin(phi);
+                double eSinPhi = e * Math.Sin(phi);
                 double next = 2 * (Math.Atan(Math.Pow(t0, -1 / B) * Math.Pow(Math.Tan(U / 2 + Math.PI / 4), 1 / B)
-                    * Math.Pow((1 + sinPhi) / (1 - sinPhi), e / 2)) - Math.PI / 4);
+                    * Math.Pow((1 + eSinPhi) / (1 - eSinPhi), e / 2)) - Math.PI / 4);
                 bool done = Math.Abs(next - phi) < 1e-14;
                 phi = next;
                 if (done)

@@ -38,8 +38,8 @@ namespace GpsToolsNET
             double phi = Math.PI / 2 - 2 * Math.Atan(t);
             for (int i = 0; i < 20; i++)
             {
-                double sinPhi = e * Math.Sin(phi);
-                double next = Math.PI / 2 - 2 * Math.Atan(t * Math.Pow((1 - sinPhi) / (1 + sinPhi), e / 2));
+                double eSinPhi = e * Math.Sin(phi);
+                double next = Math.PI / 2 - 2 * Math.Atan(t * Math.Pow((1 - eSinPhi) / (1 + eSinPhi), e / 2));
                 bool done = Math.Abs(next - phi) < 1e-14;
                 phi = next;
                 if (done)

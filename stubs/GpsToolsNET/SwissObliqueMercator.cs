@@ -17,8 +17,8 @@ namespace GpsToolsNET
             Constants(grid, datum, out e, out alpha, out b0, out K, out R);
 
             double phi = latitude * Math.PI / 180.0;
-            double sinPhi = e * Math.Sin(phi);
-            double S = alpha * Math.Log(Math.Tan(Math.PI / 4 + phi / 2)) - alpha * e / 2 * Math.Log((1 + sinPhi) / (1 - sinPhi)) + K;
+            double eSinPhi = e * Math.Sin(phi);
+            double S = alpha * Math.Log(Math.Tan(Math.PI / 4 + phi / 2)) - alpha * e / 2 * Math.Log((1 + eSinPhi) / (1 - eSinPhi)) + K;
             double b = 2 * (Math.Atan(Math.Exp(S)) - Math.PI / 4);
             double l = alpha * CustomGrid.NormaliseLongitude(longitude - grid.LongitudeOfOrigin) * Math.PI / 180.0;
 
