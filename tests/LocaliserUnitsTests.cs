@@ -17,7 +17,7 @@ namespace Tests
             public int Plain { get; set; }
         }
 
-        // Not a GlobalisedObject, like 002's Irrigator: the attributes alone localise it.
+        // Not a GlobalisedObject, like TALVIDEX.VRI's Irrigator: the attributes alone localise it.
         public class PlainObject
         {
             [GlobalCategoryAttribute("GCA__General"), GlobalDescription("IrrigatorVRI_GDA_Hostname"), GlobalProperty("frmMain_PolygonLayer")]
