@@ -182,8 +182,8 @@ namespace CheckForUpdateTest
             stopThread.Set();      // signal the thread to stop!
             while (m_WorkerThread.IsAlive)
             {
-                WaitHandle[] h3 = { threadStopped };
-                if (WaitHandle.WaitAll(h3, 100, true))
+                WaitHandle[] handles = { threadStopped };
+                if (WaitHandle.WaitAll(handles, 100, true))
                     break;
                 Application.DoEvents();
             }

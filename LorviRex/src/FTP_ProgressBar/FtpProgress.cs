@@ -44,9 +44,9 @@ namespace FTP_ProgressBar
                 try
                 {
                     var worker = sender as BackgroundWorker;
-                    string host = string.Format(@"{0}:{1}/{2}{3}", settings.Host, settings.Port, settings.TargetFolder == "" ? "" : settings.TargetFolder + "/",  Path.GetFileName(settings.SourceFile));
-                    if (!host.ToLower().StartsWith("ftp://")) host = "ftp://" + host;
-                    System.Net.FtpWebRequest request = (System.Net.FtpWebRequest)System.Net.WebRequest.Create(host);
+                    string url = string.Format(@"{0}:{1}/{2}{3}", settings.Host, settings.Port, settings.TargetFolder == "" ? "" : settings.TargetFolder + "/",  Path.GetFileName(settings.SourceFile));
+                    if (!url.ToLower().StartsWith("ftp://")) url = "ftp://" + url;
+                    System.Net.FtpWebRequest request = (System.Net.FtpWebRequest)System.Net.WebRequest.Create(url);
                     request.UseBinary = true;
                     request.UsePassive = settings.Passive;
                     request.Method = System.Net.WebRequestMethods.Ftp.UploadFile;
