@@ -22,8 +22,8 @@ namespace TALVIDEX.VRI
         {
             domain = "app.irrigation-cloud.example";
             vri_protocol = "https://";
-            vri_port = Int32.Parse("7002");
-            rtu_port = 7000;
+            vri_port = Int32.Parse(Constants.VRIPORT_DEFAULT);
+            rtu_port = Constants.RTUSOCKETPORT_DEFAULT;
         }    
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace TALVIDEX.VRI
                 {
                     if (AvoidPolygons.GetDValue(ratePoint.Easting, ratePoint.Northing) != 0d)
                     {
-                        value = -10d;
+                        value = Constants.SpecialRates.Avoid;
                     }
                 }
 

@@ -65,7 +65,7 @@ namespace TALVIDEX.VRI
         private bool _disposed = false;
 
         public String RtuSocketAddress = "app.myfieldnet.com";
-        public int RtuSocketPort = 7000;
+        public int RtuSocketPort = Constants.RTUSOCKETPORT_DEFAULT;
 
         public string FieldNETApiAddress = "https://app.myfieldnet.com:7002";
 
@@ -918,7 +918,7 @@ namespace TALVIDEX.VRI
                     switch (c)
                     {
                         // table sizes response.
-                        case 0x85:
+                        case (byte)Constants.NetworkFunctions.REPLY_NETWORKTABLESIZES:
                             if (len == 3)
                             {
                                 // Big-endian 16-bit count. For example, 0x01, 0x2C gives 256 + 44
@@ -928,7 +928,7 @@ namespace TALVIDEX.VRI
                             }
                             break;
                         // gps response
-                        case 0x91:
+                        case (byte)Constants.NetworkFunctions.REPLY_INFO_GPS_AND_SRC:
                             if (len == 17)
                             {
                                 this.ProcessGpsInfoAndSource(ir, data);
@@ -939,7 +939,7 @@ namespace TALVIDEX.VRI
                             }
                             break;
                         // Controller availability reply
-                        case 0x30:
+                        case (byte)Constants.ControllerFunctions.COORD_REPLY_ADDRESS_AVAIL:
                             if (len == 9)
                             {
                                 byte[] macBytes = new byte[8];
@@ -972,7 +972,7 @@ namespace TALVIDEX.VRI
                         case 0x36:
                             break;
                         // Data ack reply
-                        case 0x35:
+                        case (byte)Constants.ControllerFunctions.COORD_REPLY_DATA_ACK:
                             if (len == 8)
                             {
                                 byte[] macBytes = new byte[8];
@@ -991,7 +991,7 @@ namespace TALVIDEX.VRI
                             }
                             break;
                         // Get Node node parameters reply
-                        case 0x81:
+                        case (byte)Constants.NetworkFunctions.REPLY_INFO_VOLTAGE:
                             if (len == 10)
                             {
                                 int size = data[8] * 256 + data[9];
@@ -1272,7 +1272,7 @@ namespace TALVIDEX.VRI
                     node.GetMAC().MACbytes.CopyTo(b, 0);
                     b[8] = 0x00;
 
-                    this.IOControl.SendCommandController(0x21, 9, b);
+                    this.IOControl.SendCommandController((byte)Constants.ControllerFunctions.COORD_FUNC_ADDRESS_AVAIL, 9, b);
                 }
                 this.pauseSending = false;
             }
@@ -1316,7 +1316,7 @@ namespace TALVIDEX.VRI
             try
             {
                 Byte[] b = new byte[0];
-                this.IOControl.SendCommandController(0x20, 0, b);
+                this.IOControl.SendCommandController((byte)Constants.ControllerFunctions.COORD_FUNC_GETTABLESIZES, 0, b);
             }
             catch (Exception e)
             {
@@ -1328,8 +1328,8 @@ namespace TALVIDEX.VRI
         {
             MAC m = new MAC("0000000000000000");
             Byte[] b = new byte[2];
-            b[0] = 0x22;
-            b[1] = 0x22;
+            b[0] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_RANDOMISE;
+            b[1] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_RANDOMISE;
             this.IOControl.SendCommandNetwork(m.MACbytes, b, 2);
         }
 
@@ -1337,13 +1337,13 @@ namespace TALVIDEX.VRI
         {
             MAC m = new MAC("0000000000000000");
             Byte[] b = new byte[4];
-            b[0] = 0x21;
+            b[0] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_SETFREQ;
 
             byte[] temp = BitConverter.GetBytes(freq);
 
             b[1] = temp[1];
             b[2] = temp[0];
-            b[3] = 0x21;               
+            b[3] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_SETFREQ;               
 
             this.IOControl.SendCommandNetwork(m.MACbytes, b, 4);
         }
@@ -1352,7 +1352,7 @@ namespace TALVIDEX.VRI
         {
             MAC m = new MAC("0000000000000000");
             Byte[] b = new byte[10];
-            b[0] = 0x20;
+            b[0] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_SETRATE;
 
             ushort r = rate1;
             if (r > 10000)
@@ -1400,7 +1400,7 @@ namespace TALVIDEX.VRI
             b[7] = temp[1];
             b[8] = temp[0];
 
-            b[9] = 0x20;
+            b[9] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_SETRATE;
 
             this.IOControl.SendCommandNetwork(m.MACbytes, b, 10);
         }
@@ -1416,7 +1416,7 @@ namespace TALVIDEX.VRI
             Byte[] frame = new Byte[10];
 
             int tm = 0;
-            frame[tm++] = 0x20;
+            frame[tm++] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_SETRATE;
             foreach (SprinklerGroup group in nd.GetSprinklers())
             {
                 // After four groups tm is 9, so a fifth group would overwrite the trailing marker.
@@ -1456,7 +1456,7 @@ namespace TALVIDEX.VRI
                 }
             }
 
-            frame[9] = 0x20;
+            frame[9] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_SETRATE;
 
             this.IOControl.SendCommandNetwork(nd.GetMAC().MACbytes, frame, 10);
         }
@@ -1468,14 +1468,14 @@ namespace TALVIDEX.VRI
         public void SendFrequency(Node nd)
         {
             Byte[] frame = new Byte[4];
-            // 33 is 0x21, the same opcode as in BroadcastSetFreq. The value sent is PwmPeriod,
+            // The same opcode as in BroadcastSetFreq. The value sent is PwmPeriod,
             // high byte first.
-            frame[0] = 33;
+            frame[0] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_SETFREQ;
             Byte[] temp = BitConverter.GetBytes(nd.PwmPeriod);
 
             frame[1] = temp[1];
             frame[2] = temp[0];
-            frame[3] = 33;
+            frame[3] = (byte)Constants.NetworkFunctions.COMMAND_VALVE_SETFREQ;
             
             this.IOControl.SendCommandNetwork(nd.GetMAC().MACbytes, frame, 4);
         }
@@ -1487,7 +1487,7 @@ namespace TALVIDEX.VRI
         public void SendVoltageRequest(Node nd)
         {
             Byte[] frame = new Byte[1];
-            frame[0] = 113;
+            frame[0] = (byte)Constants.NetworkFunctions.COMMAND_INFO_VOLTAGE;
 
             this.IOControl.SendCommandNetwork(nd.GetMAC().MACbytes, frame, 1);
         }
@@ -1496,8 +1496,8 @@ namespace TALVIDEX.VRI
         public void GetGpsPosition(Node nd)
         {
             Byte[] frame = new Byte[2];
-            frame[0] = 64;
-            frame[1] = 64;
+            frame[0] = (byte)Constants.NetworkFunctions.COMMAND_GPS_READ;
+            frame[1] = (byte)Constants.NetworkFunctions.COMMAND_GPS_READ;
 
             this.IOControl.SendCommandNetwork(nd.GetMAC().MACbytes, frame, 2);
         }

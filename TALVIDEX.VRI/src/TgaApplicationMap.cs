@@ -215,7 +215,7 @@ namespace TALVIDEX.VRI
             {
                 return vals[0];
             }
-            return -1;
+            return Constants.SpecialRates.Ignore;
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace TALVIDEX.VRI
                         if (xPos < -0.5 || xPos >= tgaWidth || yPos < -0.5 || yPos >= tgaHeight)
                         {
                             // No value, set -1
-                            retVals[valsPos] = -1;
+                            retVals[valsPos] = Constants.SpecialRates.Ignore;
                             valsPos++;
                             // Get outta here!
                             continue;
@@ -324,16 +324,16 @@ namespace TALVIDEX.VRI
                             V3 = V1;
                         }
 
-                        if (V0 == -10 || V1 == -10 || V2 == -10 || V3 == -10)
+                        if (V0 == Constants.SpecialRates.Avoid || V1 == Constants.SpecialRates.Avoid || V2 == Constants.SpecialRates.Avoid || V3 == Constants.SpecialRates.Avoid)
                         {
-                            retVals[valsPos] = -10;
+                            retVals[valsPos] = Constants.SpecialRates.Avoid;
                             valsPos++;
                             // Get out of here!
                             continue;
                         }
 
                         // Work out any 'ignore' situations:
-                        if (Math.Round(V0) == -1)
+                        if (Math.Round(V0) == Constants.SpecialRates.Ignore)
                         {
                             if (V1 >= 0)
                             {
@@ -350,13 +350,13 @@ namespace TALVIDEX.VRI
                             else
                             {
                                 // All the others are ignored too, so ignore!
-                                retVals[valsPos] = -1;
+                                retVals[valsPos] = Constants.SpecialRates.Ignore;
                                 valsPos++;
                                 // Get out of here!
                                 continue;
                             }
                         }
-                        if (Math.Round(V1) == -1)
+                        if (Math.Round(V1) == Constants.SpecialRates.Ignore)
                         {
                             if (V0 >= 0)
                             {
@@ -373,13 +373,13 @@ namespace TALVIDEX.VRI
                             else
                             {
                                 // All the others are ignored too, so ignore!
-                                retVals[valsPos] = -1;
+                                retVals[valsPos] = Constants.SpecialRates.Ignore;
                                 valsPos++;
                                 // Get out of here!
                                 continue;
                             }
                         }
-                        if (Math.Round(V2) == -1)
+                        if (Math.Round(V2) == Constants.SpecialRates.Ignore)
                         {
                             if (V0 >= 0)
                             {
@@ -396,13 +396,13 @@ namespace TALVIDEX.VRI
                             else
                             {
                                 // All the others are ignored too, so ignore!
-                                retVals[valsPos] = -1;
+                                retVals[valsPos] = Constants.SpecialRates.Ignore;
                                 valsPos++;
                                 // Get out of here!
                                 continue;
                             }
                         }
-                        if (Math.Round(V3) == -1)
+                        if (Math.Round(V3) == Constants.SpecialRates.Ignore)
                         {
                             if (V1 >= 0)
                             {
@@ -419,7 +419,7 @@ namespace TALVIDEX.VRI
                             else
                             {
                                 // All the others are ignored too, so ignore!
-                                retVals[valsPos] = -1;
+                                retVals[valsPos] = Constants.SpecialRates.Ignore;
                                 valsPos++;
                                 // Get out of here!
                                 continue;

@@ -234,9 +234,9 @@ namespace TALVIDEX.VRI.ApplicationPlan
                     // Sentinels: -10 means excluded, and -1 means ignore flow or outside every
                     // feature. Any other value is a percent or a depth, depending on plan_type.
                     if (fp.type == PolygonApplicationType.Exclude)
-                        appdepth = -10;
+                        appdepth = Constants.SpecialRates.Avoid;
                     else if (fp.type == PolygonApplicationType.IgnoreFlow)
-                        appdepth = -1;
+                        appdepth = Constants.SpecialRates.Ignore;
                     else
                     {
                         if (plan.properties.plan_type == ApplicationType.VRI_Percent_Based)
@@ -246,7 +246,7 @@ namespace TALVIDEX.VRI.ApplicationPlan
                     }
                 }
                 else
-                    appdepth = -1;
+                    appdepth = Constants.SpecialRates.Ignore;
 
                 // Only values found after the plan is loaded are cached, so lookups made with no
                 // plan are not stored.
