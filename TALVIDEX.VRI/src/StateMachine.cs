@@ -2051,11 +2051,11 @@ namespace TALVIDEX.VRI
 
                     // The router port becomes COM1 when the element is absent. The router is
                     // restarted on every load.
-                    int bd = 1;
+                    int rtuComPort = 1;
                     item = doc.SelectSingleNode("stateData/rtuRouterComPort");
                     if (item != null)
                     {
-                        bd = int.Parse(item.InnerText);
+                        rtuComPort = int.Parse(item.InnerText);
                     }
 
                     // These replace the FieldNET servers the definition named (loaded in the constructor).
@@ -2079,7 +2079,7 @@ namespace TALVIDEX.VRI
                     }
 
                     this.rtu_router.SetAddress(this.RtuSocketAddress, this.RtuSocketPort);
-                    this.rtu_router.ChangeSerialPort("COM" + bd);
+                    this.rtu_router.ChangeSerialPort("COM" + rtuComPort);
                     this.rtu_router.Start();
 
                     if (loadIOSettings)

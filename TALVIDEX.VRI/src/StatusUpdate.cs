@@ -511,7 +511,7 @@ namespace TALVIDEX.VRI
 
             // Shifted down by one so the number lines up with the receiver's level scale, not this
             // enum's.
-            jm.logging_level = ((int)LoggingTraceListener.Level) - 1; // different enums, Serolog matches python
+            jm.logging_level = ((int)LoggingTraceListener.Level) - 1; // different enums, Serilog matches python
             jm.reporting_mode = s.enableReporting;
             jm.force_conserve_data = s.conserveDataForce;
             jm.user_conserve_data = s.conserveDataUser;
