@@ -82,9 +82,6 @@ namespace TALVIDEX.VRI
             // A radius under 1.5 gives zero rings, so only the centre point is returned.
             int rings = (int)(sprayRadius / 1.5);
 
-            int rings2 = rings;
-            double rings3 = rings2;
-
             List<Point> pts = new List<Point>();
             double angle;
             double x, y;
@@ -100,11 +97,11 @@ namespace TALVIDEX.VRI
 
             pts.Add(cp);
 
-            for (int t = 1; t < rings2 + 1; t++)
+            for (int t = 1; t < rings + 1; t++)
             {
                 // Outer rings get more points: at least 3 segments plus one per 1.5 units of that
                 // ring's arc length.
-                int arcPointsPerRing = (int)(3 + (((double)t / rings3) * arcLen / 1.5));
+                int arcPointsPerRing = (int)(3 + (((double)t / rings) * arcLen / 1.5));
 
                 for (int i = 0; i <= arcPointsPerRing; i++)
                 {
@@ -112,8 +109,8 @@ namespace TALVIDEX.VRI
                     // minus half to plus half the arc angle.
                     angle = (spanAngleRad + directionAngle - arcAngle / 2) + (i * arcAngle / arcPointsPerRing);
 
-                    x = cp.Easting + (Math.Cos(angle) * SprayRadius * t / rings3);
-                    y = cp.Northing + (Math.Sin(angle) * SprayRadius * t / rings3);
+                    x = cp.Easting + (Math.Cos(angle) * SprayRadius * t / rings);
+                    y = cp.Northing + (Math.Sin(angle) * SprayRadius * t / rings);
 
                     pts.Add(new Point(x, y));
                 }

@@ -377,25 +377,25 @@ namespace TALVIDEX.VRI
                     // exception.
                     if (i == 0)
                     {
-                        SprinklerGroup sprinkler1 = (SprinklerGroup)sprinklers[i];
-                        SprinklerGroup sprinkler2 = (SprinklerGroup)sprinklers[i + 1];
+                        SprinklerGroup sprinkler1 = sprinklers[i];
+                        SprinklerGroup sprinkler2 = sprinklers[i + 1];
 
                         double diff1 = sprinkler2.XOffset - sprinkler1.XOffset;
                         sprinklerFlow = (sprinkler1.FlowRate / (sprinkler1.FlowRate + sprinkler2.FlowRate)) * diff1 * 2;
                     }
                     else if (i == sprinklers.Count - 1)
                     {
-                        SprinklerGroup sprinkler1 = (SprinklerGroup)sprinklers[i - 1];
-                        SprinklerGroup sprinkler2 = (SprinklerGroup)sprinklers[i];
+                        SprinklerGroup sprinkler1 = sprinklers[i - 1];
+                        SprinklerGroup sprinkler2 = sprinklers[i];
 
                         double diff1 = sprinkler2.XOffset - sprinkler1.XOffset;
                         sprinklerFlow = (sprinkler2.FlowRate / (sprinkler2.FlowRate + sprinkler1.FlowRate)) * diff1 * 2;
                     }
                     else
                     {
-                        SprinklerGroup sprinkler1 = (SprinklerGroup)sprinklers[i - 1];
-                        SprinklerGroup sprinkler2 = (SprinklerGroup)sprinklers[i];
-                        SprinklerGroup sprinkler3 = (SprinklerGroup)sprinklers[i + 1];
+                        SprinklerGroup sprinkler1 = sprinklers[i - 1];
+                        SprinklerGroup sprinkler2 = sprinklers[i];
+                        SprinklerGroup sprinkler3 = sprinklers[i + 1];
                         double diff1 = sprinkler2.XOffset - sprinkler1.XOffset;
                         double diff2 = sprinkler3.XOffset - sprinkler2.XOffset;
                         double ratio1 = sprinkler2.FlowRate / (sprinkler2.FlowRate + sprinkler1.FlowRate);
@@ -1334,7 +1334,7 @@ namespace TALVIDEX.VRI
             for (int j = junctions[junctions.Count - 1].span; j < spans.Count; j++)
             {
                 if (j < 0) j = 0;
-                Span span1 = (Span)spans[j];
+                Span span1 = spans[j];
 
                 // A corner arm or Z inner span closes the straight segment at the end of the
                 // previous span, then turns the track by the current corner angle. The type of the
@@ -1469,7 +1469,7 @@ namespace TALVIDEX.VRI
         {
             for (int i = 0; i < nodes.Count; i++)
             {
-                Node n = (Node)nodes[i];
+                Node n = nodes[i];
                 if (n.GetMAC().Equals(mac))
                 {
                     return n;
@@ -1519,7 +1519,7 @@ namespace TALVIDEX.VRI
             List<Node> newNodes = new List<Node>();
             for (int i = 0; i < nodes.Count; i++)
             {
-                Node n = (Node)nodes[i];
+                Node n = nodes[i];
                 if (n.FindFeature(NodeFeature.GPS))
                 {
                     newNodes.Add(n);
@@ -1749,7 +1749,7 @@ namespace TALVIDEX.VRI
                 {
                     for (int i = 0; i < nodes.Count; i++)
                     {
-                        Node n = (Node)nodes[i];
+                        Node n = nodes[i];
                         if (n != null)
                         {
                             XmlElement ndEl = doc.CreateElement("node");
@@ -1761,7 +1761,7 @@ namespace TALVIDEX.VRI
                 {
                     for (int i = 0; i < spans.Count; i++)
                     {
-                        Span n = (Span)spans[i];
+                        Span n = spans[i];
                         XmlElement spanEl = doc.CreateElement("span");
                         n.AppendData(doc, spanEl);
                         parent.AppendChild(spanEl);

@@ -116,7 +116,7 @@ namespace TALVIDEX.VRI
                 // Example: 2 Hz gives 0.5 s, sent as 5 (tenths of a second). The 600 s cap keeps
                 // 6000 within UInt16. A frequency of 0 gives infinity, which the cap turns into
                 // 6000.
-                double periodToSend = (1.0 / (double)this.PwmFrequency);
+                double periodToSend = 1.0 / this.PwmFrequency;
                 if (periodToSend > 600.0)
                 {
                     periodToSend = 600.0;    // make sure we are not going above the max that will overflow the int

@@ -201,7 +201,7 @@ namespace TALVIDEX.VRI
 			{
 				if (client != null)
 				{
-					client.BeginSend(message, 0, (int)message.Length, SocketFlags.None, new AsyncCallback(this.SendData), this.client);
+					client.BeginSend(message, 0, message.Length, SocketFlags.None, new AsyncCallback(this.SendData), this.client);
 				}
 			}
             catch(SocketException ex)

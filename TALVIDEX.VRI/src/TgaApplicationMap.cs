@@ -284,8 +284,7 @@ namespace TALVIDEX.VRI
 
                         // Move stream to the position:
                         long position = dataStartPosition + (yPos * bytesPerRow) + (xPos * tgaBytesPer);
-                        Int64 positionInt = position;
-                        br.BaseStream.Position = positionInt;
+                        br.BaseStream.Position = position;
 
                         // Read the 4 points:
                         hf.Value = br.ReadUInt16();
@@ -304,7 +303,7 @@ namespace TALVIDEX.VRI
 
                         if (yPos + 1 < tgaHeight)
                         {
-                            br.BaseStream.Position = positionInt + bytesPerRow;
+                            br.BaseStream.Position = position + bytesPerRow;
                             hf.Value = br.ReadUInt16();
                             V2 = hf.toFloat();
 

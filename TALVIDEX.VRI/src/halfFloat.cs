@@ -32,7 +32,7 @@ namespace TALVIDEX.VRI
                 m <<= 1;            // Shift mantissa
             }
             m &= 0xFF7FFFFF; // Clear leading 1 bit ,un norimalizzato 
-            return (uint)(m | e); // Return combined number
+            return m | e; // Return combined number
         }
 
         public static void init()
@@ -50,11 +50,11 @@ namespace TALVIDEX.VRI
 
             exponenttable[0] = 0;
             for (uint i = 1; i < 31; i++)
-                exponenttable[i] = (uint)(i << 23);
+                exponenttable[i] = i << 23;
             exponenttable[31] = 0x47800000;
             exponenttable[32] = 0x80000000;
             for (uint i = 33; i < 63; i++)
-                exponenttable[i] = (uint)(0x80000000 + ((i - 32) << 23));
+                exponenttable[i] = 0x80000000 + ((i - 32) << 23);
             exponenttable[63] = 0xC7800000;
 
             offsettable[0] = 0;

@@ -375,8 +375,6 @@ namespace TALVIDEX.VRI.RtuRouter
     {
       foreach (IPivotController controller in this.AvailableControllers)
       {
-        string data_str = System.Text.Encoding.Default.GetString(data);
-
         if (controller.Autodetect(data))
         {
           if (autodetectTimer != null)
