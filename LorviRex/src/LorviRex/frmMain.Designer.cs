@@ -1222,7 +1222,7 @@ namespace LorviRex
             this.tsImport.Image = ((System.Drawing.Image)(resources.GetObject("tsImport.Image")));
             this.tsImport.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.tsImport.Name = "tsImport";
-            this.tsImport.Size = new System.Drawing.Size(UNDO_LIMIT, 57);
+            this.tsImport.Size = new System.Drawing.Size(50, 57);
             this.tsImport.Text = "Import";
             this.tsImport.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageAboveText;
             this.tsImport.ToolTipText = "Import files into your map";

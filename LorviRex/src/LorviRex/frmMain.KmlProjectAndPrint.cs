@@ -387,7 +387,7 @@ namespace LorviRex
         //Save as Wml
         private void SaveWmlProject(string fileName)
         {
-            // The progress bar runs in two phases. Up to UNDO_LIMIT it counts the XML build and
+            // The progress bar runs in two phases. Up to 50 it counts the XML build and
             // the timer; from 50 to 100 it follows the zip writer's callback.
             progressBar.Visible = true;
             progressBar.Value = 5;
@@ -397,14 +397,14 @@ namespace LorviRex
 
             // The UI timer ticks only when the message loop runs. This method blocks that loop, so
             // ticks are mostly handled after the save has finished. The timer stops and disposes
-            // itself once it reaches UNDO_LIMIT.
+            // itself once it reaches 50.
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Tick += UpdateSaveProgressA;
             timer.Interval = 500;
             timer.Enabled = true;
-            // UNDO_LIMIT is used here as the progress value at the hand-over to the archive phase.
+            // 50 is the progress value at the hand-over to the archive phase.
             // UpdateSaveProgressB then sets values starting from 50.
-            progressBar.Value = UNDO_LIMIT;
+            progressBar.Value = 50;
 
             ZipXML xml = new ZipXML();
             xml.SaveProgress += UpdateSaveProgressB;
@@ -417,11 +417,11 @@ namespace LorviRex
         private void UpdateSaveProgressA(object sender, EventArgs e)
         {
             loadSaveCount = loadSaveCount + 5;
-            // Each tick adds 5 and clamps at UNDO_LIMIT, then the timer stops. For example,
+            // Each tick adds 5 and clamps at 50, then the timer stops. For example,
             // reaching 50 from 0 takes 10 ticks, which is 5 seconds at 500 ms.
-            if (loadSaveCount >= UNDO_LIMIT)
+            if (loadSaveCount >= 50)
             {
-                loadSaveCount = UNDO_LIMIT;
+                loadSaveCount = 50;
                 ((System.Windows.Forms.Timer)sender).Enabled = false;
                 ((System.Windows.Forms.Timer)sender).Dispose();
             }
@@ -460,7 +460,7 @@ namespace LorviRex
                 XmlDocument doc = xml.LoadXmlFromArchive("talvidex.xml", archiveFileName);
                 if (doc.InnerXml != "")
                 {
-                    progressBar.Value = UNDO_LIMIT;
+                    progressBar.Value = 50;
                     LoadProjectFromXml(doc);
                 }
                 progressBar.Value = 100;
@@ -488,7 +488,7 @@ namespace LorviRex
                 XmlDocument doc = xml.LoadXmlFromArchivedArchive("talvidex.xml", internalArchiveFileName, outerArchiveFilePath);
                 if (doc.InnerXml != "")
                 {
-                    progressBar.Value = UNDO_LIMIT;
+                    progressBar.Value = 50;
                     LoadProjectFromXml(doc);
                 }
                 progressBar.Value = 100;
