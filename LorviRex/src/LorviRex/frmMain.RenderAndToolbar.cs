@@ -77,17 +77,17 @@ namespace LorviRex
                                 }
                             }
                         }
-                        foreach (var current in applicationLayers)
+                        foreach (var applicationLayer in applicationLayers)
                         {
-                            current.Render();
+                            applicationLayer.Render();
                         }
-                        foreach (var current2 in avoidLayers)
+                        foreach (var avoidLayer in avoidLayers)
                         {
-                            current2.Render();
+                            avoidLayer.Render();
                         }
-                        foreach (var current3 in irrigatorLayers)
+                        foreach (var irrigatorLayer in irrigatorLayers)
                         {
-                            current3.Render();
+                            irrigatorLayer.Render();
                         }
                     }
                     else
@@ -270,10 +270,10 @@ namespace LorviRex
                         {
                             if (ob.GetType() == typeof(Aga.Controls.Tree.TreeViewAdv))
                             {
-                                Aga.Controls.Tree.TreeModel treeModel2 = (Aga.Controls.Tree.TreeModel)((Aga.Controls.Tree.TreeViewAdv)ob).Model;
-                                for (i = 0; i < treeModel2.Nodes.Count; i++)
+                                Aga.Controls.Tree.TreeModel model = (Aga.Controls.Tree.TreeModel)((Aga.Controls.Tree.TreeViewAdv)ob).Model;
+                                for (i = 0; i < model.Nodes.Count; i++)
                                 {
-                                    this.updateNodeBuffers(treeModel2.Nodes[i]);
+                                    this.updateNodeBuffers(model.Nodes[i]);
                                 }
                                 if (this.tempPt != null)
                                 {
@@ -731,13 +731,13 @@ namespace LorviRex
             // check the current layer.
             if (this.currentLayer != null && this.currentLayer.LayerType == Layers.Layer.Type.PolygonLayer && mode == Mode.Sectional)
             {
-                string layerName = ((PolygonLayer)this.currentLayer).toGeoJSON();
+                string geoJson = ((PolygonLayer)this.currentLayer).toGeoJSON();
                 // prompt for a name
                 frm1ValueCancel frm = new frm1ValueCancel("Please enter the name for the new plan in FieldNET");
                 if (frm.ShowDialog() == DialogResult.OK)
                 {
                     // send the plan to the server to send to FieldNET
-                    TALVIDEX.VRI.FieldNETVRIUpload.UploadSectionalPolygonsToFieldNET(layerName, frm.getValue());
+                    TALVIDEX.VRI.FieldNETVRIUpload.UploadSectionalPolygonsToFieldNET(geoJson, frm.getValue());
                 }
             }
 
