@@ -84,8 +84,8 @@ namespace LorviRex
           double lastRadianDelta = cornerStartAngle * (Math.PI / 180) + directionMultiplier * 0.105;
           double angle;
           double calcEndAngle;
-          ArrayList al1 = new ArrayList();
-          ArrayList al2 = new ArrayList();
+          ArrayList leadingPoints = new ArrayList();
+          ArrayList endPoints = new ArrayList();
           ArrayList pivotPointsAL = new ArrayList();
           ArrayList cornerPointsAL = new ArrayList();
           ArrayList cornerPointArray = new ArrayList();
@@ -99,20 +99,20 @@ namespace LorviRex
               TALVIDEX.Common.GIS.Objects.Point trailingPoint = null;
               TALVIDEX.Common.GIS.Objects.Point trailingPointi = null;
               TALVIDEX.Common.GIS.Objects.Point endPoint = null;
-              TALVIDEX.Common.GIS.Objects.Point midpoint = null;
-              TALVIDEX.Common.GIS.Objects.Point point12_5 = null;
-              TALVIDEX.Common.GIS.Objects.Point point25 = null;
-              TALVIDEX.Common.GIS.Objects.Point point37_5 = null;
-              TALVIDEX.Common.GIS.Objects.Point point50 = null;
-              TALVIDEX.Common.GIS.Objects.Point point62_5 = null;
-              TALVIDEX.Common.GIS.Objects.Point point75 = null;
-              TALVIDEX.Common.GIS.Objects.Point point87_5 = null;
-              TALVIDEX.Common.GIS.Objects.Point point90 = null;
-              TALVIDEX.Common.GIS.Objects.Point point92_5 = null;
-              TALVIDEX.Common.GIS.Objects.Point pointBackward12_5 = null;
-              TALVIDEX.Common.GIS.Objects.Point pointBackward25 = null;
-              TALVIDEX.Common.GIS.Objects.Point pointBackward37_5 = null;
-              TALVIDEX.Common.GIS.Objects.Point pointBackward50 = null;
+              TALVIDEX.Common.GIS.Objects.Point at1of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at1_5of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at2of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at2_5of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at3of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at3_5of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at4of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at4_5of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at5of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at5_5of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at6of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at6_5of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at7of8 = null;
+              TALVIDEX.Common.GIS.Objects.Point at7_5of8 = null;
               double xp = pivotPoint.Easting + Math.Cos(currentRadian) * radPivot;
               double yp = pivotPoint.Northing + Math.Sin(currentRadian) * radPivot;
               double startingAngle = 0;
@@ -128,27 +128,26 @@ namespace LorviRex
                   trailingPointi = new TALVIDEX.Common.GIS.Objects.Point(xp + Math.Cos(currentRadian + startingAngle * directionMultiplier - wheelDirectionAngle) * cornerSpanLength, yp + Math.Sin(currentRadian + startingAngle * directionMultiplier - wheelDirectionAngle) * cornerSpanLength);
                   endPoint = new TALVIDEX.Common.GIS.Objects.Point(xp + Math.Cos(currentRadian + startingAngle * directionMultiplier) * cornerSpanLength, yp + Math.Sin(currentRadian + startingAngle * directionMultiplier) * cornerSpanLength);
                   // Sample points along the arm from 1/8 to 7.5/8 of its whole length, every 1/16,
-                  // so a boundary crossing between the pivot and the tip is caught; the variable
-                  // names do not match those fractions.
-                  midpoint = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 1 / 8.0, yp + dely * 1 / 8.0);
-                  point12_5 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 1.5 / 8.0, yp + dely * 1.5 / 8.0);
-                  point25 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 2 / 8.0, yp + dely * 2 / 8.0);
-                  point37_5 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 2.5 / 8.0, yp + dely * 2.5 / 8.0);
-                  point50 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 3 / 8.0, yp + dely * 3 / 8.0);
-                  point62_5 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 3.5 / 8.0, yp + dely * 3.5 / 8.0);
-                  point75 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 4 / 8.0, yp + dely * 4 / 8.0);
-                  point87_5 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 4.5 / 8.0, yp + dely * 4.5 / 8.0);
-                  point90 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 5 / 8.0, yp + dely * 5 / 8.0);
-                  point92_5 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 5.5 / 8.0, yp + dely * 5.5 / 8.0);
-                  pointBackward12_5 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 6 / 8.0, yp + dely * 6 / 8.0);
-                  pointBackward25 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 6.5 / 8.0, yp + dely * 6.5 / 8.0);
-                  pointBackward37_5 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 7 / 8.0, yp + dely * 7 / 8.0);
-                  pointBackward50 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 7.5 / 8.0, yp + dely * 7.5 / 8.0);
+                  // so a boundary crossing between the pivot and the tip is caught.
+                  at1of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 1 / 8.0, yp + dely * 1 / 8.0);
+                  at1_5of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 1.5 / 8.0, yp + dely * 1.5 / 8.0);
+                  at2of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 2 / 8.0, yp + dely * 2 / 8.0);
+                  at2_5of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 2.5 / 8.0, yp + dely * 2.5 / 8.0);
+                  at3of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 3 / 8.0, yp + dely * 3 / 8.0);
+                  at3_5of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 3.5 / 8.0, yp + dely * 3.5 / 8.0);
+                  at4of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 4 / 8.0, yp + dely * 4 / 8.0);
+                  at4_5of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 4.5 / 8.0, yp + dely * 4.5 / 8.0);
+                  at5of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 5 / 8.0, yp + dely * 5 / 8.0);
+                  at5_5of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 5.5 / 8.0, yp + dely * 5.5 / 8.0);
+                  at6of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 6 / 8.0, yp + dely * 6 / 8.0);
+                  at6_5of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 6.5 / 8.0, yp + dely * 6.5 / 8.0);
+                  at7of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 7 / 8.0, yp + dely * 7 / 8.0);
+                  at7_5of8 = new TALVIDEX.Common.GIS.Objects.Point(xp + delx * 7.5 / 8.0, yp + dely * 7.5 / 8.0);
                   //calc angle, check if the angle is > than required
                   if (cornerPointsAL.Count > 0)
                   {
-                      // al2 and cornerPointsAL are filled together, so al2 is never empty here.
-                      double d = TALVIDEX.Common.GIS.Functions.distance((TALVIDEX.Common.GIS.Objects.Point)al2[al2.Count - 1], endPoint);
+                      // endPoints and cornerPointsAL are filled together, so endPoints is never empty here.
+                      double d = TALVIDEX.Common.GIS.Functions.distance((TALVIDEX.Common.GIS.Objects.Point)endPoints[endPoints.Count - 1], endPoint);
                       if (((lastRadianDelta - startingAngle) > 0 && d > spacingAtTheEnds))
                           break;
                   }
@@ -157,13 +156,13 @@ namespace LorviRex
                   // search at the current angle.
                   if (pgon.checkInside(trailingPoint) < 0 || pgon.checkInside(trailingPointi) < 0 || pgon.checkInside(endPoint) < 0 || pgon.checkInside(leadingPoint) < 0)
                       break;
-                  if (pgon.checkInside(midpoint) < 0 || pgon.checkInside(point12_5) < 0 || pgon.checkInside(point25) < 0 || pgon.checkInside(point37_5) < 0)
+                  if (pgon.checkInside(at1of8) < 0 || pgon.checkInside(at1_5of8) < 0 || pgon.checkInside(at2of8) < 0 || pgon.checkInside(at2_5of8) < 0)
                       break;
-                  if (pgon.checkInside(point50) < 0 || pgon.checkInside(point62_5) < 0 || pgon.checkInside(point75) < 0 || pgon.checkInside(point87_5) < 0)
+                  if (pgon.checkInside(at3of8) < 0 || pgon.checkInside(at3_5of8) < 0 || pgon.checkInside(at4of8) < 0 || pgon.checkInside(at4_5of8) < 0)
                       break;
-                  if (pgon.checkInside(point90) < 0 || pgon.checkInside(point92_5) < 0 || pgon.checkInside(pointBackward12_5) < 0 || pgon.checkInside(pointBackward25) < 0)
+                  if (pgon.checkInside(at5of8) < 0 || pgon.checkInside(at5_5of8) < 0 || pgon.checkInside(at6of8) < 0 || pgon.checkInside(at6_5of8) < 0)
                       break;
-                  if (pgon.checkInside(pointBackward37_5) < 0 || pgon.checkInside(pointBackward50) < 0)
+                  if (pgon.checkInside(at7of8) < 0 || pgon.checkInside(at7_5of8) < 0)
                       break;
               }
               // startingAngle holds the last angle tried even if the loop ran to calcStartAngle
@@ -192,8 +191,8 @@ namespace LorviRex
                   TALVIDEX.Common.GIS.Objects.Point p = new TALVIDEX.Common.GIS.Objects.Point(xp, yp);
                   p.dValue = currentRadian;
                   pivotPointsAL.Add(p);
-                  al1.Add(leadingPoint);
-                  al2.Add(endPoint);
+                  leadingPoints.Add(leadingPoint);
+                  endPoints.Add(endPoint);
               }
               if (lagging)
                   currentRadian -= rotation;
@@ -214,8 +213,8 @@ namespace LorviRex
 
               //track position
               TALVIDEX.Common.GIS.Objects.Point trackPt = (TALVIDEX.Common.GIS.Objects.Point)pivotPointsAL[i];
-              TALVIDEX.Common.GIS.Objects.Point cornerPolePt = (TALVIDEX.Common.GIS.Objects.Point)al1[i];
-              TALVIDEX.Common.GIS.Objects.Point cornerPolePt2 = (TALVIDEX.Common.GIS.Objects.Point)al2[i];
+              TALVIDEX.Common.GIS.Objects.Point cornerPolePt = (TALVIDEX.Common.GIS.Objects.Point)leadingPoints[i];
+              TALVIDEX.Common.GIS.Objects.Point cornerPolePt2 = (TALVIDEX.Common.GIS.Objects.Point)endPoints[i];
 
               double pointAngle = trackPt.dValue;
               //if two angles exist get difference for tangent calc
@@ -249,11 +248,11 @@ namespace LorviRex
                   cornerPolePt2 = new TALVIDEX.Common.GIS.Objects.Point(trackPt.Easting + Math.Cos(pointAngle + v * directionMultiplier) * cornerSpanLength, trackPt.Northing + Math.Sin(pointAngle + v * directionMultiplier) * cornerSpanLength);
                   cornerPointsAL[i] = cornerPt1;
                   cornerPointArray[i] = cornerPt2;
-                  al2[i] = cornerPolePt2;
-                  al1[i] = cornerPolePt;
+                  endPoints[i] = cornerPolePt2;
+                  leadingPoints[i] = cornerPolePt;
               }
               pl.Add((TALVIDEX.Common.GIS.Objects.Point)cornerPointsAL[i]);
-              TALVIDEX.Common.GIS.Objects.Point[] a = new TALVIDEX.Common.GIS.Objects.Point[] { pivotPoint, trackPt, (TALVIDEX.Common.GIS.Objects.Point)al1[i] };
+              TALVIDEX.Common.GIS.Objects.Point[] a = new TALVIDEX.Common.GIS.Objects.Point[] { pivotPoint, trackPt, (TALVIDEX.Common.GIS.Objects.Point)leadingPoints[i] };
               TALVIDEX.Common.GIS.Objects.Point[] line = new TALVIDEX.Common.GIS.Objects.Point[] { (TALVIDEX.Common.GIS.Objects.Point)cornerPointsAL[i], (TALVIDEX.Common.GIS.Objects.Point)cornerPointArray[i] };
               pll.Add(a);
               pll.Add(line);
@@ -334,7 +333,7 @@ namespace LorviRex
       {
 
           //pivot point of corner
-          double xp = cornerPivot.wheelPoints[cornerPivot.wheelPoints.Count - 1].Easting;
+          double pivotRadius = cornerPivot.wheelPoints[cornerPivot.wheelPoints.Count - 1].Easting;
           double allowable_angle = 165 - insideBufferAngle;
 
           Layer.Type[] types = new Layer.Type[] { Layer.Type.PolylineLayer };
@@ -422,7 +421,7 @@ namespace LorviRex
                               // Finds where the span, one foot (0.3048) longer than
                               // cornerSpanLength, meets the pivot circle; with no crossing the
                               // pose cannot be reached and the walk stops.
-                              TALVIDEX.Common.GIS.Objects.Point[] cckPts = TALVIDEX.Common.GIS.Functions.getCirclesIntersection(currentPoint, cornerSpanLength + 0.3048, cornerPivot.towerPt, xp);
+                              TALVIDEX.Common.GIS.Objects.Point[] cckPts = TALVIDEX.Common.GIS.Functions.getCirclesIntersection(currentPoint, cornerSpanLength + 0.3048, cornerPivot.towerPt, pivotRadius);
                               if (cckPts.Length == 0)
                               {
                                   MessageBox.Show(Localiser.Localisation.frmMain_Pivot);
@@ -490,7 +489,7 @@ namespace LorviRex
       private void simulateCornerArm(Pivot cornerPivot, double cornerSpanLength, double cornerWholeLength, bool leading, bool isValley, bool isReinke, double insideBufferAngle, double outsideBufferAngle)
       {
           // pivot point of corner arm
-          double xp = cornerPivot.wheelPoints[cornerPivot.wheelPoints.Count - 1].Easting;
+          double pivotRadius = cornerPivot.wheelPoints[cornerPivot.wheelPoints.Count - 1].Easting;
           // Half-angle between the wheel tracks over the span length: a 1.6256 m offset, or 2.1336
           // m (7 ft) when isReinke is set.
           double wheelDirectionAngle = Math.Atan(1.6255998984 / cornerSpanLength);
@@ -588,7 +587,7 @@ namespace LorviRex
 
                           if (d > 0.2)
                           {
-                              TALVIDEX.Common.GIS.Objects.Point[] cckPts = TALVIDEX.Common.GIS.Functions.getCirclesIntersection(currentPoint, minLength, cornerPivot.towerPt, xp);
+                              TALVIDEX.Common.GIS.Objects.Point[] cckPts = TALVIDEX.Common.GIS.Functions.getCirclesIntersection(currentPoint, minLength, cornerPivot.towerPt, pivotRadius);
                               if (cckPts.Length != 0)
                               {
                                   TALVIDEX.Common.GIS.Objects.Point pt = cckPts[0];
