@@ -283,9 +283,8 @@ namespace LorviRex
         /// </summary>
         private bool checkUploadOregon()
         {
-            DriveInfo driveInfo1 = null;
             new ArrayList().AddRange(DriveInfo.GetDrives());
-            DriveInfo driveInfo2 = null;
+            DriveInfo garminDrive = null;
             var managementClass = new ManagementClass("Win32_Diskdrive");
             
             foreach (ManagementObject instance in managementClass.GetInstances())
@@ -309,33 +308,26 @@ namespace LorviRex
                     continue;
                 }
 
-                foreach (var managementBaseObject1 in instance.GetRelated("Win32_DiskPartition"))
+                foreach (ManagementObject partition in instance.GetRelated("Win32_DiskPartition"))
                 {
-                    var pp = (ManagementObject)managementBaseObject1;
-                    foreach (var managementBaseObject2 in pp.GetRelated("Win32_LogicalDisk"))
+                    foreach (ManagementObject logicalDisk in partition.GetRelated("Win32_LogicalDisk"))
                     {
-                        pp["Name"].ToString();
-                        var ld = (ManagementObject)managementBaseObject2;
-                        var str = ld["Name"].ToString();
+                        partition["Name"].ToString();
+                        var str = logicalDisk["Name"].ToString();
                         // Only logical disks with a drive-letter name are taken; if several match,
                         // the last one wins.
                         if (str[1] == ':')
                         {
-                            driveInfo2 = new DriveInfo(str);
+                            garminDrive = new DriveInfo(str);
                         }
                     }
                 }
             }
 
-            if (driveInfo1 != driveInfo2)
-            {
-                driveInfo1 = driveInfo2;
-            }
-
-            if (driveInfo1 != null)
+            if (garminDrive != null)
             {
                 // The drive name ends in a backslash, so "E:\" gives "E:\Garmin\GPX\".
-                var path = driveInfo1.Name + "Garmin\\GPX\\";
+                var path = garminDrive.Name + "Garmin\\GPX\\";
                 var location = Process.GetCurrentProcess().MainModule.FileName;
                 var str = location.Substring(0, location.LastIndexOf("\\"));
                 upPt.name = textBox1.Text;

@@ -269,9 +269,7 @@ namespace LorviRex.Layers
 		/// </summary>
 		private bool checkForOregon()
 		{
-			DriveInfo GarminDevice = null;
-
-			DriveInfo activeDrive = null;
+			DriveInfo garminDrive = null;
 
 			ManagementClass mgmt = new ManagementClass("Win32_Diskdrive");  
 
@@ -302,7 +300,7 @@ namespace LorviRex.Layers
 
 							if (k[1] == ':')
 							{
-								GarminDevice = new DriveInfo(k);
+								garminDrive = new DriveInfo(k);
 							}
 						}
 					}
@@ -311,17 +309,11 @@ namespace LorviRex.Layers
 
 			}
 
-			if (activeDrive != GarminDevice)
-			{
-				activeDrive = GarminDevice;
-			}
-
-
-			if (activeDrive != null)
+			if (garminDrive != null)
 			{
 				// DriveInfo.Name is the root with its backslash, such as "E:\", giving
 				// "E:\Garmin\GPX\".
-				String exportPath = activeDrive.Name + "Garmin\\GPX\\";
+				String exportPath = garminDrive.Name + "Garmin\\GPX\\";
 
 				if (ptLy != null)
 				{
