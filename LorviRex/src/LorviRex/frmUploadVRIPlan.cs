@@ -522,8 +522,7 @@ namespace LorviRex
 			{
 				return;
 			}
-			string text = atlData[0];
-			string command = text;
+			string command = atlData[0];
 			if (!(command == "STATDATA"))
 			{
 				if (!(command == "RUNTIME"))
@@ -540,10 +539,10 @@ namespace LorviRex
 						if (atlData.Length > 1)
 						{
 							this.plansAvailable.Clear();
-							string[] bleh = data.Replace("PLANSAVAILABLE ", "").Split(",".ToCharArray());
-							for (int i = 0; i < bleh.Length; i++)
+							string[] plans = data.Replace("PLANSAVAILABLE ", "").Split(",".ToCharArray());
+							for (int i = 0; i < plans.Length; i++)
 							{
-								this.plansAvailable.Add(bleh[i]);
+								this.plansAvailable.Add(plans[i]);
 							}
 							return;
 						}
@@ -607,10 +606,9 @@ namespace LorviRex
 				NetworkStream stream = client.GetStream();
 				stream.Write(data, 0, data.Length);
 				data = new Byte[256];
-				string responseData = String.Empty;
 				stream.ReadTimeout = 1500;
 				int bytes = stream.Read(data, 0, data.Length);
-				responseData = Encoding.ASCII.GetString(data, 0, bytes);
+				string responseData = Encoding.ASCII.GetString(data, 0, bytes);
 				this.ProcessResponse(responseData);
 				this.IrrigatorFound = true;
 				client.Close();
@@ -749,14 +747,14 @@ namespace LorviRex
 			// The divisor starts at 1024^4 and is divided by 1024 for each suffix. For example,
 			// 1536 gives "1.5 KB", and exactly 1024 gives "1024 Bytes". Both 0 and 1 return "0
 			// Bytes".
-			long TB = (long)Math.Pow(1024.0, (double)(Suffix.Length - 1));
+			long unit = (long)Math.Pow(1024.0, Suffix.Length - 1);
 			foreach (string suffix in Suffix)
 			{
-				if (bytes > TB)
+				if (bytes > unit)
 				{
-					return string.Format("{0:##.##} {1}", decimal.Divide(bytes, TB), suffix);
+					return string.Format("{0:##.##} {1}", decimal.Divide(bytes, unit), suffix);
 				}
-				TB /= 1024L;
+				unit /= 1024L;
 			}
 			return "0 Bytes";
 		}
@@ -773,8 +771,7 @@ namespace LorviRex
 		}
 		private void pingSender_PingCompleted(object sender, PingCompletedEventArgs e)
 		{
-			TextBox textBox = this.txtEvents;
-			textBox.Text += string.Format("Irrigator Response: {0}\r\n", e.Reply.Status);
+			this.txtEvents.Text += string.Format("Irrigator Response: {0}\r\n", e.Reply.Status);
 			this.txtEvents.ScrollToCaret();
 		}
 		private void timer1_Tick(object sender, EventArgs e)
@@ -797,8 +794,7 @@ namespace LorviRex
 			}
 			// Clearing Items resets SelectedIndex, so the index is saved here and restored below,
 			// as long as it is still in range.
-			int prevIndex = -1;
-			prevIndex = this.lstPlans.SelectedIndex;
+			int prevIndex = this.lstPlans.SelectedIndex;
 			this.lstPlans.Items.Clear();
 			foreach (string plan in this.plansAvailable)
 			{
