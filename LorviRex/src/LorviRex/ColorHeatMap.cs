@@ -50,25 +50,24 @@ namespace LorviRex
             Color clrY = this.ColorsOfMap[chunk];    // first color
             Color clrX = this.ColorsOfMap[chunk + 1];// next color
 
-            var colors = clrX;
-            int redDiff = colors.R - clrY.R;     // calc red difference
-            int greenDiff = colors.G - clrY.G;   // calc green difference
-            int blueDiff = colors.B - clrY.B;    // calc blue difference
+            int redDiff = clrX.R - clrY.R;     // calc red difference
+            int greenDiff = clrX.G - clrY.G;   // calc green difference
+            int blueDiff = clrX.B - clrY.B;    // calc blue difference
 
             double red = (double)clrY.R + (redDiff * age);
             double green = (double)clrY.G + (greenDiff * age);
             double blue = (double)clrY.B + (blueDiff * age);
 
             // If building the color fails, the first list entry is returned instead.
-            Color val2 = this.ColorsOfMap[0];
+            Color color = this.ColorsOfMap[0];
             try
             {
-                val2 = Color.FromArgb(this.Alpha, (byte)red, (byte)green, (byte)blue);
+                color = Color.FromArgb(this.Alpha, (byte)red, (byte)green, (byte)blue);
             }
             catch (Exception)
             {
             }
-            return val2;
+            return color;
         }
     }
 }

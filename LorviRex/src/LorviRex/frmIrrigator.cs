@@ -276,7 +276,7 @@ namespace LorviRex
 					{
 						Node lastOne = ir.nodes[ir.nodes.Count - 1];
 						double dist = 0.0;
-						double totalFlow = 0.0;
+						double sprinklerTotal = 0.0;
 						double sprinklerGroups = 0.0;
 						// Only the last node's groups are searched for the farthest sprinkler. An
 						// offset equal to the last span's DistanceFromA already counts as past the
@@ -294,9 +294,9 @@ namespace LorviRex
 							foreach (SprinklerGroup sg in nn.sprinklerGroups)
 							{
 							    sprinklerGroups += 1;
-								// totalFlow sums SprinklerCount, so the second message below fires
+								// sprinklerTotal sums SprinklerCount, so the second message below fires
 								// when groups exist but every count is zero or less.
-								totalFlow += sg.SprinklerCount;
+								sprinklerTotal += sg.SprinklerCount;
 							}
 						}
 
@@ -309,7 +309,7 @@ namespace LorviRex
 						{
 							unexpected.Add("No sprinkler groups defined in system");
 						}
-                        else if (totalFlow <= 0)
+                        else if (sprinklerTotal <= 0)
                         {
                             unexpected.Add("No sprinklers defined in sprinkler groups");
                         }
@@ -990,13 +990,13 @@ namespace LorviRex
                         {
                             output += string.Format("Sprinkler: {0,3:###}    Node: {1,3:###}    Flow: {2,5:###.0}    Depth: {3,5:###.0}    Percent: {4,9:#######.0}\r\n",
                                 sprinklerCount, nodeCount,
-                                Math.Round(group.FlowRate, 1), Math.Round(group.ApplicationRate,1), Math.Round((double) (group.ApplicationValue / 100.0), 1));    
+                                Math.Round(group.FlowRate, 1), Math.Round(group.ApplicationRate,1), Math.Round(group.ApplicationValue / 100.0, 1));    
                         }
                         else
                         {
                             output += string.Format("Sprinkler: {0,3:###}    Node: {1,3:###}    Flow: {2,5:###.0}    Depth: {3,5:###.0}    Percent: {4,5:###.0}\r\n",
                                 sprinklerCount, nodeCount,
-                                Math.Round(group.FlowRate, 1), Math.Round(group.ApplicationRate,1), Math.Round((double) (group.ApplicationValue / 100.0), 1));
+                                Math.Round(group.FlowRate, 1), Math.Round(group.ApplicationRate,1), Math.Round(group.ApplicationValue / 100.0, 1));
                         }
 						
 						sprinklerCount++;

@@ -530,11 +530,10 @@ namespace LorviRex
             {
                 if (nd != null)
                 {
-                    LayerTreeNode theNode = (LayerTreeNode)nd;
-                    if (theNode.Layer is FarmLayer)
+                    if (nd.Layer is FarmLayer)
                     {
                         XmlElement child = doc.CreateElement("child");
-                        child.AppendChild(theNode.Layer.GetXmlElement(doc));
+                        child.AppendChild(nd.Layer.GetXmlElement(doc));
                         project.AppendChild(child);
 
                     }
@@ -581,16 +580,16 @@ namespace LorviRex
             foreach (object item in talvidexProject.SelectNodes("child"))
             {
                 XmlNode childNode = ((XmlNode)item).SelectSingleNode("FarmLayer");
-                FarmLayer theNode = new FarmLayer(di);
-                theNode.LoadFromXML(childNode);
-                parentList.Add(theNode);
+                FarmLayer farm = new FarmLayer(di);
+                farm.LoadFromXML(childNode);
+                parentList.Add(farm);
             }
 
             // Every tree node is created before any linking happens, so links made between layers
             // can find targets anywhere in the tree.
-            foreach (Layer theNode in parentList)
+            foreach (Layer farm in parentList)
             {
-                LayerTreeNode lyNode = new LayerTreeNode(theNode);
+                LayerTreeNode lyNode = new LayerTreeNode(farm);
                 layerModel.Nodes.Add(lyNode);
                 AddChildNodesRecursive(lyNode);
             }
