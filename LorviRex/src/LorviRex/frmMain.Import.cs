@@ -158,7 +158,7 @@ namespace LorviRex
                                 string RowDate = "";
                                 string RowTime = "";
                                 DateTime RowDateTime = default(DateTime);
-                                string vriAppValue = "";
+                                string RowSymbol = "";
                                 string RowColor = "";
 
                                 p = ShapeLib.SHPReadObject(hSHP, i);
@@ -215,7 +215,7 @@ namespace LorviRex
                                             // the switch below.
                                             if (props[l] == "Symbol" || props[l] == "symbol")
                                             {
-                                                vriAppValue = rec[l];
+                                                RowSymbol = rec[l];
                                             }
                                         }
 
@@ -242,7 +242,7 @@ namespace LorviRex
                                     }
                                 }
 
-                                switch (vriAppValue)
+                                switch (RowSymbol)
                                 {
                                     case "circle":
                                         layer.style = PointLayer.styles.circle;
@@ -1186,7 +1186,7 @@ namespace LorviRex
                 }
                 // Only layers that received points or lines are added. Each is cleared after
                 // adding so it is not added twice.
-                FileInfo fileName2 = new FileInfo(FileName);
+                FileInfo fileInfo = new FileInfo(FileName);
 
 
                 if (fenceLine.PolylineCount > 0)
@@ -1194,7 +1194,7 @@ namespace LorviRex
                     fenceLine.lineSize = 0.8f;
                     fenceLine.lineColor = Color.Orange;
                     fenceLine.UpdateBuffers();
-                    fenceLine.Name = fileName2.Name + " fenceLines";
+                    fenceLine.Name = fileInfo.Name + " fenceLines";
                     SaveToWorking(fenceLine, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(fenceLine));
                     fenceLine = null;
@@ -1204,7 +1204,7 @@ namespace LorviRex
                     fenceLayer.style = PointLayer.styles.circle;
                     fenceLayer.pointSize = 0.8f;
                     fenceLayer.UpdateBuffers();
-                    fenceLayer.Name = fileName2.Name + " fencePoints";
+                    fenceLayer.Name = fileInfo.Name + " fencePoints";
                     SaveToWorking(fenceLayer, topNode.Layer.ID, topNode.Nodes.Count);
                     var node = new Tree.LayerTreeNode(fenceLayer);
                     topNode.AddChild(node);
@@ -1218,7 +1218,7 @@ namespace LorviRex
                     waterLine.lineSize = 0.8f;
                     waterLine.lineColor = Color.LightBlue;
                     waterLine.UpdateBuffers();
-                    waterLine.Name = fileName2.Name + " waterLines";
+                    waterLine.Name = fileInfo.Name + " waterLines";
                     SaveToWorking(waterLine, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(waterLine));
                     waterLine = null;
@@ -1229,7 +1229,7 @@ namespace LorviRex
                     waterLayer.pointSize = 0.8f;
                     waterLayer.PointType = PointLayer.styles.triangle.ToString();
                     waterLayer.UpdateBuffers();
-                    waterLayer.Name = fileName2.Name + " waterPoints";
+                    waterLayer.Name = fileInfo.Name + " waterPoints";
                     SaveToWorking(waterLayer, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(waterLayer));
                     waterLayer = null;
@@ -1239,7 +1239,7 @@ namespace LorviRex
                     bushLine.lineSize = 0.8f;
                     bushLine.lineColor = Color.LawnGreen;
                     bushLine.UpdateBuffers();
-                    bushLine.Name = fileName2.Name + " bushLines";
+                    bushLine.Name = fileInfo.Name + " bushLines";
                     SaveToWorking(bushLine, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(bushLine));
                     bushLine = null;
@@ -1250,7 +1250,7 @@ namespace LorviRex
                     bushLayer.pointSize = 0.8f;
                     bushLayer.PointType = PointLayer.styles.tree.ToString();
                     bushLayer.UpdateBuffers();
-                    bushLayer.Name = fileName2.Name + " bushPoints";
+                    bushLayer.Name = fileInfo.Name + " bushPoints";
                     SaveToWorking(bushLayer, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(bushLayer));
                     bushLayer = null;
@@ -1260,7 +1260,7 @@ namespace LorviRex
                     structureLine.lineSize = 0.8f;
                     structureLine.lineColor = Color.Tan;
                     structureLine.UpdateBuffers();
-                    structureLine.Name = fileName2.Name + " trackLines";
+                    structureLine.Name = fileInfo.Name + " trackLines";
                     SaveToWorking(structureLine, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(structureLine));
                     structureLine = null;
@@ -1273,7 +1273,7 @@ namespace LorviRex
                     structureLayer.pointSize = 0.8f;
                     structureLayer.PointType = PointLayer.styles.star.ToString();
                     structureLayer.UpdateBuffers();
-                    structureLayer.Name = fileName2.Name + " trackPoints";
+                    structureLayer.Name = fileInfo.Name + " trackPoints";
                     SaveToWorking(structureLayer, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(structureLayer));
                     structureLayer = null;
@@ -1283,7 +1283,7 @@ namespace LorviRex
                     buildingLine.lineSize = 0.8f;
                     buildingLine.lineColor = Color.Red;
                     buildingLine.UpdateBuffers();
-                    buildingLine.Name = fileName2.Name + " buildingLines";
+                    buildingLine.Name = fileInfo.Name + " buildingLines";
                     SaveToWorking(buildingLine, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(buildingLine));
                     buildingLine = null;
@@ -1294,7 +1294,7 @@ namespace LorviRex
                     buildingLayer.pointSize = 0.8f;
                     buildingLayer.PointType = PointLayer.styles.square.ToString();
                     buildingLayer.UpdateBuffers();
-                    buildingLayer.Name = fileName2.Name + " buildingPoints";
+                    buildingLayer.Name = fileInfo.Name + " buildingPoints";
                     SaveToWorking(buildingLayer, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(buildingLayer));
                     buildingLayer = null;
@@ -1305,7 +1305,7 @@ namespace LorviRex
                     angleLayer.style = PointLayer.styles.blueCross;
                     angleLayer.pointSize = 2;
                     angleLayer.UpdateBuffers();
-                    angleLayer.Name = fileName2.Name + " Angle";
+                    angleLayer.Name = fileInfo.Name + " Angle";
                     SaveToWorking(angleLayer, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(angleLayer));
                     angleLayer = null;
@@ -1315,7 +1315,7 @@ namespace LorviRex
                     gateLayer.style = PointLayer.styles.greenCross;
                     gateLayer.pointSize = 2;
                     gateLayer.UpdateBuffers();
-                    gateLayer.Name = fileName2.Name + " Gate";
+                    gateLayer.Name = fileInfo.Name + " Gate";
                     SaveToWorking(gateLayer, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(gateLayer));
                     gateLayer = null;
@@ -1325,7 +1325,7 @@ namespace LorviRex
                     troughLayer.style = PointLayer.styles.trough;
                     troughLayer.pointSize = 4;
                     troughLayer.UpdateBuffers();
-                    troughLayer.Name = fileName2.Name + " Trough";
+                    troughLayer.Name = fileInfo.Name + " Trough";
                     SaveToWorking(troughLayer, topNode.Layer.ID, topNode.Nodes.Count);
                     topNode.AddChild(new Tree.LayerTreeNode(troughLayer));
                     troughLayer = null;
@@ -1636,12 +1636,12 @@ namespace LorviRex
                 }
                 reader.Close();
 
-                FileInfo fileName2 = new FileInfo(FileName);
+                FileInfo fileInfo = new FileInfo(FileName);
 
                 pointLayer.style = PointLayer.styles.circle;
                 pointLayer.pointSize = 0.8f;
                 pointLayer.UpdateBuffers();
-                pointLayer.Name = fileName2.Name + " Points";
+                pointLayer.Name = fileInfo.Name + " Points";
                 SaveToWorking(pointLayer, topNode.Layer.ID, topNode.Nodes.Count);
                 resultNode = new Tree.LayerTreeNode(pointLayer);
                 topNode.AddChild(resultNode);
@@ -1766,12 +1766,12 @@ namespace LorviRex
                             // numbered batch, and the collection starts over.
                             if (polyList.Count > 12000)
                             {
-                                FileInfo fileName3 = new FileInfo(FileName);
+                                FileInfo sourceFile = new FileInfo(FileName);
 
                                 pointLayer.style = PointLayer.styles.bluePlus;
                                 pointLayer.pointSize = 0.8f;
                                 pointLayer.UpdateBuffers();
-                                pointLayer.Name = fileName3.Name + " Points_" + batch.ToString();
+                                pointLayer.Name = sourceFile.Name + " Points_" + batch.ToString();
                                 SaveToWorking(pointLayer, topNode.Layer.ID, topNode.Nodes.Count);
                                 topNode.AddChild(new Tree.LayerTreeNode(pointLayer));
                                 pointLayer = new PointLayer(di);
@@ -1781,7 +1781,7 @@ namespace LorviRex
                                 vpts = (Point[])polyList.ToArray(typeof(Point));
                                 polyLayer.Add(vpts);
                                 polyLayer.UpdateBuffers();
-                                polyLayer.Name = fileName3.Name + " TrackLine_" + batch.ToString();
+                                polyLayer.Name = sourceFile.Name + " TrackLine_" + batch.ToString();
                                 SaveToWorking(polyLayer, topNode.Layer.ID, topNode.Nodes.Count);
                                 topNode.AddChild(new Tree.LayerTreeNode(polyLayer));
 
@@ -1794,12 +1794,12 @@ namespace LorviRex
                 }
                 reader.Close();
 
-                FileInfo fileName2 = new FileInfo(FileName);
+                FileInfo fileInfo = new FileInfo(FileName);
 
                 pointLayer.style = PointLayer.styles.bluePlus;
                 pointLayer.pointSize = 0.8f;
                 pointLayer.UpdateBuffers();
-                pointLayer.Name = fileName2.Name + " Points";
+                pointLayer.Name = fileInfo.Name + " Points";
 
                 // The name is saved before the batch suffix is added. The tree shows "_N" only
                 // when batches were split off.
@@ -1822,7 +1822,7 @@ namespace LorviRex
                 vpts = (Point[])polyList.ToArray(typeof(Point));
                 polyLayer.Add(vpts);
                 polyLayer.UpdateBuffers();
-                polyLayer.Name = fileName2.Name + " TrackLine";
+                polyLayer.Name = fileInfo.Name + " TrackLine";
 
                 SaveToWorking(polyLayer, topNode.Layer.ID, topNode.Nodes.Count);
 
@@ -2138,7 +2138,7 @@ namespace LorviRex
                 }
                 reader.Close();
 
-                FileInfo fileName2 = new FileInfo(FileName);
+                FileInfo fileInfo = new FileInfo(FileName);
                 foreach (Point p in pts)
                 {
                     angleLayer.AddPoint(p, false);
@@ -2147,7 +2147,7 @@ namespace LorviRex
                 angleLayer.style = PointLayer.styles.bluePlus;
                 angleLayer.pointSize = 0.8f;
                 angleLayer.UpdateBuffers();
-                angleLayer.Name = fileName2.Name + " B Points";
+                angleLayer.Name = fileInfo.Name + " B Points";
 
                 SaveToWorking(angleLayer, topNode.Layer.ID, topNode.Nodes.Count);
 
@@ -2163,7 +2163,7 @@ namespace LorviRex
                 resultLayer.style = PointLayer.styles.circle;
                 resultLayer.pointSize = 2;
                 resultLayer.UpdateBuffers();
-                resultLayer.Name = fileName2.Name + "bad Nodes";
+                resultLayer.Name = fileInfo.Name + "bad Nodes";
                 node = new Tree.LayerTreeNode(resultLayer);
                 topNode.AddChild(node);
                 resultLayer = null;
@@ -2171,7 +2171,7 @@ namespace LorviRex
                 nodeLayer.style = PointLayer.styles.SprinklerGreen;
                 nodeLayer.pointSize = 1.5;
                 nodeLayer.UpdateBuffers();
-                nodeLayer.Name = fileName2.Name + "Good Nodes";
+                nodeLayer.Name = fileInfo.Name + "Good Nodes";
                 node = new Tree.LayerTreeNode(nodeLayer);
                 topNode.AddChild(node);
                 nodeLayer = null;
