@@ -457,7 +457,7 @@ namespace LorviRex
                 xml.OpenProgress += UpdateLoadProgressA;
                 // The project is read from the talvidex.xml entry inside the archive. An empty
                 // InnerXml means nothing was loaded, so the project stays closed.
-                XmlDocument doc = xml.LoadXmlFromArchive("talvidex.xml", archiveFileName);
+                XmlDocument doc = xml.LoadXmlFromArchive(ZipXML.EntryName, archiveFileName);
                 if (doc.InnerXml != "")
                 {
                     progressBar.Value = 50;
@@ -485,7 +485,7 @@ namespace LorviRex
 
                 ZipXML xml = new ZipXML();
                 xml.OpenProgress += UpdateLoadProgressA;
-                XmlDocument doc = xml.LoadXmlFromArchivedArchive("talvidex.xml", internalArchiveFileName, outerArchiveFilePath);
+                XmlDocument doc = xml.LoadXmlFromArchivedArchive(ZipXML.EntryName, internalArchiveFileName, outerArchiveFilePath);
                 if (doc.InnerXml != "")
                 {
                     progressBar.Value = 50;

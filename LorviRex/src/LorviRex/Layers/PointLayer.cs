@@ -1160,7 +1160,7 @@ namespace LorviRex.Layers
             settings.Encoding = new UTF8Encoding(false);
             XmlWriter w = XmlWriter.Create(path, settings);
             w.WriteStartDocument();
-            w.WriteStartElement("gpx", "http://www.topografix.com/GPX/1/1");
+            w.WriteStartElement("gpx", GPX.gpxType.Namespace);
             w.WriteAttributeString("version", "1.1");
             w.WriteAttributeString("creator", "FieldMAP");
             return w;
