@@ -96,6 +96,25 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ADefinitionThatCannotBeAppliedGivesWayToItsBackup()
+        {
+            // A new definition whose sprinklers name no group fails half way, after its name: the
+            // controller loads the backup the save kept.
+            using (Rig rig = new Rig(storage =>
+            {
+                string path = Path.Combine(storage, "Plans", "definition.vridef");
+                string json = Encoding.ASCII.GetString(TALVIDEX.Common.Utilities.GetZippedFileContents(path, "definition.json"));
+                json = System.Text.RegularExpressions.Regex.Replace(json.Replace("\"DemoPivot\"", "\"Broken\""), "\"sequence\":\"[^\"]*\"", "\"sequence\":\"\"");
+                byte[] bytes = TALVIDEX.Common.Utilities.GetBytesForZippedFile("definition.json", json);
+                bytes[0] = (byte)'S';
+                TALVIDEX.Common.Utilities.WriteSafelyToFile(path, bytes, true);
+            }))
+            {
+                Assert.True(WaitFor(() => Request("GET STATDATA") == "STATDATA DemoPivot 3 3 North", 15), rig.Output);
+            }
+        }
+
         /// <summary>
         /// The node duties and the speed duty the rate engine gives for the arm pointing north (as
         /// the board holds it) under the plan.
@@ -178,7 +197,7 @@ namespace Tests
             private readonly Process controller;
             private readonly StringBuilder output = new StringBuilder();
 
-            public Rig()
+            public Rig(Action<string> beforeStart = null)
             {
                 Storage = Path.Combine(Path.GetTempPath(), "vricontroller" + Guid.NewGuid().ToString("N"));
 
@@ -195,6 +214,10 @@ namespace Tests
                 pty.Link("/dev/ttyS" + (com - 1));
                 Board = new Board(pty, IoBoard.Program.ReadDefinition(Storage), 90, 0);
                 Board.Start();
+                if (beforeStart != null)
+                {
+                    beforeStart(Storage);
+                }
 
                 ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + new Uri(typeof(VRIController.Program).Assembly.CodeBase).LocalPath + "\" \"" + Storage + "\"");
                 start.UseShellExecute = false;

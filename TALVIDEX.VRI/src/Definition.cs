@@ -606,8 +606,9 @@ namespace TALVIDEX.VRI
                     catch (Exception ex)
                     {
                         // Fields written before the exception stay applied, so the irrigator can
-                        // hold a mix of old and new settings.
+                        // hold a mix of old and new settings; the caller is told by the exception.
                         Logger.Add("Error while applying new definition: " + ex.ToString() + ex.StackTrace.ToString(), Common.LoggingTraceListener.LogLevel.Error);
+                        throw;
                     }
                     finally
                     {

@@ -89,7 +89,7 @@ namespace TALVIDEX.VRI
 
         /// <summary>
         /// On success the stored definition overwrites the state machine's values. On any failure
-        /// the state machine is left untouched and false is returned.
+        /// false is returned; one while applying leaves the values written before it.
         /// </summary>
         public static bool LoadDefinitionFile(StateMachine stateMachine, string definitionPath)
         {
