@@ -101,6 +101,12 @@ namespace Tests
             Assert.Equal(c.Easting, ir.runtime.currentAPosition.Easting, 6);
             Assert.Equal(ApplicationType.VRI_Percent_Based, loaded.ApplicationType);
             Assert.True(loaded.GetBounds().Contains((float)c.Easting + 90, (float)c.Northing + 90));
+
+            // The irrigator's own XML loads; one with an unreadable number, or without its root, is refused.
+            string xml = ir.GetOldXmlString();
+            Assert.True(new Irrigator().LoadXmlString(xml));
+            Assert.False(new Irrigator().LoadXmlString(xml.Replace("<maxTowerSpeed>", "<maxTowerSpeed>x")));
+            Assert.False(new Irrigator().LoadXmlString("<irrigator />"));
         }
     }
 }

@@ -124,6 +124,19 @@ namespace Tests
             Assert.True(ir.CalculateNewRates());
             Assert.Equal(12, outer.ApplicationRate, 6);
 
+            // Turning A about a still B (ReversePivot) sweeps each group as far as turning B sweeps
+            // its mirror, so it needs that group's flow; a lateral sweeps a full metre with each.
+            ir.FindNewSpeed();
+            double innerFlow = inner.TargetFlowRate, outerFlow = outer.TargetFlowRate;
+            ir.runtime.mode = IrrigatorMode.ReversePivot;
+            ir.FindNewSpeed();
+            Assert.Equal(1, inner.TargetFlowRate / outerFlow, 3);
+            Assert.Equal(1, outer.TargetFlowRate / innerFlow, 3);
+            ir.runtime.mode = IrrigatorMode.Lateral;
+            ir.FindNewSpeed();
+            Assert.Equal(1, inner.TargetFlowRate / (4 * innerFlow), 2);
+            ir.runtime.mode = IrrigatorMode.Pivot;
+
             // The legacy polygon plan: the avoid polygons give the avoid rate.
             Plan legacy = new Plan();
             legacy.ApplicationPolygons = new PolygonCollection();
@@ -195,12 +208,21 @@ namespace Tests
 
             back.ApplicationDepth100 = 8;
             Assert.False(d.Equals(back));
+
+            // The I/O lists: a disabled field plus input is written back as disabled, and the
+            // outputs (which carry no value) go into a set.
+            IOsettings io = new IOsettings();
+            io.fieldPlus1Input = IOsettings.InputListDisable.IN3;
+            JsonIODefinition.WriteIOSettings(io, JsonIODefinition.GetInputList(new IOsettings()), new List<JsonIODefinition>());
+            Assert.Equal(IOsettings.InputListDisable.DISABLED, io.fieldPlus1Input);
+            List<JsonIODefinition> outputs = JsonIODefinition.GetOutputList(io);
+            Assert.Equal(outputs.Count, new HashSet<JsonIODefinition>(outputs).Count);
         }
 
         // A 2 x 2 map of half floats 10, 20 (top row) and 30, 40, at 10 m pixels from (1000, 2000).
-        private static string WriteTga(string path, ushort topRight)
+        private static string WriteTga(string path, ushort topRight, string georeference = "1000,2000,10,0")
         {
-            byte[] id = System.Text.Encoding.ASCII.GetBytes("1000,2000,10,0");
+            byte[] id = System.Text.Encoding.ASCII.GetBytes(georeference);
             using (BinaryWriter w = new BinaryWriter(File.Create(path)))
             {
                 w.Write((byte)id.Length);
@@ -266,6 +288,20 @@ namespace Tests
             // An avoid value in the cell makes the whole cell avoid.
             WriteTga(Path.Combine(dir, "map.tga"), 0xC900);
             Assert.Equal(-10, new TgaApplicationMap(Path.Combine(dir, "map.tga")).GetValue(1002.5, 1997.5));
+            // The georeference has decimal points, whatever the machine's culture.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                WriteTga(Path.Combine(dir, "map.tga"), 0x4D00, "1000.0,2000.0,10.0,0");
+                Assert.Equal(25, new TgaApplicationMap(Path.Combine(dir, "map.tga")).GetValue(1005, 1995), 6);
+                Assert.True(plan.Load());
+                Assert.Equal(1990, plan.CentralPoint.Northing, 6);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

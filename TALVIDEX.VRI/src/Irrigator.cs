@@ -423,24 +423,24 @@ namespace TALVIDEX.VRI
                     {
                         applicationTravel = GetSprinklerTravel(sprinklers[i], junctions, futureJunctions2);
                         if (applicationTravel < 0) applicationTravel = 0.0f;
-                        // In Lateral and ReversePivot the speed is scaled by this sprinkler's own
-                        // travel. The extra /60 makes the flow unit differ from the Pivot branch.
-                        double speed = maxTowerSpeed * applicationTravel;//in m/min
+                        // As in Pivot, the moving end takes period to go 1 m and the sprinkler
+                        // covers its travel in that time.
+                        double speed = maxTowerSpeed;//in m/min
                         double period = 1.0f / speed; //in min
 
                         applicationTravelIn = sprinklerFlow * applicationTravel * (applicationDepth100 / 1000f);
-                        sprinklers[i].TargetFlowRate = ((applicationTravelIn / (period / 60.0f)) / 60.0f) * 1000f;
+                        sprinklers[i].TargetFlowRate = (applicationTravelIn / (period / 60.0f)) * 1000f;
                         if (sprinklers[i].TargetFlowRate < 0.0f) sprinklers[i].TargetFlowRate = 0.0f;
                     }
                     else if (md == IrrigatorMode.ReversePivot)
                     {
                         applicationTravel = GetSprinklerTravel(sprinklers[i], junctions, futureJunctions3);
                         if (applicationTravel < 0) applicationTravel = 0.0f;
-                        double speed = maxTowerSpeed * applicationTravel;//in m/min
+                        double speed = maxTowerSpeed;//in m/min
                         double period = 1.0f / speed; //in min
 
                         applicationTravelIn = sprinklerFlow * applicationTravel * (applicationDepth100 / 1000.0f);
-                        sprinklers[i].TargetFlowRate = ((applicationTravelIn / (period / 60.0f)) / 60.0f) * 1000.0f;
+                        sprinklers[i].TargetFlowRate = (applicationTravelIn / (period / 60.0f)) * 1000.0f;
                         if (sprinklers[i].TargetFlowRate < 0.0f) sprinklers[i].TargetFlowRate = 0.0f;
                     }
                 }
@@ -1806,10 +1806,10 @@ namespace TALVIDEX.VRI
         }
 
         /// <summary>
-        /// Each element is applied only if present. A parse error stops the load silently, so the
-        /// fields read before it keep their new values and the rest keep their old ones.
+        /// Each element is applied only if present. A parse error stops the load and gives false, so
+        /// the fields read before it keep their new values and the rest keep their old ones.
         /// </summary>
-        public void LoadFromOldXML(XmlNode node)
+        public bool LoadFromOldXML(XmlNode node)
         {
             try
             {
@@ -1982,11 +1982,11 @@ namespace TALVIDEX.VRI
                     eg.LoadFromXML(n);
                     endGun2 = eg;
                 }
-
+                return true;
             }
             catch (Exception)
             {
-
+                return false;
             }
         }
 
@@ -2008,8 +2008,7 @@ namespace TALVIDEX.VRI
         }
 
         /// <summary>
-        /// A missing vriData root passes null, which LoadFromOldXML swallows, so this still returns
-        /// true.
+        /// A missing vriData root passes null, which LoadFromOldXML reports as false.
         /// </summary>
         public bool LoadFromOldXmlDoc(XmlDocument doc)
         {
@@ -2017,8 +2016,7 @@ namespace TALVIDEX.VRI
             {
                 doc.PreserveWhitespace = false;
                 XmlNode node = doc.SelectSingleNode("vriData");
-                LoadFromOldXML(node);
-                return true;
+                return LoadFromOldXML(node);
             }
             catch (Exception)
             {

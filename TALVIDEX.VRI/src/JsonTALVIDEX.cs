@@ -269,7 +269,8 @@ namespace TALVIDEX.VRI
 
         public override int GetHashCode()
         {
-            return this.role.GetHashCode() + this.port.GetHashCode() + this.value.GetHashCode();
+            // Outputs leave value null, and an input may have no port or value: a null adds 0.
+            return (this.role ?? "").GetHashCode() + (this.port ?? "").GetHashCode() + (this.value ?? "").GetHashCode();
         }
 
         public override bool Equals(object obj)
@@ -700,28 +701,28 @@ namespace TALVIDEX.VRI
                             }
                             break;
                         case "FIELDPLUS_1":
-                            // Only ports beginning with IN are applied. Any other string leaves
-                            // the current field plus input unchanged, even though GetInputList
-                            // writes any InputListDisable name here.
-                            if (i.port.StartsWith("IN"))
+                            // Ports beginning with IN and DISABLED, the InputListDisable names
+                            // GetInputList writes, are applied. Any other string leaves the
+                            // current field plus input unchanged.
+                            if (i.port.StartsWith("IN") || i.port == "DISABLED")
                             {
                                 io.fieldPlus1Input = (IOsettings.InputListDisable)Enum.Parse(typeof(IOsettings.InputListDisable), i.port, true);
                             }
                             break;
                         case "FIELDPLUS_2":
-                            if (i.port.StartsWith("IN"))
+                            if (i.port.StartsWith("IN") || i.port == "DISABLED")
                             {
                                 io.fieldPlus2Input = (IOsettings.InputListDisable)Enum.Parse(typeof(IOsettings.InputListDisable), i.port, true);
                             }
                             break;
                         case "FIELDPLUS_3":
-                            if (i.port.StartsWith("IN"))
+                            if (i.port.StartsWith("IN") || i.port == "DISABLED")
                             {
                                 io.fieldPlus3Input = (IOsettings.InputListDisable)Enum.Parse(typeof(IOsettings.InputListDisable), i.port, true);
                             }
                             break;
                         case "FIELDPLUS_4":
-                            if (i.port.StartsWith("IN"))
+                            if (i.port.StartsWith("IN") || i.port == "DISABLED")
                             {
                                 io.fieldPlus4Input = (IOsettings.InputListDisable)Enum.Parse(typeof(IOsettings.InputListDisable), i.port, true);
                             }

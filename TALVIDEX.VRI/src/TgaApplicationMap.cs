@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using TALVIDEX.Common.GIS.Objects;
 using System.IO;
@@ -167,9 +168,9 @@ namespace TALVIDEX.VRI
                     if (tgaIDfieldSegs.Length >= 4)
                     {
                         // Extract IDField vars:
-                        double xOrigin = Double.Parse(tgaIDfieldSegs[0]);
-                        double yOrigin = Double.Parse(tgaIDfieldSegs[1]);
-                        double GSD = Double.Parse(tgaIDfieldSegs[2]);
+                        double xOrigin = Double.Parse(tgaIDfieldSegs[0], CultureInfo.InvariantCulture);
+                        double yOrigin = Double.Parse(tgaIDfieldSegs[1], CultureInfo.InvariantCulture);
+                        double GSD = Double.Parse(tgaIDfieldSegs[2], CultureInfo.InvariantCulture);
 
                         originTopLeft = new TALVIDEX.Common.GIS.Objects.Point(xOrigin, yOrigin);
                         imageGSD = GSD;

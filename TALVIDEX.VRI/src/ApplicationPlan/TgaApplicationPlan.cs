@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using TALVIDEX.Common;
@@ -126,9 +127,9 @@ namespace TALVIDEX.VRI.ApplicationPlan
                     height = br.ReadUInt16();
                     br.BaseStream.Position = 18;
                     string[] id = System.Text.Encoding.ASCII.GetString(br.ReadBytes(idLength)).Split(',');
-                    originEasting = Double.Parse(id[0]);
-                    originNorthing = Double.Parse(id[1]);
-                    gsd = Double.Parse(id[2]);
+                    originEasting = Double.Parse(id[0], CultureInfo.InvariantCulture);
+                    originNorthing = Double.Parse(id[1], CultureInfo.InvariantCulture);
+                    gsd = Double.Parse(id[2], CultureInfo.InvariantCulture);
 
                     halfFloat hf = new halfFloat();
                     float[] values = new float[width * height];
