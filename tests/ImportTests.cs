@@ -103,8 +103,9 @@ namespace Tests
             IntPtr dbf = ShapeLib.DBFCreate(Path.ChangeExtension(path, ".dbf"));
             for (int f = 0; f < fields.Length; f++)
             {
+                // A text column is as wide as its longest value.
                 if (rows[0][f] is string)
-                    ShapeLib.DBFAddField(dbf, fields[f], ShapeLib.DBFFieldType.FTString, 20, 0);
+                    ShapeLib.DBFAddField(dbf, fields[f], ShapeLib.DBFFieldType.FTString, rows.Max(r => ((string)r[f]).Length), 0);
                 else
                     ShapeLib.DBFAddField(dbf, fields[f], ShapeLib.DBFFieldType.FTDouble, 12, 3);
             }
@@ -131,7 +132,7 @@ namespace Tests
             string folder = NewTempDir();
             string pts = Path.Combine(folder, "bores.shp"), lines = Path.Combine(folder, "pipes.shp"), polys = Path.Combine(folder, "paddocks.shp");
             WriteShapefile(pts, ShapeLib.ShapeType.Point, new[] { new[] { 172.5 }, new[] { 172.51 } }, new[] { new[] { -43.5 }, new[] { -43.49 } },
-                new[] { "name" }, new[] { new object[] { "Bore 1" }, new object[] { "Bore 2" } });
+                new[] { "name", "Symbol" }, new[] { new object[] { "Bore 1", "sprinkler" }, new object[] { "Bore 2", "sprinkler" } });
             WriteShapefile(lines, ShapeLib.ShapeType.Arc, new[] { new[] { 172.5, 172.51, 172.52 } }, new[] { new[] { -43.5, -43.49, -43.5 } },
                 new[] { "text", "Color" }, new[] { new object[] { "Main", "#123456" } });
             // The second ring runs anticlockwise, a hole: left out unless holes are asked for.
@@ -153,6 +154,8 @@ namespace Tests
                 Assert.Equal(2, p.PointCount);
                 AssertAt(form, -43.49, 172.51, p.GetPoint(1));
                 Assert.Equal("Bore 2", p.GetPoint(1).name);
+                // Sprinkler symbols with no Color column take the default sprinkler style.
+                Assert.Equal(PointLayer.styles.SprinklerGreen, p.style);
 
                 var l = (PolylineLayer)layers["pipes (Polylines)"];
                 Assert.Equal(1, l.PolylineCount);
@@ -268,7 +271,8 @@ namespace Tests
                 + "<wpt lat=\"-43.5\" lon=\"172.5\"><ele>12</ele><name>Gate (north)</name></wpt>\n<wpt lat=\"-43.49\" lon=\"172.51\"><name>Shed</name></wpt>\n"
                 + "<trk><name>Walk</name><trkseg><trkpt lat=\"-43.5\" lon=\"172.5\"/><trkpt lat=\"-43.49\" lon=\"172.51\"/><trkpt lat=\"-43.48\" lon=\"172.52\"/></trkseg></trk>\n</gpx>\n");
             File.WriteAllText(dgp, "Date,Time,Lat,Lon,Alt,a,b,c,d\n03/14/2024,10:20:30,-43.5,172.5,10,0,0,0,0\n03/14/2024,10:20:60,-43.49,172.51,11,0,0,0,0\n");
-            File.WriteAllText(tsc, "P1,172 30 0 E,43 30 0 S,10\nP2,172.51,-43.49,Shed,11\n");
+            // A blank line between the points is passed over.
+            File.WriteAllText(tsc, "P1,172 30 0 E,43 30 0 S,10\n\nP2,172.51,-43.49,Shed,11\n");
             File.WriteAllText(kml, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document><name>Farm</name>\n"
                 + "<Placemark><name>Pump</name><Point><coordinates>172.5,-43.5,0</coordinates></Point></Placemark>\n"
                 + "<Placemark><name>Race</name><LineString><coordinates>172.5,-43.5,0 172.51,-43.49,0</coordinates></LineString></Placemark>\n"

@@ -251,10 +251,9 @@ namespace LorviRex
                                     case "sprinkler":
                                     case "Sprinkler":
                                         // These colour lookups take the first seven characters,
-                                        // "#RRGGBB", so they expect a Color column at least seven
-                                        // characters long. Any alpha suffix is ignored. Colours
-                                        // not listed fall back to the default case.
-                                        switch (RowColor.Substring(0, 7))
+                                        // "#RRGGBB". Any alpha suffix is ignored. Colours not
+                                        // listed, shorter or missing fall back to the default case.
+                                        switch (RowColor.PadRight(7).Substring(0, 7))
                                         {
                                             case "#0000FF":
                                                 layer.style = PointLayer.styles.SprinklerBlue;
@@ -280,7 +279,7 @@ namespace LorviRex
 
                                     case "diamond":
                                     case "plus":
-                                        switch (RowColor.Substring(0, 7))
+                                        switch (RowColor.PadRight(7).Substring(0, 7))
                                         {
                                             case "#0000FF":
                                                 layer.style = PointLayer.styles.bluePlus;
@@ -301,7 +300,7 @@ namespace LorviRex
                                         break;
 
                                     case "cross":
-                                        switch (RowColor.Substring(0, 7))
+                                        switch (RowColor.PadRight(7).Substring(0, 7))
                                         {
                                             case "#00FF00":
                                                 layer.style = PointLayer.styles.greenCross;
@@ -1669,11 +1668,11 @@ namespace LorviRex
 
                     items = reader.ReadLine().Split(",".ToCharArray());
 
-                    string latLon = items[1];
                     // TSC lines need more than three fields and a longitude field starting with a
                     // digit or '-'.
                     if (items.Length > 3)
                     {
+                        string latLon = items[1];
                         if (Char.IsNumber(latLon[0]) || latLon[0] == '-')
                         {
 
