@@ -57,6 +57,21 @@ namespace Tests
                 rig.Rtu.Send("write 0200 BEEF");
                 Assert.True(rig.Rtu.WaitFor(l => l.Contains(" 0004 (panel data) /020000000200\\r"), 10), rig.Output);
             }
+
+            // The router's link, once disconnected, stays closed.
+            TcpListener server = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            server.Start();
+            TALVIDEX.VRI.SocketClient link = new TALVIDEX.VRI.SocketClient();
+            link.Connect("127.0.0.1", ((System.Net.IPEndPoint)server.LocalEndpoint).Port);
+            using (Socket accepted = server.AcceptSocket())
+            {
+                Assert.True(WaitFor(() => link.IsConnected, 5));
+                link.Disconnect();
+                Thread.Sleep(4500);
+                Assert.False(server.Pending());
+            }
+            link.Dispose();
+            server.Stop();
         }
 
         /// <summary>

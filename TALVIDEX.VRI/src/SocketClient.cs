@@ -58,8 +58,8 @@ namespace TALVIDEX.VRI
         }
         private void Reconnect_Callback(object sender)
         {
-            // stayConnected is set by Connect and never cleared, so a closed link is reopened on a
-            // later tick.
+            // stayConnected is set by Connect and cleared by Disconnect; while it is set, a closed
+            // link is reopened on a later tick.
             if (stayConnected && !IsConnected)
             {
                 Reconnect();
@@ -224,6 +224,7 @@ namespace TALVIDEX.VRI
 		}
         public void Disconnect()
         {
+            stayConnected = false;
             if (IsConnected)
             {
                 client.Close();
