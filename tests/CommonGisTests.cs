@@ -123,6 +123,11 @@ namespace Tests
             Assert.Equal(5.0, Functions.distance(right[0], right[1]), 9);
             foreach (Point q in new[] { left[0], left[1], right[0], right[1] })
                 Assert.Equal(2.5, Math.Abs(Functions.distance_Line_Point(new Point(1, 1), new Point(4, 5), q)), 9);
+            // A segment shorter than the gap gives its end point alone.
+            Point[] single = Functions.createSegmentedLine(new Point(1, 1), new Point(4, 5), 10);
+            Assert.Single(single);
+            Assert.Equal(4.0, single[0].Easting, 9);
+            Assert.Equal(5.0, single[0].Northing, 9);
         }
 
         [Fact]

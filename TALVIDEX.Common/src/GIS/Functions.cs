@@ -190,8 +190,9 @@ namespace TALVIDEX.Common.GIS
             //Set up set incremental gap using equation of line.
             for (int pt = 0; pt < nPts + 1; pt++)
             {
-                double incrEastingPt = incrEasting * pt / nPts;
-                double incrNorthingPt = incrNorthing * pt / nPts;
+                // With a count of 0 (a segment shorter than pointGap) the single point is p2.
+                double incrEastingPt = nPts == 0 ? 0 : incrEasting * pt / nPts;
+                double incrNorthingPt = nPts == 0 ? 0 : incrNorthing * pt / nPts;
 
                 // Points run from p2 back to p1: index 0 is p2 and the last index is p1.
                 outp[pt] = new Point(p2.Easting - incrEastingPt, p2.Northing - incrNorthingPt);
